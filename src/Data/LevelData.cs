@@ -1,0 +1,33 @@
+namespace Data
+{
+	/// <summary>
+	/// One level; StraightFailCount is the player's saved context, not part of the level file.
+	/// </summary>
+	public class LevelData
+	{
+		public int					stage;
+		public Item					item;
+		public bool					isRegeneration;
+		public Goal[]				goal;
+		public LimitCondition		limitCondition;
+		public RegenProbability		easyRegenProbability;
+		public RegenProbability		normalRegenProbability;
+		public StarTakeCondition	starTakeCondition;
+		public CreateCondition		createCondition;
+		public bool					isSpecialStage;
+		public MapData				blocker;
+		public MapData				layer;
+		public MapData				blockerLife;
+		public SpawnData[]			spawnDataArray;
+		public bool					isSimpleShiningCube;
+		public int[]				simpleShiningCubeColorList;
+		public MapData				inTelePorterMap;
+		public MapData				outTelePorterMap;
+		public JennyGift			jennyGift;
+		public int					backgroundImageNum;
+		public string				key;
+
+		// fails in a row of this level, counted by the play scene.
+		public int StraightFailCount { get; set; }
+	}
+}
