@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace Data
 {
 	/// <summary>
@@ -27,7 +29,28 @@ namespace Data
 		public int					backgroundImageNum;
 		public string				key;
 
-		// fails in a row of this level, counted by the play scene.
-		public int StraightFailCount { get; set; }
+		int?						straightFailCount;
+
+		// fails in a row of this level, counted by the play scene; saved context, kept in PlayerPrefs.
+		public int StraightFailCount
+		{
+			get
+			{
+				if( straightFailCount == null ) straightFailCount = PlayerPrefs.GetInt( FailCountKey, 0 );
+				return straightFailCount.Value;
+			}
+			set { straightFailCount = value; }
+		}
+
+		public void SaveContext()
+		{
+			PlayerPrefs.SetInt( FailCountKey, StraightFailCount );
+			PlayerPrefs.Save();
+		}
+
+		string FailCountKey
+		{
+			get { return "level" + stage + ".StraightFailCount" + DataContainer<Root>.Postfix; }
+		}
 	}
 }

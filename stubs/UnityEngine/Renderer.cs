@@ -1,0 +1,75 @@
+// Stand-in for the Unity engine's Renderer, SpriteRenderer and MeshRenderer (UnityEngine); not Unity's code.
+
+namespace UnityEngine
+{
+	public class Renderer : Component
+	{
+		Material shared;
+		Material own;
+
+		public bool enabled { get; set; } = true;
+
+		// Not a Unity API: the size of what it draws before the transform's scale.
+		// Default: a unit quad (1, 1, 0).
+		public Vector3 localSize { get; set; } = new Vector3(1f, 1f, 0f);
+
+		// World box around the transform position: localSize scaled by lossyScale and turned
+		// with the transform.
+		public Bounds bounds
+		{
+			get
+			{
+				Transform t = transform;
+				Vector3 s = Vector3.Scale(localSize, t.lossyScale);
+				Quaternion r = t.rotation;
+				Vector3 ax = r * new Vector3(s.x, 0f, 0f);
+				Vector3 ay = r * new Vector3(0f, s.y, 0f);
+				Vector3 az = r * new Vector3(0f, 0f, s.z);
+				Vector3 size = new Vector3(
+					Mathf.Abs(ax.x) + Mathf.Abs(ay.x) + Mathf.Abs(az.x),
+					Mathf.Abs(ax.y) + Mathf.Abs(ay.y) + Mathf.Abs(az.y),
+					Mathf.Abs(ax.z) + Mathf.Abs(ay.z) + Mathf.Abs(az.z));
+				return new Bounds(t.position, size);
+			}
+		}
+
+		public Material sharedMaterial
+		{
+			get { return shared; }
+			set
+			{
+				shared = value;
+				own = null;
+			}
+		}
+
+		// This renderer's own material: the first read copies a shared one, as the engine does.
+		public Material material
+		{
+			get
+			{
+				if ((object)own == null && (object)shared != null)
+				{
+					own = new Material(shared);
+					own.name = shared.name + " (Instance)";
+					shared = own;
+				}
+				return own;
+			}
+			set
+			{
+				shared = value;
+				own = value;
+			}
+		}
+	}
+
+	public class SpriteRenderer : Renderer
+	{
+		public Color color { get; set; } = Color.white;
+	}
+
+	public class MeshRenderer : Renderer
+	{
+	}
+}
