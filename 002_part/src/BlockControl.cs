@@ -229,14 +229,14 @@ public class BlockControl : BMRecycler {
 
 	/// <summary>
 	/// Moves the board to IDLE once both counters reach zero. It does nothing while the board
-	/// object is inactive, while the state is NULL, or when the state is already IDLE, so it never
+	/// object is inactive, while the state is NONE, or when the state is already IDLE, so it never
 	/// rewrites IDLE.
 	/// </summary>
 	private static void OnUnstableBlockCountChanged () {
 		if (BlockControl.HotBlockCount != 0) return;
 		if (BlockControl.MovingBlockCount != 0) return;
 		if (!BoardControl.Instance.gameObject.activeSelf) return;
-		if (BoardControl.Instance.State == BoardControl.STATE.NULL) return;
+		if (BoardControl.Instance.State == BoardControl.STATE.NONE) return;
 		if (BoardControl.Instance.State == BoardControl.STATE.IDLE) return;
 		
 		BoardControl.Instance.State = BoardControl.STATE.IDLE;

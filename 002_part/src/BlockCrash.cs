@@ -40,7 +40,7 @@ public class BlockCrash : BMRecycler
         Abandon(0.5f, 0.5f, true, callback);
     }
 
-    public void PlayInGameBreaker(INGAMEBREAKER_TYPE type, Point p, System.Action callback)
+    public void PlayInGameBreaker(INGAMEBREAKER_TYPE type, Point p, System.Action callback = null)
     {
         float ctSize = AccessOption.CELL_SCALE * 1.33f;  
         

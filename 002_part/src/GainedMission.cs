@@ -49,7 +49,7 @@ public class GainedMission : BMRecycler {
 	}
 	
 	//기존 Blocker
-	public void PlayBlocker(Vector3 targetPos, float size, bool isClearBlockerGame, string collectSound, string[] sprites, System.Action callback, bool isRenewal = false)
+	public void PlayBlocker(Vector3 targetPos, float size, bool isClearBlockerGame, string collectSound, string[] sprites, System.Action callback = null, bool isRenewal = false)
 	{
 		blockImage.gameObject.SetActive(true);
 		blockImage.spriteName = sprites[0];

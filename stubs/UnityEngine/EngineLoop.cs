@@ -82,7 +82,8 @@ namespace UnityEngine
 			Input.EndFrame();
 		}
 
-		// Destroys every object at once and clears all loop state, Input and Time (for tests).
+		// Destroys every object at once and clears all loop state, Input and Time; PlayerPrefs is read
+		// from its file again: the next frames are a new launch (for tests).
 		public static void Reset()
 		{
 			for (int pass = 0; pass < 10 && objects.Count > 0; pass++)
@@ -107,6 +108,7 @@ namespace UnityEngine
 			pastEndOfFrame = true;
 			Time.Reset();
 			Input.Reset();
+			PlayerPrefs.Reload();
 		}
 
 		// Destroys every root GameObject not marked by Object.DontDestroyOnLoad.

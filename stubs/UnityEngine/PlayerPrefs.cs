@@ -105,6 +105,12 @@ namespace UnityEngine
 			Write();
 		}
 
+		// Drops what was read, so the next call reads the file again, as a new launch does.
+		internal static void Reload()
+		{
+			entries = null;
+		}
+
 		static void Set(string key, char type, string value)
 		{
 			if (key == null)

@@ -1,0 +1,14 @@
+/// <summary>
+/// A board cell: x from the left, y from the bottom.
+/// </summary>
+public struct Point
+{
+	public int x;
+	public int y;
+
+	public Point(int x, int y)
+	{
+		this.x = x;
+		this.y = y;
+	}
+}
