@@ -34,7 +34,7 @@ public class DataTests
 				blocker = Map(1), layer = Map(0), blockerLife = Map(2), inTelePorterMap = Map(3), outTelePorterMap = Map(4),
 				spawnDataArray = new SpawnData[] { new SpawnData { blockNum = 40, spawnInterval = 2, spawnCount = 1, maxAliveOnBoard = 3, spawnLimit = -1, isSpawnColumn = new bool[] { true, false, false, true, false, false, false, false, true } } },
 				isSimpleShiningCube = true, simpleShiningCubeColorList = new int[] { 2, 5 },
-				jennyGift = new JennyGift { type = 3, howManyGift = 2 },
+				jennyGift = new Data.JennyGift { type = 3, howManyGift = 2 },
 			};
 		}
 		MemoryStream stream = new MemoryStream();
