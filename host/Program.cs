@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Text;
 using UnityEngine;
 
 /// <summary>
@@ -11,6 +13,12 @@ static class Program
 {
 	const float FRAME = 1f / 60f;
 
+	// the popup waiting for the player's answer, and the answer's callback
+	static string			popup;
+	static Action<object>	answer;
+	// set once the stage shown has been quit
+	static bool				isOver;
+
 	static int Main( string[] args )
 	{
 		for( int i = 0; i + 1 < args.Length; i++ )
@@ -21,6 +29,10 @@ static class Program
 				Application.persistentDataPath = Path.GetFullPath( args[++i] );
 		}
 		Application.logMessageReceived += Print;
+		Scene.PopupHandler = ( name, param, callback ) => { popup = name; answer = callback; Console.WriteLine( "popup: " + name + " " + param ); };
+		BoardControl.onTouchedBlock += n => Console.WriteLine( "board: touched " + n );
+		BoardControl.onClearStage += ( clear, fail ) => Console.WriteLine( clear ? "board: clear" : "board: failed " + fail );
+		BoardControl.onCompleteClearBonus += ( stage, score, stars ) => { isOver = true; Console.WriteLine( "board: clear bonus done, stage " + stage + " score " + score + " stars " + stars ); };
 
 		// the boot scene
 		new GameObject( "Director" ).AddComponent<Director>();
@@ -34,9 +46,100 @@ static class Program
 				continue;
 			if( words[0] == "exit" )
 				break;
-			Console.WriteLine( "unknown command: " + line );
+			if( !Command( words ) )
+				Console.WriteLine( "unknown command: " + line );
 		}
 		return 0;
+	}
+
+	// one player's action; then frames until the board is still, and the screen.
+	static bool Command( string[] w )
+	{
+		BoardControl board = BoardControl.Instance;
+		if( w[0] == "play" && w.Length > 1 )
+		{
+			// as the stage map opens a stage
+			PlaySceneHandler.stageToPlay = int.Parse( w[1] );
+			isOver = false;
+			Scene.ChangeTo( "PlayScene" );
+		}
+		else if( w[0] == "tap" && w.Length > 2 && board != null )
+		{
+			Vector3 world = board.transform.TransformPoint( BlockControl.GetPos( int.Parse( w[1] ), int.Parse( w[2] ) ) );
+			Vector3 screen = Camera.main.WorldToScreenPoint( world );
+			Input.SetMouse( screen, true );
+			EngineLoop.Frame( FRAME );
+			Input.SetMouse( screen, false );
+		}
+		else if( ( w[0] == "continue" || w[0] == "giveup" ) && popup == "ContinuePopup" )
+		{
+			isOver = w[0] == "giveup";
+			Answer( w[0] == "continue" );
+		}
+		else
+			return false;
+
+		Settle();
+		Show();
+		return true;
+	}
+
+	static void Answer( object result )
+	{
+		Action<object> callback = answer;
+		popup = null;
+		answer = null;
+		callback( result );
+	}
+
+	// runs frames until the board takes a tap, waits for an answer or is over, and nothing moves.
+	static void Settle()
+	{
+		int still = 0;
+		for( float t = 0; t < 120f && still < 30; t += FRAME )
+		{
+			EngineLoop.Frame( FRAME );
+			BoardControl board = BoardControl.Instance;
+			bool waiting = board == null || popup != null || isOver || board.State == BoardControl.STATE.IDLE;
+			still = waiting && BlockControl.AreAllBlocksStable ? still + 1 : 0;
+		}
+	}
+
+	// what the screen shows: the board (a cell's detail number, c cage, b bubble, # hole), the
+	// score, the moves and goals left.
+	static void Show()
+	{
+		BoardControl board = BoardControl.Instance;
+		if( board == null )
+			return;
+		StringBuilder sb = new StringBuilder();
+		for( int y = 8; y >= 0; y-- )
+		{
+			sb.Append( y ).Append( " |" );
+			for( int x = 0; x < 9; x++ )
+			{
+				BlockControl bc = BlockControl.Get( x, y );
+				LayeredBlockControl lbc = LayeredBlockControl.Get( x, y );
+				string layer = lbc == null ? " " : lbc.BlockType == BlockRef.LAYERTYPE.CAGE ? "c" : lbc.BlockType == BlockRef.LAYERTYPE.BUBBLE ? "b" : "#";
+				string cell = bc != null ? ( (int)bc.BlockDetail ).ToString() : layer == "#" ? "#" : ".";
+				sb.Append( layer == "#" ? "" : layer ).Append( cell.PadLeft( layer == "#" ? 4 : 3 ) );
+			}
+			sb.Append( '\n' );
+		}
+		sb.Append( "   " );
+		for( int x = 0; x < 9; x++ )
+			sb.Append( x.ToString().PadLeft( 4 ) );
+		sb.Append( '\n' );
+
+		GameClearMission mission = PlaySceneHandler.Instance != null ? PlaySceneHandler.Instance.gameClearMission : null;
+		List<string> goals = new List<string>();
+		for( int i = 0; mission != null && i < mission.missionIconRoots.Length; i++ )
+		{
+			if( mission.missionIconRoots[i].activeSelf )
+				goals.Add( mission.missionIcons[i].spriteName + " " + mission.missionCounts[i].text );
+		}
+		sb.Append( "score " + board.StageScore + "  moves " + board.TouchCnt + "  goals " + string.Join( ", ", goals.ToArray() ) + "  state " + board.State );
+		Console.WriteLine( sb.ToString() );
 	}
 
 	// runs frames for that many seconds of game time.

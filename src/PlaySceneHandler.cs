@@ -1,7 +1,11 @@
+using System.Linq;
 using UnityEngine;
+using PriveLio;
+using Data;
 
 /// <summary>
-/// The play scene's handler: the board and the mission panel report to it.
+/// The play scene's handler: starts the chosen stage on the board, runs the item bar, and ends the
+/// stage once, with the clear bonus or with the choice to continue or give up.
 /// </summary>
 public class PlaySceneHandler : Scene
 {
@@ -16,6 +20,11 @@ public class PlaySceneHandler : Scene
 
 	public static PlaySceneHandler Instance { get; private set; }
 
+	// The stage the scene opens with and the boosters picked for it (marshmallow, popcorn,
+	// lollipop); whoever opens the scene sets them.
+	public static int		stageToPlay = 1;
+	public static bool[]	boosters = new bool[3];
+
 	// The scene's parts, wired when the scene is built.
 	public BoardControl board;
 	public GameClearMission gameClearMission;
@@ -23,30 +32,135 @@ public class PlaySceneHandler : Scene
 	public ItemInfo[] itemInfos;
 	public Animator babyJennyAnimator;
 
+	private LevelData	levelData;
+	private ItemInfo	armedItem;
+	private bool		isEnded;
+	private bool		isQuit;
+	private bool		isMoved;
+	private BoardControl.FAIL_TYPE failType;
+
 	private void Awake()
 	{
 		PlaySceneHandler.Instance = this;
 	}
 
+	private void Start()
+	{
+		levelData = DataContainer<Root>.Data.levelData[stageToPlay - 1];
+
+		// The board reports to the mission panel, and two of its events are raised unchecked.
+		board.SetClearMission(gameClearMission);
+		BoardControl.onComputeScore += OnComputeScore;
+		BoardControl.onTouchedBlock += OnTouchedBlock;
+		BoardControl.onBecomeStable += OnBecomeStable;
+		BoardControl.onClearStage += OnClearStage;
+		BoardControl.onCompleteClearBonus += OnCompleteClearBonus;
+
+		board.InitGame(PLAY_CONDITION.NORMAL, levelData);
+		board.NewGame();
+		board.MarchingBlocks();
+
+		foreach (ItemInfo item in itemInfos)
+		{
+			item.Activate();
+			item.RefreshItemCount();
+		}
+	}
+
 	private void OnDestroy()
 	{
+		BoardControl.onComputeScore -= OnComputeScore;
+		BoardControl.onTouchedBlock -= OnTouchedBlock;
+		BoardControl.onBecomeStable -= OnBecomeStable;
+		BoardControl.onClearStage -= OnClearStage;
+		BoardControl.onCompleteClearBonus -= OnCompleteClearBonus;
+
 		if (PlaySceneHandler.Instance == this)
 		{
 			PlaySceneHandler.Instance = null;
 		}
 	}
 
-	// The board used the armed item.
+	// The opening blocks have all marched in: the intro panel shows the stage and its goals.
+	public void OnCompleteMarchingBlock()
+	{
+		string goals = string.Join(", ", levelData.goal.Select(g => g.Type.ToString().ToLower() + " " + g.detailType + " x" + g.targetValue).ToArray());
+		startInfo.Init();
+		startInfo.Set(goals, levelData.stage);
+	}
+
+	// The intro panel has finished: the boosters picked and owned are placed, then play begins.
+	public void OnCompleteAnimationStageStart()
+	{
+		bool marshmallow = boosters[0] && Wallet.GetItemCount("boostermarshmallow") > 0;
+		bool popcorn = boosters[1] && Wallet.GetItemCount("boosterpopcorn") > 0;
+		bool lollipop = boosters[2] && Wallet.GetItemCount("boosterlollipop") > 0;
+
+		if (marshmallow || popcorn || lollipop)
+		{
+			board.SetBooster(marshmallow, popcorn, lollipop);
+		}
+		else
+		{
+			board.SetBlockState();
+			board.SetPause(false);
+		}
+	}
+
+	// A button of the item bar was clicked: an owned item arms the board for the next tap, the
+	// armed one is put down again.
+	public void OnClickItem(ItemInfo item)
+	{
+		if (item == armedItem)
+		{
+			OnCancelItemUse(item.itemMode);
+			return;
+		}
+
+		if (!item.isActive || armedItem != null || Wallet.GetItemCount(item.invenId) == 0)
+		{
+			item.itemToggleButton.IsOn = false;
+			return;
+		}
+
+		armedItem = item;
+		item.itemToggleButton.IsOn = true;
+		board.SetItemMode(item.itemMode);
+	}
+
+	// The board used the armed item: one is spent. The automatic shuffle sends this too, with no
+	// item armed, and spends nothing.
 	public void OnCompleteItemUse(BoardControl.ITEM_MODE itemMode)
 	{
+		if (armedItem == null || armedItem.itemMode != itemMode)
+		{
+			return;
+		}
+
+		Wallet.Gain(armedItem.invenId, -1, null);
+		Wallet.Save();
+		board.isItemUsed = true;
+		Disarm();
 	}
 
 	// The armed item was put down without being used.
 	public void OnCancelItemUse(BoardControl.ITEM_MODE itemMode)
 	{
+		Disarm();
 	}
 
-	// A lollipop swept count blocks at once.
+	private void Disarm()
+	{
+		if (armedItem != null)
+		{
+			armedItem.itemToggleButton.IsOn = false;
+			armedItem.RefreshItemCount();
+			armedItem = null;
+		}
+		board.SetItemMode(BoardControl.ITEM_MODE.NONE);
+	}
+
+	// A lollipop swept count blocks at once; the effect has no art here.
 	public void ShowHighScoreEffect(int count)
 	{
 	}
@@ -54,15 +168,83 @@ public class PlaySceneHandler : Scene
 	// A goal count changed.
 	public void UpdateClearMissionUI()
 	{
+		gameClearMission.UpdateMissionUI();
 	}
 
-	// The stage intro panel has finished.
-	public void OnCompleteAnimationStageStart()
+	// Points scored; the floating score has no art here.
+	private void OnComputeScore(int score, BlockControl bc)
 	{
 	}
 
-	// The opening blocks have all marched in.
-	public void OnCompleteMarchingBlock()
+	private void OnTouchedBlock(int count)
 	{
+		isMoved = true;
+	}
+
+	// Once the board has settled after a move, shining cubes change colour and frozen stars grow.
+	private void OnBecomeStable(bool isStable)
+	{
+		if (isMoved && !isEnded)
+		{
+			isMoved = false;
+			board.RefreshShiningCube();
+			board.RefreshFrozenStar();
+		}
+	}
+
+	// The board may report the end more than once: the stage ends once.
+	private void OnClearStage(bool isClear, BoardControl.FAIL_TYPE _failType)
+	{
+		if (isEnded)
+		{
+			return;
+		}
+		isEnded = true;
+
+		if (isClear)
+		{
+			board.AnimationClearBonus();
+		}
+		else
+		{
+			failType = _failType;
+			Scene.ShowPopup("ContinuePopup", failType, OnAnswerContinue);
+		}
+	}
+
+	// The player continues (five more moves, or five more on the bombs) or gives up.
+	private void OnAnswerContinue(object answer)
+	{
+		if ((bool)answer)
+		{
+			isEnded = false;
+			board.ContinueFromFail(failType);
+		}
+		else
+		{
+			levelData.StraightFailCount++;
+			levelData.SaveContext();
+			board.QuitGame(false);
+		}
+	}
+
+	// The clear bonus is over: the best score and stage are saved and the stage is quit.
+	private void OnCompleteClearBonus(int stage, int score, int starCount)
+	{
+		if (isQuit)
+		{
+			return;
+		}
+		isQuit = true;
+
+		Data.Record record = DataContainer<Root>.Data.gameData.record;
+		record.bestScore = Mathf.Max(record.bestScore, score);
+		record.bestStage = Mathf.Max(record.bestStage, stage);
+		DataContainer<Root>.Data.gameData.SaveContext();
+
+		levelData.StraightFailCount = 0;
+		levelData.SaveContext();
+
+		board.QuitGame(true, starCount);
 	}
 }

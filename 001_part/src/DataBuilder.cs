@@ -539,7 +539,7 @@ public sealed class DataBuilder : TypeModel {
 				Data.Goal[] arr = obj.goal;
 				Data.Goal value;
 				System.Collections.Generic.List<Data.Goal> list = new System.Collections.Generic.List<Data.Goal>();
-				int num;
+				int num = reader.FieldNumber;
 				do {
 					subItemToken = global::ProtoBuf.ProtoReader.StartSubItem(reader);
 					// Each element is read into a fresh object and added even when it is empty, so
@@ -547,7 +547,7 @@ public sealed class DataBuilder : TypeModel {
 					value = Read((Data.Goal)null, reader);
 					global::ProtoBuf.ProtoReader.EndSubItem(subItemToken, reader);
 					list.Add(value);
-				} while (reader.TryReadFieldHeader(num = reader.FieldNumber));
+				} while (reader.TryReadFieldHeader(num));
 				// Repeated fields append to whatever array is already on the object instead of
 				// replacing it, so a run split by other fields, or a merge into an existing
 				// LevelData, concatenates. Example: two existing goals plus three read here give
@@ -634,13 +634,13 @@ public sealed class DataBuilder : TypeModel {
 				Data.SpawnData[] spawnArr = obj.spawnDataArray;
 				Data.SpawnData value0;
 				System.Collections.Generic.List<Data.SpawnData> list0 = new System.Collections.Generic.List<Data.SpawnData>();
-				int num0;
+				int num0 = reader.FieldNumber;
 				do {
 					subItemToken = global::ProtoBuf.ProtoReader.StartSubItem(reader);
 					value0 = Read((Data.SpawnData)null, reader);
 					global::ProtoBuf.ProtoReader.EndSubItem(subItemToken, reader);
 					list0.Add(value0);
-				} while (reader.TryReadFieldHeader(num0 = reader.FieldNumber));
+				} while (reader.TryReadFieldHeader(num0));
 				Data.SpawnData[] tmp0 = spawnArr;
 				int offset0 = tmp0 == null ? 0 : tmp0.Length;
 				Data.SpawnData[] arr00 = new Data.SpawnData[offset0 + list0.Count];
@@ -958,13 +958,13 @@ public sealed class DataBuilder : TypeModel {
 				Data.LevelData[] arr = obj.levelData;
 				Data.LevelData value00;
 				System.Collections.Generic.List<Data.LevelData> list00 = new System.Collections.Generic.List<Data.LevelData>();
-				int num00;
+				int num00 = reader.FieldNumber;
 				do {
 					subItemToken = global::ProtoBuf.ProtoReader.StartSubItem(reader);
 					value00 = Read((Data.LevelData)null, reader);
 					global::ProtoBuf.ProtoReader.EndSubItem(subItemToken, reader);
 					list00.Add(value00);
-				} while (reader.TryReadFieldHeader(num00 = reader.FieldNumber));
+				} while (reader.TryReadFieldHeader(num00));
 				Data.LevelData[] tmp00 = arr;
 				int offset00 = tmp00 == null ? 0 : tmp00.Length;
 				Data.LevelData[] arr000 = new Data.LevelData[offset00 + list00.Count];

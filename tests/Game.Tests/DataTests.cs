@@ -26,7 +26,7 @@ public class DataTests
 			{
 				stage = i + 1, isRegeneration = true, key = "level" + (i + 1), backgroundImageNum = 2,
 				item = new Item { isCandyCorn = true, isUfo = true },
-				goal = new Goal[] { new Goal { type = (int)GOAL_TYPE.BLOCK, detailType = 1, targetValue = 20 }, new Goal { type = (int)GOAL_TYPE.LAYER, detailType = 2, isOnce = true, allowMultiColor = true, targetValue = 5 + i } },
+				goal = new Goal[] { new Goal { type = (int)GOAL_TYPE.BLOCK, detailType = 1, targetValue = 20, allowMultiColor = true }, new Goal { type = (int)GOAL_TYPE.LAYER, detailType = 2, isOnce = true, targetValue = 5 + i } },
 				limitCondition = new LimitCondition { touchLimit = 25 + i },
 				normalRegenProbability = new RegenProbability { blue = 1, red = 2, purple = 3, yellow = 4, green = 5, orange = 6 },
 				starTakeCondition = new StarTakeCondition { oneStar = 1000, twoStar = 2000, threeStar = 3000 },
@@ -49,9 +49,11 @@ public class DataTests
 		Assert.True(b.isRegeneration);
 		Assert.Equal("level2", b.key);
 		Assert.True(b.item.isCandyCorn && b.item.isUfo && !b.item.isMarshmallowPop);
+		// the last goal ends with field 5, the number of the limit condition that follows it
+		Assert.Equal(2, b.goal.Length);
 		Assert.Equal(GOAL_TYPE.BLOCK, b.goal[0].Type);
 		Assert.Equal(GOAL_TYPE.LAYER, b.goal[1].Type);
-		Assert.True(b.goal[1].isOnce && b.goal[1].allowMultiColor);
+		Assert.True(b.goal[0].allowMultiColor && b.goal[1].isOnce);
 		Assert.Equal(6, b.goal[1].targetValue);
 		Assert.Equal(26, b.limitCondition.touchLimit);
 		Assert.Equal(6, b.normalRegenProbability.orange);
