@@ -29,10 +29,10 @@ static class Program
 				Application.persistentDataPath = Path.GetFullPath( args[++i] );
 		}
 		Application.logMessageReceived += Print;
-		Scene.PopupHandler = ( name, param, callback ) => { popup = name; answer = callback; Console.WriteLine( "popup: " + name + " " + param ); };
-		BoardControl.onTouchedBlock += n => Console.WriteLine( "board: touched " + n );
-		BoardControl.onClearStage += ( clear, fail ) => Console.WriteLine( clear ? "board: clear" : "board: failed " + fail );
-		BoardControl.onCompleteClearBonus += ( stage, score, stars ) => { isOver = true; Console.WriteLine( "board: clear bonus done, stage " + stage + " score " + score + " stars " + stars ); };
+		Scene.PopupHandler = ( name, param, callback ) => { popup = name; answer = callback; Say( "popup: " + name + " " + param ); };
+		BoardControl.onTouchedBlock += n => Say( "board: touched " + n );
+		BoardControl.onClearStage += ( clear, fail ) => Say( clear ? "board: clear" : "board: failed " + fail );
+		BoardControl.onCompleteClearBonus += ( stage, score, stars ) => { isOver = true; Say( "board: clear bonus done, stage " + stage + " score " + score + " stars " + stars ); };
 
 		// the boot scene
 		new GameObject( "Director" ).AddComponent<Director>();
@@ -47,9 +47,16 @@ static class Program
 			if( words[0] == "exit" )
 				break;
 			if( !Command( words ) )
-				Console.WriteLine( "unknown command: " + line );
+				Say( "unknown command: " + line );
 		}
+		Flush();
 		return 0;
+	}
+
+	static void Say( string text )
+	{
+		Flush();
+		Console.WriteLine( text );
 	}
 
 	// one player's action; then frames until the board is still, and the screen.
@@ -139,7 +146,7 @@ static class Program
 				goals.Add( mission.missionIcons[i].spriteName + " " + mission.missionCounts[i].text );
 		}
 		sb.Append( "score " + board.StageScore + "  moves " + board.TouchCnt + "  goals " + string.Join( ", ", goals.ToArray() ) + "  state " + board.State );
-		Console.WriteLine( sb.ToString() );
+		Say( sb.ToString() );
 	}
 
 	// runs frames for that many seconds of game time.
@@ -149,11 +156,27 @@ static class Program
 			EngineLoop.Frame( FRAME );
 	}
 
+	// a log line; the same line again and again is printed once, with its count.
 	static void Print( string condition, string stackTrace, LogType type )
 	{
-		if( type == LogType.Log )
-			Console.WriteLine( condition );
-		else
-			Console.WriteLine( type.ToString().ToLower() + ": " + condition + ( type == LogType.Exception ? "\n" + stackTrace : "" ) );
+		string text = type == LogType.Log ? condition : type.ToString().ToLower() + ": " + condition + ( type == LogType.Exception ? "\n" + stackTrace : "" );
+		if( text == lastLine )
+		{
+			repeats++;
+			return;
+		}
+		Flush();
+		lastLine = text;
+	}
+
+	static string	lastLine;
+	static int		repeats;
+
+	static void Flush()
+	{
+		if( lastLine != null )
+			Console.WriteLine( repeats > 0 ? lastLine + " (x" + ( repeats + 1 ) + ")" : lastLine );
+		lastLine = null;
+		repeats = 0;
 	}
 }

@@ -181,9 +181,11 @@ public class PlaySceneHandler : Scene
 		isMoved = true;
 	}
 
-	// Once the board has settled after a move, shining cubes change colour and frozen stars grow.
+	// Once the board has settled the goal counts are shown; after a move, shining cubes change
+	// colour and frozen stars grow.
 	private void OnBecomeStable(bool isStable)
 	{
+		gameClearMission.UpdateMissionUI();
 		if (isMoved && !isEnded)
 		{
 			isMoved = false;

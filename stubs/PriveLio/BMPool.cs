@@ -58,7 +58,7 @@ public static class BMPool
 		return go;
 	}
 
-	// Deactivates the instance and keeps it for the next GetItem of its name.
+	// Deactivates the instance, resets its recyclers and keeps it for the next GetItem of its name.
 	public static void Abandon( GameObject go )
 	{
 		if( go == null )
@@ -72,12 +72,17 @@ public static class BMPool
 			return;
 		}
 
+		Stack<GameObject> stack = Free( name );
+		if( stack.Contains( go ) )
+			return;
+
+		stack.Push( go );
 		go.SetActive( false );
 		go.transform.SetParent( Root, false );
 
-		Stack<GameObject> stack = Free( name );
-		if( !stack.Contains( go ) )
-			stack.Push( go );
+		// a recycled instance is cleared for its next use
+		foreach( BMRecycler recycler in go.GetComponents<BMRecycler>() )
+			recycler.Reset();
 	}
 
 	// A new inactive instance from the game's views, kept under the pool root.

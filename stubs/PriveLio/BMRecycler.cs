@@ -3,7 +3,8 @@ using UnityEngine;
 
 public class BMRecycler : MonoBehaviour
 {
-	// The game's hook to clear a pooled object's state; called by game code, never as a Unity message.
+	// Clears a pooled object's state: the pool calls it when the object is abandoned, and game code may
+	// too; never a Unity message.
 	public virtual void Reset()
 	{
 	}
