@@ -129,13 +129,13 @@ static class Program
 				LayeredBlockControl lbc = LayeredBlockControl.Get( x, y );
 				string layer = lbc == null ? " " : lbc.BlockType == BlockRef.LAYERTYPE.CAGE ? "c" : lbc.BlockType == BlockRef.LAYERTYPE.BUBBLE ? "b" : "#";
 				string cell = bc != null ? ( (int)bc.BlockDetail ).ToString() : layer == "#" ? "#" : ".";
-				sb.Append( layer == "#" ? "" : layer ).Append( cell.PadLeft( layer == "#" ? 4 : 3 ) );
+				sb.Append( cell.PadLeft( 3 ) ).Append( layer == "#" ? " " : layer );
 			}
 			sb.Append( '\n' );
 		}
 		sb.Append( "   " );
 		for( int x = 0; x < 9; x++ )
-			sb.Append( x.ToString().PadLeft( 4 ) );
+			sb.Append( x.ToString().PadLeft( 3 ) ).Append( ' ' );
 		sb.Append( '\n' );
 
 		GameClearMission mission = PlaySceneHandler.Instance != null ? PlaySceneHandler.Instance.gameClearMission : null;

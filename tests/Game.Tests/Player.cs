@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// Plays as the host does: boots the Director over a fresh data folder, opens a stage as the stage
+/// map does, taps cells with the mouse and answers popups.
+/// </summary>
+public static class Player
+{
+	const float FRAME = 1f / 60f;
+
+	public static string popup;
+	public static object popupParam;
+	static Action<object> answer;
+
+	public static void Boot(int seed)
+	{
+		EngineLoop.Reset();
+		Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
+		UnityEngine.Random.InitState(seed);
+		popup = null;
+		Scene.PopupHandler = (name, param, callback) => { popup = name; popupParam = param; answer = callback; };
+		new GameObject("Director").AddComponent<Director>();
+		Run(0.5f);
+	}
+
+	public static BoardControl Open(int stage)
+	{
+		PlaySceneHandler.stageToPlay = stage;
+		Scene.ChangeTo("PlayScene");
+		Settle();
+		return BoardControl.Instance;
+	}
+
+	public static void Run(float seconds)
+	{
+		for (float t = 0; t < seconds; t += FRAME) EngineLoop.Frame(FRAME);
+	}
+
+	// frames until the board takes a tap, or a popup waits, or the stage is quit, and nothing moves.
+	public static void Settle()
+	{
+		int still = 0;
+		for (float t = 0; t < 60f && still < 30; t += FRAME)
+		{
+			EngineLoop.Frame(FRAME);
+			BoardControl.STATE state = BoardControl.Instance.State;
+			bool waiting = popup != null || state == BoardControl.STATE.IDLE || (state == BoardControl.STATE.NONE && t > 5f);
+			still = waiting && BlockControl.AreAllBlocksStable ? still + 1 : 0;
+		}
+	}
+
+	public static void Tap(int x, int y)
+	{
+		Transform board = BoardControl.Instance.transform;
+		Vector3 screen = Camera.main.WorldToScreenPoint(board.TransformPoint(BlockControl.GetPos(x, y)));
+		Input.SetMouse(screen, true);
+		EngineLoop.Frame(FRAME);
+		Input.SetMouse(screen, false);
+		Settle();
+	}
+
+	public static void Answer(object result)
+	{
+		popup = null;
+		answer(result);
+		Settle();
+	}
+
+	// a cell of the biggest plain group of two to most blocks whose colour passes the test, or null.
+	public static int[] Group(Func<int, bool> colour, int most = 4)
+	{
+		int[] best = null;
+		int bestSize = 1;
+		bool[,] seen = new bool[9, 9];
+		for (int x = 0; x < 9; x++)
+		{
+			for (int y = 0; y < 9; y++)
+			{
+				int c = Colour(x, y);
+				if (seen[x, y] || c == 0 || !colour(c)) continue;
+				int size = 0;
+				Stack<int[]> open = new Stack<int[]>();
+				open.Push(new[] { x, y });
+				seen[x, y] = true;
+				while (open.Count > 0)
+				{
+					int[] p = open.Pop();
+					size++;
+					foreach (int[] d in new[] { new[] { 1, 0 }, new[] { -1, 0 }, new[] { 0, 1 }, new[] { 0, -1 } })
+					{
+						int nx = p[0] + d[0], ny = p[1] + d[1];
+						if (nx < 0 || ny < 0 || nx > 8 || ny > 8 || seen[nx, ny] || Colour(nx, ny) != c) continue;
+						seen[nx, ny] = true;
+						open.Push(new[] { nx, ny });
+					}
+				}
+				if (size > bestSize && size <= most)
+				{
+					best = new[] { x, y };
+					bestSize = size;
+				}
+			}
+		}
+		return best;
+	}
+
+	// a plain block's colour, 0 for anything else or a caged cell.
+	public static int Colour(int x, int y)
+	{
+		BlockControl bc = BlockControl.Get(x, y);
+		LayeredBlockControl lbc = LayeredBlockControl.Get(x, y);
+		if (bc == null || lbc != null || bc.BlockType != BlockRef.BLOCK_TYPE.BLOCK) return 0;
+		return (int)bc.BlockDetail;
+	}
+}
