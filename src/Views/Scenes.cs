@@ -82,7 +82,7 @@ namespace Views
 			GameObject ui = Child(root, "UI");
 			GameClearMission mission = MakeClearMission(ui);
 			StartInfo startInfo = MakeStartInfo(ui);
-			GameObject itemBar = Child(ui, "ItemBar");
+			GameObject itemBar = Child(root, "ItemBar");
 			ItemInfo[] items = MakeItemBar(itemBar);
 			Animator babyJenny = Child<Animator>(ui, "BabyJenny");
 			babyJenny.transform.localPosition = new Vector3(-4.5f, 7f, -2f);
@@ -103,12 +103,13 @@ namespace Views
 				Vector3 centre = boardGo.transform.position + BlockControl.GetPos(4f, 4f);
 				centre.y += (AccessOption.TOP_MARGIN - banner) * 0.5f;
 
-				cam.transform.position = new Vector3(centre.x, centre.y, CAMERA_Z);
-				ui.transform.position = new Vector3(centre.x, centre.y, 0f);
-				// Mission UI in the top margin, the item bar just under it.
+				// The screen's left edge at x 0, as the buttons' layout expects.
+				cam.transform.position = new Vector3(extents.width * 0.5f, centre.y, CAMERA_Z);
+				ui.transform.position = new Vector3(extents.width * 0.5f, centre.y, 0f);
+				// Mission UI in the top margin, the item bar on the banner.
 				float top = extents.height * 0.5f;
 				mission.transform.localPosition = new Vector3(0f, top - 2f, -2f);
-				itemBar.transform.localPosition = new Vector3(0f, top - AccessOption.TOP_MARGIN + 0.6f, -2f);
+				AccessOption.SetButtonPosition(itemBar, cam);
 			};
 		}
 
@@ -202,7 +203,7 @@ namespace Views
 				go.transform.localPosition = new Vector3((items.Count - 2) * 2f, 0f, 0f);
 				ItemInfo item = go.AddComponent<ItemInfo>();
 				item.itemMode = mode;
-				item.invenId = StoreName(mode);
+				item.invenId = StoreName(go, mode);
 				item.itemToggleButton = Child<tk2dUIToggleButton>(go, "Toggle");
 				item.itemCount = Text(go, "Count", 0.5f, -0.5f);
 				item.buySprite = Child(go, "Buy", false);
@@ -213,10 +214,10 @@ namespace Views
 		}
 
 		// The item's inventory id: the name of the store item it is, as StoreItem.GetStoreName
-		// gives it (a throw-away StoreItem, never added to an object).
-		static string StoreName(BoardControl.ITEM_MODE mode)
+		// gives it.
+		static string StoreName(GameObject go, BoardControl.ITEM_MODE mode)
 		{
-			StoreItem store = new StoreItem();
+			StoreItem store = go.AddComponent<StoreItem>();
 			switch (mode)
 			{
 				case BoardControl.ITEM_MODE.HAMMER:			store.storeItem = STOREITEM.HAMMER; break;
@@ -253,6 +254,8 @@ namespace Views
 				box.boxColl = go.AddComponent<BoxCollider>();
 				box.giftImage = Sprite(go, "GiftImage", "jenny_gift");
 				box.backLight = Child(go, "BackLight", false);
+				// the gift is the store item its type names
+				go.AddComponent<StoreItem>().storeItem = (STOREITEM)levels[i].jennyGift.type;
 				boxes.Add(box);
 			}
 
