@@ -63,12 +63,35 @@ static class Program
 	static bool Command( string[] w )
 	{
 		BoardControl board = BoardControl.Instance;
-		if( w[0] == "play" && w.Length > 1 )
+		int colour;
+		if( w[0] == "play" && w.Length > 1 && ( w.Length == 2 || w[2] == "booster" ) )
 		{
-			// as the stage map opens a stage
+			// as the stage map opens a stage, with the boosters picked for this start
+			bool[] boosters = new bool[3];
+			for( int i = 3; i < w.Length; i++ )
+			{
+				int booster = Array.IndexOf( BOOSTERS, w[i] );
+				if( booster < 0 )
+					return false;
+				boosters[booster] = true;
+			}
+			PlaySceneHandler.boosters = boosters;
 			PlaySceneHandler.stageToPlay = int.Parse( w[1] );
 			isOver = false;
 			Scene.ChangeTo( "PlayScene" );
+		}
+		else if( w[0] == "item" && w.Length > 1 && PlaySceneHandler.Instance != null )
+		{
+			// a click on that button of the item bar
+			ItemInfo item = Array.Find( PlaySceneHandler.Instance.itemInfos, i => i.itemMode == ItemMode( w[1] ) );
+			if( item == null )
+				return false;
+			PlaySceneHandler.Instance.OnClickItem( item );
+		}
+		else if( w[0] == "paint" && w.Length > 1 && popup == "PaintPopup" && int.TryParse( w[1], out colour ) && colour >= 0 && colour <= 6 )
+		{
+			// the popup offers the six colours, and 0 for none
+			Answer( colour );
 		}
 		else if( w[0] == "tap" && w.Length > 2 && board != null )
 		{
@@ -83,12 +106,42 @@ static class Program
 			isOver = w[0] == "giveup";
 			Answer( w[0] == "continue" );
 		}
+		else if( w[0] == "map" )
+		{
+			Scene.ChangeTo( "StageScene" );
+		}
+		else if( w[0] == "gift" && w.Length > 1 && UnityEngine.Object.FindObjectOfType<StageSceneHandler>() != null )
+		{
+			// a click on the box of that stage; a box that can't be reached has no collider on
+			JennyGift box = Array.Find( UnityEngine.Object.FindObjectOfType<StageSceneHandler>().giftBoxes, b => b.myStage.ToString() == w[1] );
+			if( box == null )
+				return false;
+			if( box.boxColl.enabled )
+				box.OnClickGiftBox();
+		}
 		else
 			return false;
 
 		Settle();
 		Show();
 		return true;
+	}
+
+	// the boosters a start may pick, in the order of PlaySceneHandler.boosters
+	static readonly string[] BOOSTERS = { "marshmallow", "popcorn", "lollipop" };
+
+	// the item bar's button a word names; NONE names none.
+	static BoardControl.ITEM_MODE ItemMode( string name )
+	{
+		switch( name )
+		{
+			case "hammer":		return BoardControl.ITEM_MODE.HAMMER;
+			case "row":			return BoardControl.ITEM_MODE.ROW_BREAKER;
+			case "col":			return BoardControl.ITEM_MODE.COL_BREAKER;
+			case "lollipop":	return BoardControl.ITEM_MODE.LOLLIPOP;
+			case "paint":		return BoardControl.ITEM_MODE.PAINT;
+			default:			return BoardControl.ITEM_MODE.NONE;
+		}
 	}
 
 	static void Answer( object result )
@@ -99,11 +152,12 @@ static class Program
 		callback( result );
 	}
 
-	// runs frames until the board takes a tap, waits for an answer or is over, and nothing moves.
+	// runs frames until the board takes a tap, waits for an answer or is over, and nothing has moved
+	// for 2.5 s (a move bomb at zero goes off that long after the board settles).
 	static void Settle()
 	{
 		int still = 0;
-		for( float t = 0; t < 120f && still < 30; t += FRAME )
+		for( float t = 0; t < 120f && still < 150; t += FRAME )
 		{
 			EngineLoop.Frame( FRAME );
 			BoardControl board = BoardControl.Instance;
@@ -117,6 +171,18 @@ static class Program
 	static void Show()
 	{
 		BoardControl board = BoardControl.Instance;
+		StageSceneHandler map = UnityEngine.Object.FindObjectOfType<StageSceneHandler>();
+		if( map != null )
+		{
+			// each gift box, whether it can be clicked, and how many of its gift the wallet holds
+			StringBuilder boxes = new StringBuilder( "map" );
+			foreach( JennyGift box in map.giftBoxes )
+			{
+				string gift = box.GetComponent<StoreItem>().GetStoreName();
+				boxes.Append( "  box " + box.myStage + ( box.boxColl.enabled ? " open " : " closed " ) + gift + " " + PriveLio.Wallet.GetItemCount( gift ) );
+			}
+			Say( boxes.ToString() );
+		}
 		if( board == null )
 			return;
 		StringBuilder sb = new StringBuilder();
@@ -143,9 +209,26 @@ static class Program
 		for( int i = 0; mission != null && i < mission.missionIconRoots.Length; i++ )
 		{
 			if( mission.missionIconRoots[i].activeSelf )
-				goals.Add( mission.missionIcons[i].spriteName + " " + mission.missionCounts[i].text );
+				goals.Add( mission.missionIcons[i].spriteName + " " + ( mission.missionCheck[i].gameObject.activeSelf ? "done" : mission.missionCounts[i].text ) );
 		}
-		sb.Append( "score " + board.StageScore + "  moves " + board.TouchCnt + "  goals " + string.Join( ", ", goals.ToArray() ) + "  state " + board.State );
+		sb.Append( "score " + board.StageScore + "  moves " + board.TouchCnt + "  goals " + string.Join( ", ", goals.ToArray() ) + "  state " + board.State + '\n' );
+		// each move bomb's counter
+		foreach( BlockControl bomb in BlockControl.movebombs )
+			sb.Append( "bomb " + bomb.X + "," + bomb.Y + " " + bomb.Life + "  " );
+		if( BlockControl.movebombs.Count > 0 )
+			sb.Append( '\n' );
+
+		// the item bar: each button's count or buy, on while armed, locked while not active
+		sb.Append( "items" );
+		ItemInfo[] items = PlaySceneHandler.Instance != null ? PlaySceneHandler.Instance.itemInfos : new ItemInfo[0];
+		foreach( ItemInfo item in items )
+		{
+			sb.Append( "  " + item.invenId + " " + ( item.buySprite.activeSelf ? "buy" : item.itemCount.text ) );
+			if( item.itemToggleButton.IsOn )
+				sb.Append( " on" );
+			if( item.lockSprite.activeSelf )
+				sb.Append( " locked" );
+		}
 		Say( sb.ToString() );
 	}
 

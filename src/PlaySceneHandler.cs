@@ -34,6 +34,7 @@ public class PlaySceneHandler : Scene
 
 	private LevelData	levelData;
 	private ItemInfo	armedItem;
+	private bool		isArmedItemUsed;
 	private bool		isEnded;
 	private bool		isQuit;
 	private bool		isMoved;
@@ -63,8 +64,15 @@ public class PlaySceneHandler : Scene
 		foreach (ItemInfo item in itemInfos)
 		{
 			item.Activate();
-			item.RefreshItemCount();
+			RefreshItem(item);
 		}
+	}
+
+	// The owned count on an item's button, smaller for longer numbers.
+	private void RefreshItem(ItemInfo item)
+	{
+		item.RefreshItemCount();
+		item.itemCount.scale = AccessOption.GetCoinTextScale(Wallet.GetItemCount(item.invenId), 10);
 	}
 
 	private void OnDestroy()
@@ -128,11 +136,22 @@ public class PlaySceneHandler : Scene
 		board.SetItemMode(item.itemMode);
 	}
 
-	// The board used the armed item: one is spent. The automatic shuffle sends this too, with no
-	// item armed, and spends nothing.
+	// The board marks the armed item used on the tap that uses it, and a row or column breaker's
+	// effect clears that mark 1.8 s after its own use; the mark is kept here until the item is
+	// spent or put down.
+	private void Update()
+	{
+		if (armedItem != null && board.isAlreadyUseItem)
+		{
+			isArmedItemUsed = true;
+		}
+	}
+
+	// The board used the armed item: one is spent. The automatic shuffle sends this too, with the
+	// board's item mode, armed or not; no item has been used then, and nothing is spent.
 	public void OnCompleteItemUse(BoardControl.ITEM_MODE itemMode)
 	{
-		if (armedItem == null || armedItem.itemMode != itemMode)
+		if (armedItem == null || armedItem.itemMode != itemMode || !(isArmedItemUsed || board.isAlreadyUseItem))
 		{
 			return;
 		}
@@ -154,9 +173,10 @@ public class PlaySceneHandler : Scene
 		if (armedItem != null)
 		{
 			armedItem.itemToggleButton.IsOn = false;
-			armedItem.RefreshItemCount();
+			RefreshItem(armedItem);
 			armedItem = null;
 		}
+		isArmedItemUsed = false;
 		board.SetItemMode(BoardControl.ITEM_MODE.NONE);
 	}
 
@@ -185,13 +205,13 @@ public class PlaySceneHandler : Scene
 	// colour and frozen stars grow.
 	private void OnBecomeStable(bool isStable)
 	{
-		gameClearMission.UpdateMissionUI();
 		if (isMoved && !isEnded)
 		{
 			isMoved = false;
 			board.RefreshShiningCube();
 			board.RefreshFrozenStar();
 		}
+		gameClearMission.UpdateMissionUI();
 	}
 
 	// The board may report the end more than once: the stage ends once.
@@ -240,9 +260,15 @@ public class PlaySceneHandler : Scene
 		isQuit = true;
 
 		Data.Record record = DataContainer<Root>.Data.gameData.record;
+		bool isNewBest = score > record.bestScore;
 		record.bestScore = Mathf.Max(record.bestScore, score);
 		record.bestStage = Mathf.Max(record.bestStage, stage);
 		DataContainer<Root>.Data.gameData.SaveContext();
+		// a new best score may pass high-score achievements
+		if (isNewBest)
+		{
+			AchievementReporter.Report(false);
+		}
 
 		levelData.StraightFailCount = 0;
 		levelData.SaveContext();

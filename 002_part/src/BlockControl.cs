@@ -615,11 +615,11 @@ public class BlockControl : BMRecycler {
 				this.SetColor((int)BlockRef.BLOCK_COLOR.BLUE);
 			} else if (92 <= (int)this.blockDetail && (int)this.blockDetail <= 95) {
 				this.SetColor((int)BlockRef.BLOCK_COLOR.RED);
-			} else if (this.blockDetail == BlockRef.DETAIL_TYPE.CAKE_PINK_L_TOP && (int)this.blockDetail <= 99) {
+			} else if (BlockRef.DETAIL_TYPE.CAKE_PINK_L_TOP <= this.blockDetail && (int)this.blockDetail <= 99) {
 				this.SetColor((int)BlockRef.BLOCK_COLOR.PURPLE);
-			} else if (this.blockDetail == BlockRef.DETAIL_TYPE.CAKE_YELLOW_L_TOP && (int)this.blockDetail <= 103) {
+			} else if (BlockRef.DETAIL_TYPE.CAKE_YELLOW_L_TOP <= this.blockDetail && (int)this.blockDetail <= 103) {
 				this.SetColor((int)BlockRef.BLOCK_COLOR.YELLOW);
-			} else if (this.blockDetail == BlockRef.DETAIL_TYPE.CAKE_GREEN_L_TOP && (int)this.blockDetail <= 107) {
+			} else if (BlockRef.DETAIL_TYPE.CAKE_GREEN_L_TOP <= this.blockDetail && (int)this.blockDetail <= 107) {
 				this.SetColor((int)BlockRef.BLOCK_COLOR.GREEN);
 			} else {
 				this.SetColor((int)BlockRef.BLOCK_COLOR.ORANGE);
@@ -1763,18 +1763,18 @@ public class BlockControl : BMRecycler {
 			Prop("scale", new Vector3(0.4f, 0.4f, 1f)).
 			Ease(EaseType.EaseOutBack);
 		
-		this.warningSeq.Insert(0f, HOTween.To (this.limit.transform.parent, 0.15f, parms));
+		this.warningSeq.Insert(0f, HOTween.To (this.limit, 0.15f, parms));
 		
 		parms = new TweenParms().
 			Prop("scale", new Vector3(0.55f, 0.55f, 1f)).
 			Ease(EaseType.EaseOutBack);
 		
-		warningSeq.Insert(0.15f, HOTween.To (this.limit.transform.parent, 0.2f, parms));
+		warningSeq.Insert(0.15f, HOTween.To (this.limit, 0.2f, parms));
 		
 		parms = new TweenParms().
 			Prop("color", new Color(1f, 0.32f, 0.32f));
 		
-		warningSeq.Insert(0f, HOTween.To (this.limit.transform.parent, 0.35f, parms));
+		warningSeq.Insert(0f, HOTween.To (this.limit, 0.35f, parms));
 		
 		this.warningSeq.AppendInterval(0.1f);
 		
@@ -2617,6 +2617,7 @@ public class BlockControl : BMRecycler {
 	/// midpoint, then grows back.
 	/// </summary>
 	public void ChangeColorWithAnimation(float time, int color) {
+		this.blockDetail = (BlockRef.DETAIL_TYPE)color;
 		if (HasOutRange(this.X, this.Y)) {
 			this.SetColor(color);
 			this.SetSprite();

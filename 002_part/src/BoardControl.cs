@@ -792,8 +792,8 @@ public class BoardControl : MonoBehaviour {
                         if (aliveCount.ContainsKey(newBlockType)) {
                             aliveCount[newBlockType]++;
 
-                            if (remainSpawnCount.ContainsKey(c))
-                                remainSpawnCount[c]--;
+                            if (remainSpawnCount.ContainsKey(newBlockType))
+                                remainSpawnCount[newBlockType]--;
                         }
 
                     }
@@ -2905,6 +2905,8 @@ public class BoardControl : MonoBehaviour {
                     break;
                 }
             }
+            // Set here too, so that a drop where nothing moves still ends.
+            BlockControl.lastBlock = lastBlock;
 
             foreach(BlockControl bc in remainBlocks) {
                 LayeredBlockControl lbc = LayeredBlockControl.blocks[bc.X, bc.Y];
@@ -4670,7 +4672,7 @@ public class BoardControl : MonoBehaviour {
                         }
                     }
                     else {
-                        break;
+                        _y++;
                     }
                 }
                 else {
@@ -4688,13 +4690,16 @@ public class BoardControl : MonoBehaviour {
     }
 
 	/// <summary>
-	/// Returns all blocks, layered tiles, panels and teleporters to the pool and clears the maker
-	/// and freezer lists.
+	/// Returns all blocks, layered tiles, panels and teleporters to the pool and clears the block
+	/// family lists, which may still hold blocks of a board that was unloaded.
 	/// </summary>
 	public void ResetBoard() {
         BlockControl.frozenstars.Clear();
         BlockControl.freezers.Clear();
         BlockControl.makers.Clear();
+        BlockControl.movebombs.Clear();
+        BlockControl.shiningcubes.Clear();
+        BlockControl.aurorabombs.Clear();
         
         List<BlockControl> remainBlocks = GetRemainBlocks();
 

@@ -52,6 +52,9 @@ public class PlayTests
 		Data.Record record = DataContainer<Root>.Data.gameData.record;
 		Assert.Equal(score, record.bestScore);
 		Assert.Equal(1, record.bestStage);
+		// the new best passed the first high-score achievement
+		Assert.True(score > 3000);
+		Assert.Equal(1, UnityEngine.PlayerPrefs.GetInt("HIGHSCORE3000", 0));
 	}
 
 	[Fact]

@@ -54,12 +54,24 @@ public static class Player
 
 	public static void Tap(int x, int y)
 	{
+		Press(x, y);
+		Settle();
+	}
+
+	// presses and releases the mouse over cell x, y without waiting for the board.
+	public static void Press(int x, int y)
+	{
 		Transform board = BoardControl.Instance.transform;
 		Vector3 screen = Camera.main.WorldToScreenPoint(board.TransformPoint(BlockControl.GetPos(x, y)));
 		Input.SetMouse(screen, true);
 		EngineLoop.Frame(FRAME);
 		Input.SetMouse(screen, false);
-		Settle();
+	}
+
+	// the item bar's button for that item.
+	public static ItemInfo Item(BoardControl.ITEM_MODE mode)
+	{
+		return Array.Find(PlaySceneHandler.Instance.itemInfos, i => i.itemMode == mode);
 	}
 
 	public static void Answer(object result)
