@@ -24,7 +24,7 @@ public class BlockerTests
 		Assert.Equal(40 + 1500, board.StageScore);
 		for (int y = 0; y < 9; y++)
 			Assert.False(BlockControl.Get(0, y) != null && BlockControl.Get(0, y).BlockType == BlockRef.BLOCK_TYPE.SINKER);
-		Assert.Equal("1", Goal(0));
+		Assert.Equal("1", Player.Goal(0));
 	}
 
 	[Fact]
@@ -38,25 +38,25 @@ public class BlockerTests
 		Assert.Equal(BlockRef.DETAIL_TYPE.ICECREAM2, BlockControl.Get(1, 0).BlockDetail);
 		Assert.Equal(2, BlockControl.Get(1, 0).Life);
 		Assert.Equal(BlockRef.BLOCK_TYPE.BLOCK, BlockControl.Get(1, 1).BlockType);
-		Assert.Equal("3", Goal(1));
-		Assert.Equal("2", Goal(3));
+		Assert.Equal("3", Player.Goal(1));
+		Assert.Equal("2", Player.Goal(3));
 
 		// the red pair at (4, 0), (4, 1): the red chocolate beside it goes, the blue one stays
 		Player.Tap(4, 0);
 		Assert.NotEqual(BlockRef.BLOCK_BLOCKER.CHOCOLATE, BlockControl.Get(5, 0).BlockBlocker);
 		Assert.Equal(52, (int)BlockControl.Get(3, 0).BlockDetail);
-		Assert.Equal("1", Goal(3));
+		Assert.Equal("1", Player.Goal(3));
 
 		// the chocolate of life 2 at (4, 3) steps down in place, then goes and is counted
 		BlockControl chocolate = BlockControl.Get(4, 3);
-		Tap(Group(g => g.Exists(b => Next(b, 4, 3))));
+		Player.Tap(Player.GroupOf(g => g.Exists(b => Player.Next(b, 4, 3))));
 		Assert.Equal(BlockRef.DETAIL_TYPE.CHOCOLATE1, chocolate.BlockDetail);
 		Assert.Equal(1, chocolate.Life);
 		Assert.Same(chocolate, BlockControl.Get(4, 3));
-		Assert.Equal("2", Goal(2));
-		Tap(Group(g => g.Exists(b => Next(b, 4, 3))));
+		Assert.Equal("2", Player.Goal(2));
+		Player.Tap(Player.GroupOf(g => g.Exists(b => Player.Next(b, 4, 3))));
 		Assert.False(BlockControl.Get(4, 3) != null && BlockControl.Get(4, 3).BlockBlocker == BlockRef.BLOCK_BLOCKER.CHOCOLATE);
-		Assert.Equal("1", Goal(2));
+		Assert.Equal("1", Player.Goal(2));
 	}
 
 	[Fact]
@@ -69,16 +69,16 @@ public class BlockerTests
 		Assert.Equal(8, high.Life);
 
 		// popped with blocks of its colour, a bomb is gone and counted
-		Tap(Group(g => g.Contains(high) && !g.Contains(low)));
+		Player.Tap(Player.GroupOf(g => g.Contains(high) && !g.Contains(low)));
 		Assert.DoesNotContain(high, BlockControl.movebombs);
-		Assert.Equal("1", Goal(0));
+		Assert.Equal("1", Player.Goal(0));
 		Assert.Equal(5, low.Life);
 
 		while (low.Life > 0)
 		{
 			int life = low.Life;
 			Assert.Null(Player.popup);
-			Tap(Group(g => !g.Contains(low)));
+			Player.Tap(Player.GroupOf(g => !g.Contains(low)));
 			Assert.Equal(life - 1, low.Life);
 		}
 		// the bomb goes off after the board has settled
@@ -103,18 +103,18 @@ public class BlockerTests
 		Player.Open(5);
 
 		// a pop of another colour beside a hat leaves it
-		BlockControl kept = Hats().Find(h => Group(g => g.Exists(b => Next(b, h.X, h.Y)) && g[0].ColorType != h.PrivateColorType) != null);
-		Tap(Group(g => g.Exists(b => Next(b, kept.X, kept.Y)) && g[0].ColorType != kept.PrivateColorType));
+		BlockControl kept = Hats().Find(h => Player.GroupOf(g => g.Exists(b => Player.Next(b, h.X, h.Y)) && g[0].ColorType != h.PrivateColorType) != null);
+		Player.Tap(Player.GroupOf(g => g.Exists(b => Player.Next(b, kept.X, kept.Y)) && g[0].ColorType != kept.PrivateColorType));
 		Assert.Contains(kept, Hats());
 		Assert.Equal(4, Hats().Count);
-		Assert.Equal("4", Goal(1));
+		Assert.Equal("4", Player.Goal(1));
 
 		// a pop of its own colour takes it off (a prize block takes its cell) and counts it
-		BlockControl hit = Hats().Find(h => Group(g => g.Exists(b => Next(b, h.X, h.Y)) && g[0].ColorType == h.PrivateColorType) != null);
-		Tap(Group(g => g.Exists(b => Next(b, hit.X, hit.Y)) && g[0].ColorType == hit.PrivateColorType));
+		BlockControl hit = Hats().Find(h => Player.GroupOf(g => g.Exists(b => Player.Next(b, h.X, h.Y)) && g[0].ColorType == h.PrivateColorType) != null);
+		Player.Tap(Player.GroupOf(g => g.Exists(b => Player.Next(b, hit.X, hit.Y)) && g[0].ColorType == hit.PrivateColorType));
 		Assert.DoesNotContain(hit, Hats());
 		Assert.Equal(3, Hats().Count);
-		Assert.Equal("3", Goal(1));
+		Assert.Equal("3", Player.Goal(1));
 	}
 
 	[Fact]
@@ -131,25 +131,25 @@ public class BlockerTests
 		// (4, 8), and every cube swaps blue and red
 		int[] colours = cubes.ConvertAll(c => c.ColorType).ToArray();
 		BlockControl star = BlockControl.Get(2, 1);
-		Tap(Group(g => g.Exists(b => Next(b, 2, 1)) && Apart(g)));
+		Player.Tap(Player.GroupOf(g => g.Exists(b => Player.Next(b, 2, 1)) && Apart(g)));
 		Player.Run(1f);
 		Assert.DoesNotContain(star, stars);
 		Assert.Equal(2, stars.Count);
-		Assert.True(stars.Exists(s => Next(s, 4, 8) && s.X != 3));
+		Assert.True(stars.Exists(s => Player.Next(s, 4, 8) && s.X != 3));
 		for (int i = 0; i < cubes.Count; i++)
 			Assert.Equal(3 - colours[i], cubes[i].ColorType);
 
 		// no star grows on a move after one was broken, and the goal shows the stars left
-		Tap(Group(g => Apart(g) && !g.Exists(b => stars.Exists(s => Next(b, s.X, s.Y)))));
+		Player.Tap(Player.GroupOf(g => Apart(g) && !g.Exists(b => stars.Exists(s => Player.Next(b, s.X, s.Y)))));
 		Player.Run(1f);
 		Assert.Equal(2, stars.Count);
-		Assert.Equal("2", Goal(0));
+		Assert.Equal("2", Player.Goal(0));
 
 		// a blue cube popped with its group counts toward the blue cube goal
-		BlockControl blue = cubes.Find(c => c.ColorType == 1 && Group(g => g.Contains(c)) != null);
-		Tap(Group(g => g.Contains(blue)));
+		BlockControl blue = cubes.Find(c => c.ColorType == 1 && Player.GroupOf(g => g.Contains(c)) != null);
+		Player.Tap(Player.GroupOf(g => g.Contains(blue)));
 		Assert.DoesNotContain(blue, BlockControl.shiningcubes);
-		Assert.Equal("1", Goal(1));
+		Assert.Equal("1", Player.Goal(1));
 
 		// the stage opened next holds none of these cubes: its moves turn no block into one
 		Player.Open(4);
@@ -158,22 +158,8 @@ public class BlockerTests
 			Assert.False(b != null && (int)b.BlockDetail >= 46 && (int)b.BlockDetail <= 51);
 	}
 
-	// the count a goal icon shows.
-	static string Goal(int index)
-	{
-		return PlaySceneHandler.Instance.gameClearMission.missionCounts[index].text;
-	}
 
-	static void Tap(int[] cell)
-	{
-		Assert.NotNull(cell);
-		Player.Tap(cell[0], cell[1]);
-	}
 
-	static bool Next(BlockControl b, int x, int y)
-	{
-		return Math.Abs(b.X - x) + Math.Abs(b.Y - y) == 1;
-	}
 
 	// no shining cube in the group.
 	static bool Apart(List<BlockControl> group)
@@ -188,30 +174,5 @@ public class BlockerTests
 			if (b != null && b.BlockBlocker == BlockRef.BLOCK_BLOCKER.MYSTERYHAT)
 				hats.Add(b);
 		return hats;
-	}
-
-	// a plain cell whose group, as a tap there would crush it (the cell first), passes the test:
-	// of two to four blocks if there is one, else of more; or null.
-	static int[] Group(Func<List<BlockControl>, bool> test)
-	{
-		int[] big = null;
-		for (int x = 0; x < 9; x++)
-		{
-			for (int y = 0; y < 9; y++)
-			{
-				if (Player.Colour(x, y) == 0)
-					continue;
-				BlockControl cell = BlockControl.Get(x, y);
-				List<BlockControl> group = new List<BlockControl>((CrushBlockSet<BlockControl>)BoardControl.Instance.GetMatchedBlocks(cell)[0]);
-				group.Remove(cell);
-				group.Insert(0, cell);
-				if (group.Count < 2 || !test(group))
-					continue;
-				if (group.Count <= 4)
-					return new[] { x, y };
-				big = big ?? new[] { x, y };
-			}
-		}
-		return big;
 	}
 }

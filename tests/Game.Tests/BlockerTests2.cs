@@ -21,12 +21,12 @@ public class BlockerTests2
 		// five greens round three of its pieces break two slices
 		Player.Tap(0, 7);
 		Assert.Equal(6, cake.Life);
-		Assert.Equal("6", Goal(0));
+		Assert.Equal("6", Player.Goal(0));
 
 		while (cake.Life > 0)
 		{
 			int life = cake.Life;
-			Tap(Group(g => g.Exists(b => Beside(b, 1, 5))));
+			Player.Tap(Player.GroupOf(g => g.Exists(b => Beside(b, 1, 5))));
 			Assert.InRange(life - cake.Life, 1, 2);
 		}
 		for (int x = 1; x <= 2; x++)
@@ -36,11 +36,11 @@ public class BlockerTests2
 
 		// a pop of another colour leaves the purple cake whole; a purple one beside its lower
 		// pieces only breaks a slice
-		Tap(Group(g => g[0].ColorType != 3 && g.Exists(b => Beside(b, 6, 5))));
+		Player.Tap(Player.GroupOf(g => g[0].ColorType != 3 && g.Exists(b => Beside(b, 6, 5))));
 		Assert.Equal(8, colour.Life);
-		Tap(Group(g => g[0].ColorType == 3 && g.Exists(b => BesideRow(b, 6, 5)) && !g.Exists(b => BesideRow(b, 6, 6))));
+		Player.Tap(Player.GroupOf(g => g[0].ColorType == 3 && g.Exists(b => BesideRow(b, 6, 5)) && !g.Exists(b => BesideRow(b, 6, 6))));
 		Assert.Equal(7, colour.Life);
-		Assert.Equal("7", Goal(1));
+		Assert.Equal("7", Player.Goal(1));
 	}
 
 	[Fact]
@@ -53,19 +53,19 @@ public class BlockerTests2
 		List<int> taken = new List<int>();
 
 		// blue first; then the red pair that falls beside it fills nothing
-		Tap(Group(g => g[0].ColorType == 1 && g.Exists(b => Next(b, 4, 2))));
+		Player.Tap(Player.GroupOf(g => g[0].ColorType == 1 && g.Exists(b => Player.Next(b, 4, 2))));
 		taken.Add(1);
 		Assert.Equal(4, jar.Life);
-		Tap(Group(g => g[0].ColorType == 2 && g.Exists(b => Next(b, 4, 2))));
+		Player.Tap(Player.GroupOf(g => g[0].ColorType == 2 && g.Exists(b => Player.Next(b, 4, 2))));
 		Assert.Equal(4, jar.Life);
 
 		for (int i = 0; i < 20 && jar.Life > 0; i++)
 		{
 			int life = jar.Life;
-			int[] cell = Group(g => g.Exists(b => Next(b, 4, 2)));
+			int[] cell = Player.GroupOf(g => g.Exists(b => Player.Next(b, 4, 2)));
 			Assert.NotNull(cell);
 			int c = Player.Colour(cell[0], cell[1]);
-			Tap(cell);
+			Player.Tap(cell);
 			if (c == 2 || taken.Contains(c))
 			{
 				Assert.Equal(life, jar.Life);
@@ -102,14 +102,14 @@ public class BlockerTests2
 		Assert.Equal(1, white.Life);
 		Assert.NotEqual(BlockRef.BLOCK_TYPE.COMBINATION, BlockControl.Get(0, 0).BlockType);
 		Assert.Equal(29, board.TouchCnt);
-		Assert.Equal("2", Goal(3));
+		Assert.Equal("2", Player.Goal(3));
 
 		// with the plain one beside it, both go and one is counted
 		Player.Tap(1, 0);
 		Assert.NotEqual(BlockRef.BLOCK_TYPE.COMBINATION, BlockControl.Get(1, 0).BlockType);
 		Assert.NotEqual(BlockRef.BLOCK_TYPE.COMBINATION, BlockControl.Get(2, 0).BlockType);
 		Assert.Equal(28, board.TouchCnt);
-		Assert.Equal("1", Goal(3));
+		Assert.Equal("1", Player.Goal(3));
 	}
 
 	[Fact]
@@ -131,12 +131,12 @@ public class BlockerTests2
 		Player.Tap(8, 0);
 		Assert.Same(white, BlockControl.Get(8, 0));
 		Assert.Equal(BlockRef.DETAIL_TYPE.GINGERMAN, white.BlockDetail);
-		Assert.Equal("2", Goal(0));
+		Assert.Equal("2", Player.Goal(0));
 
 		PlaySceneHandler.Instance.OnClickItem(hammer);
 		Player.Tap(8, 0);
 		Assert.False(Is(BlockControl.Get(8, 0), BlockRef.BLOCK_BLOCKER.GINGERMAN));
-		Assert.Equal("1", Goal(0));
+		Assert.Equal("1", Player.Goal(0));
 	}
 
 	[Fact]
@@ -153,30 +153,30 @@ public class BlockerTests2
 		Assert.Same(milk, BlockControl.Get(1, 3));
 		Assert.Equal(BlockRef.DETAIL_TYPE.MILKBOTTLE2, milk.BlockDetail);
 		Assert.Equal(2, milk.Life);
-		Assert.Equal("2", Goal(2));
+		Assert.Equal("2", Player.Goal(2));
 
 		// a pop of another colour leaves the blue beads; a purple one takes the purple beads
 		TapBeside(blue, c => c != 1, other, milk, waffle);
 		Assert.True(Is(BlockControl.Get(blue.X, blue.Y), BlockRef.BLOCK_BLOCKER.BEADS_ICECREAM));
-		Assert.Equal("3", Goal(3));
+		Assert.Equal("3", Player.Goal(3));
 		TapBeside(purple, c => c == 3, other, milk);
 		Assert.Equal(0, Count(b => IsBeads(b) && b.ColorType == 3));
-		Assert.Equal("2", Goal(3));
+		Assert.Equal("2", Player.Goal(3));
 
 		// a pop beside the waffle maker counts, and it stays
-		int waffles = int.Parse(Goal(1));
+		int waffles = int.Parse(Player.Goal(1));
 		TapBeside(waffle, c => true, other, milk);
 		Assert.Same(waffle, BlockControl.Get(3, 3));
-		Assert.Equal((waffles - 1).ToString(), Goal(1));
+		Assert.Equal((waffles - 1).ToString(), Player.Goal(1));
 
 		// the next hit steps it down again, the last takes it and counts it
-		Assert.Equal("2", Goal(2));
+		Assert.Equal("2", Player.Goal(2));
 		TapBeside(milk, c => true, other);
 		Assert.Equal(BlockRef.DETAIL_TYPE.MILKBOTTLE1, milk.BlockDetail);
-		Assert.Equal("2", Goal(2));
+		Assert.Equal("2", Player.Goal(2));
 		TapBeside(milk, c => true, other);
 		Assert.Equal(1, Count(b => Is(b, BlockRef.BLOCK_BLOCKER.MILKBOTTLE)));
-		Assert.Equal("1", Goal(2));
+		Assert.Equal("1", Player.Goal(2));
 	}
 
 	[Fact]
@@ -234,12 +234,12 @@ public class BlockerTests2
 			Assert.NotNull(BlockControl.Get(8, y));
 		for (int y = 5; y < 9; y++)
 			Assert.NotNull(BlockControl.Get(0, y));
-		Assert.Equal("16", Goal(3));
+		Assert.Equal("16", Player.Goal(3));
 
 		// every column fills up again after a move
 		for (int i = 0; i < 10; i++)
 		{
-			Tap(Group(g => true));
+			Player.Tap(Player.GroupOf(g => true));
 			Assert.Equal(0, Count(Floating));
 		}
 	}
@@ -256,11 +256,11 @@ public class BlockerTests2
 		int spawned = 0;
 		while (!goal.Completed && board.TouchCnt > 0)
 		{
-			int before = Count(IsBeads), left = int.Parse(Goal(2));
-			Tap(Group(g => Count(b => IsBeads(b) && b.ColorType == g[0].ColorType && Touches(g, b)) > 0)
-				?? Group(g => Count(b => IsBeads(b) && Touches(g, b)) > 0) ?? Group(g => true));
+			int before = Count(IsBeads), left = int.Parse(Player.Goal(2));
+			Player.Tap(Player.GroupOf(g => Count(b => IsBeads(b) && b.ColorType == g[0].ColorType && Touches(g, b)) > 0)
+				?? Player.GroupOf(g => Count(b => IsBeads(b) && Touches(g, b)) > 0) ?? Player.GroupOf(g => true));
 			int after = Count(IsBeads);
-			spawned += after - before + (goal.Completed ? left : left - int.Parse(Goal(2)));
+			spawned += after - before + (goal.Completed ? left : left - int.Parse(Player.Goal(2)));
 			Assert.InRange(after, 0, 1);
 		}
 		Assert.True(goal.Completed);
@@ -268,41 +268,28 @@ public class BlockerTests2
 
 		for (int i = 0; i < 5 && board.TouchCnt > 0; i++)
 		{
-			Tap(Group(g => true));
+			Player.Tap(Player.GroupOf(g => true));
 			Assert.Equal(0, Count(IsBeads));
 		}
 	}
 
-	static string Goal(int index)
-	{
-		return PlaySceneHandler.Instance.gameClearMission.missionCounts[index].text;
-	}
 
-	static void Tap(int[] cell)
-	{
-		Assert.NotNull(cell);
-		Player.Tap(cell[0], cell[1]);
-	}
 
 	// a pop of a colour that passes the test beside the target and beside none of the blocks to
 	// avoid, after pops elsewhere until there is one.
 	static void TapBeside(BlockControl target, Func<int, bool> colour, params BlockControl[] avoid)
 	{
 		Func<List<BlockControl>, bool> apart = g => !Array.Exists(avoid, a => Touches(g, a));
-		for (int i = 0; i < 10 && Group(g => colour(g[0].ColorType) && Touches(g, target) && apart(g)) == null; i++)
-			Tap(Group(g => !Touches(g, target) && apart(g)));
-		Tap(Group(g => colour(g[0].ColorType) && Touches(g, target) && apart(g)));
+		for (int i = 0; i < 10 && Player.GroupOf(g => colour(g[0].ColorType) && Touches(g, target) && apart(g)) == null; i++)
+			Player.Tap(Player.GroupOf(g => !Touches(g, target) && apart(g)));
+		Player.Tap(Player.GroupOf(g => colour(g[0].ColorType) && Touches(g, target) && apart(g)));
 	}
 
-	static bool Next(BlockControl b, int x, int y)
-	{
-		return Math.Abs(b.X - x) + Math.Abs(b.Y - y) == 1;
-	}
 
 	// a block of the group is next to the target.
 	static bool Touches(List<BlockControl> group, BlockControl target)
 	{
-		return group.Exists(b => Next(b, target.X, target.Y));
+		return group.Exists(b => Player.Next(b, target.X, target.Y));
 	}
 
 	// next to the 2x2 cake whose bottom left is x, y.
@@ -314,7 +301,7 @@ public class BlockerTests2
 	// next to one of the cake's two pieces on row y (a plain block is never inside the cake).
 	static bool BesideRow(BlockControl b, int x, int y)
 	{
-		return Next(b, x, y) || Next(b, x + 1, y);
+		return Player.Next(b, x, y) || Player.Next(b, x + 1, y);
 	}
 
 	// a block that could fall but stands over an empty cell.
@@ -344,30 +331,5 @@ public class BlockerTests2
 			if (b != null && test(b))
 				n++;
 		return n;
-	}
-
-	// a plain cell whose group, as a tap there would crush it (the cell first), passes the test:
-	// of two to four blocks if there is one, else of more; or null.
-	static int[] Group(Func<List<BlockControl>, bool> test)
-	{
-		int[] big = null;
-		for (int x = 0; x < 9; x++)
-		{
-			for (int y = 0; y < 9; y++)
-			{
-				if (Player.Colour(x, y) == 0)
-					continue;
-				BlockControl cell = BlockControl.Get(x, y);
-				List<BlockControl> group = new List<BlockControl>((CrushBlockSet<BlockControl>)BoardControl.Instance.GetMatchedBlocks(cell)[0]);
-				group.Remove(cell);
-				group.Insert(0, cell);
-				if (group.Count < 2 || !test(group))
-					continue;
-				if (group.Count <= 4)
-					return new[] { x, y };
-				big = big ?? new[] { x, y };
-			}
-		}
-		return big;
 	}
 }

@@ -127,4 +127,48 @@ public static class Player
 		if (bc == null || lbc != null || bc.BlockType != BlockRef.BLOCK_TYPE.BLOCK) return 0;
 		return (int)bc.BlockDetail;
 	}
+
+	// a plain cell whose group, as a tap there would crush it (the cell first), passes the test:
+	// of two to four blocks if there is one, else of more; or null.
+	public static int[] GroupOf(Func<List<BlockControl>, bool> test)
+	{
+		int[] big = null;
+		for (int x = 0; x < 9; x++)
+		{
+			for (int y = 0; y < 9; y++)
+			{
+				if (Player.Colour(x, y) == 0)
+					continue;
+				BlockControl cell = BlockControl.Get(x, y);
+				List<BlockControl> group = new List<BlockControl>((CrushBlockSet<BlockControl>)BoardControl.Instance.GetMatchedBlocks(cell)[0]);
+				group.Remove(cell);
+				group.Insert(0, cell);
+				if (group.Count < 2 || !test(group))
+					continue;
+				if (group.Count <= 4)
+					return new[] { x, y };
+				big = big ?? new[] { x, y };
+			}
+		}
+		return big;
+	}
+
+	// taps the cell a search found; a search that found none fails the test.
+	public static void Tap(int[] cell)
+	{
+		Xunit.Assert.NotNull(cell);
+		Tap(cell[0], cell[1]);
+	}
+
+	// the count a goal icon shows.
+	public static string Goal(int index)
+	{
+		return PlaySceneHandler.Instance.gameClearMission.missionCounts[index].text;
+	}
+
+	// x, y is a neighbour of the block.
+	public static bool Next(BlockControl b, int x, int y)
+	{
+		return Math.Abs(b.X - x) + Math.Abs(b.Y - y) == 1;
+	}
 }
