@@ -233,7 +233,8 @@ namespace Views
 		static void MakeLollipop(GameObject go)
 		{
 			tk2dSprite lollipop = Sprite(Child(go, "LollipopRoot"), "Lollipop");
-			Sprite(lollipop.gameObject, "LollipopSpin");
+			// the spin sprite turns while the lollipop shows
+			Sprite(lollipop.gameObject, "LollipopSpin").gameObject.AddComponent<LollipopRotation>();
 		}
 
 		// Up to ten rings named Circle* under child 0 (listed first), then the spin sprite.

@@ -6,7 +6,6 @@ public class AdManagerV3
 {
 	public enum AdType
 	{
-		BANNER,
 		INTERSTITIAL,
 	}
 

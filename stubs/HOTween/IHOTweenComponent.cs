@@ -5,7 +5,5 @@ namespace Holoville.HOTween
 	// Anything a Sequence can hold: a Tweener or another Sequence.
 	public interface IHOTweenComponent
 	{
-		void Play();
-		void Kill();
 	}
 }

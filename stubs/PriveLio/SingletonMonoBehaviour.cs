@@ -11,19 +11,4 @@ public class SingletonMonoBehaviour<T> : MonoBehaviour where T : MonoBehaviour
 		if( instance == null )
 			instance = this;
 	}
-
-	// The live instance; made on a GameObject of its own that lives across scenes when there is none.
-	public static T Instance
-	{
-		get
-		{
-			if( instance == null )
-			{
-				GameObject go = new GameObject( typeof( T ).Name );
-				UnityEngine.Object.DontDestroyOnLoad( go );
-				instance = go.AddComponent<T>();
-			}
-			return (T)instance;
-		}
-	}
 }

@@ -16,13 +16,6 @@ namespace UnityEngine
 			bools[name] = value;
 		}
 
-		// false for a parameter never set.
-		public bool GetBool(string name)
-		{
-			bool v;
-			return bools.TryGetValue(name, out v) && v;
-		}
-
 		public void Play(string stateName)
 		{
 			playedState = stateName;

@@ -61,13 +61,6 @@ namespace UnityEngine
 			return new Vector3(sx, sy, local.z);
 		}
 
-		// Screen pixels to a world point position.z in front of the camera.
-		public Vector3 ScreenToWorldPoint(Vector3 position)
-		{
-			Transform t = transform;
-			return t.position + t.rotation * ViewOffset(position.x, position.y, position.z);
-		}
-
 		// Camera-space offset of a screen point.
 		Vector3 ViewOffset(float sx, float sy, float depth)
 		{

@@ -29,55 +29,6 @@ namespace UnityEngine
 		}
 
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
-		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
-		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
-		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
-		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
-		public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
-		public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f, 1f); } }
-
-		// t is clamped to 0..1.
-		public static Color Lerp(Color a, Color b, float t)
-		{
-			return LerpUnclamped(a, b, Mathf.Clamp01(t));
-		}
-
-		public static Color LerpUnclamped(Color a, Color b, float t)
-		{
-			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-		}
-
-		public static Color operator +(Color x, Color y)
-		{
-			return new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
-		}
-
-		public static Color operator -(Color x, Color y)
-		{
-			return new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a);
-		}
-
-		public static Color operator *(Color x, Color y)
-		{
-			return new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
-		}
-
-		public static Color operator *(Color x, float d)
-		{
-			return new Color(x.r * d, x.g * d, x.b * d, x.a * d);
-		}
-
-		// Equal when every channel is nearly the same.
-		public static bool operator ==(Color x, Color y)
-		{
-			float dr = x.r - y.r, dg = x.g - y.g, db = x.b - y.b, da = x.a - y.a;
-			return dr * dr + dg * dg + db * db + da * da < 1e-10f;
-		}
-
-		public static bool operator !=(Color x, Color y)
-		{
-			return !(x == y);
-		}
 
 		public bool Equals(Color other)
 		{

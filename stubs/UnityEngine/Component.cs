@@ -18,18 +18,6 @@ namespace UnityEngine
 			get { return go != null ? go.transform : null; }
 		}
 
-		public string tag
-		{
-			get { return go != null ? go.tag : null; }
-			set
-			{
-				if (go != null)
-				{
-					go.tag = value;
-				}
-			}
-		}
-
 		internal override string GetName()
 		{
 			return go != null ? go.name : base.GetName();
@@ -62,24 +50,9 @@ namespace UnityEngine
 			return go != null ? go.GetComponent(type) : null;
 		}
 
-		public T[] GetComponents<T>()
-		{
-			return go != null ? go.GetComponents<T>() : new T[0];
-		}
-
-		public T GetComponentInChildren<T>(bool includeInactive = false)
-		{
-			return go != null ? go.GetComponentInChildren<T>(includeInactive) : default(T);
-		}
-
 		public void SendMessage(string methodName)
 		{
 			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
 		}
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options)

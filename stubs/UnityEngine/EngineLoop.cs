@@ -670,17 +670,5 @@ namespace UnityEngine
 				}
 			}
 		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-		{
-			foreach (InvokeTimer t in invokes)
-			{
-				if (!t.cancelled && ReferenceEquals(t.owner, owner) && (methodName == null || t.methodName == methodName))
-				{
-					return true;
-				}
-			}
-			return false;
-		}
 	}
 }

@@ -24,14 +24,6 @@ namespace UnityEngine
 			EngineLoop.objects.Add(this);
 		}
 
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components)
-			{
-				AddComponent(t);
-			}
-		}
-
 		public Transform transform
 		{
 			get { return tr; }
@@ -151,39 +143,6 @@ namespace UnityEngine
 				}
 			}
 			return found.ToArray();
-		}
-
-		// Depth first: this GameObject, then its children in order.
-		public T GetComponentInChildren<T>(bool includeInactive = false)
-		{
-			if (!includeInactive && !activeInHierarchy)
-			{
-				return default(T);
-			}
-			T own = GetComponent<T>();
-			if (own != null)
-			{
-				return own;
-			}
-			foreach (Transform child in tr.children)
-			{
-				T found = child.go.GetComponentInChildren<T>(includeInactive);
-				if (found != null)
-				{
-					return found;
-				}
-			}
-			return default(T);
-		}
-
-		public void SendMessage(string methodName)
-		{
-			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
 		}
 
 		// Calls the method of that name on each MonoBehaviour here; inactive GameObjects get nothing.

@@ -21,18 +21,13 @@ namespace UnityEngine
 			return button == 0 && pressed;
 		}
 
-		public static bool GetMouseButtonDown(int button)
-		{
-			return button == 0 && downNow;
-		}
-
 		public static bool GetMouseButtonUp(int button)
 		{
 			return button == 0 && upNow;
 		}
 
 		// Not a Unity API: moves the mouse (screen pixels, (0,0) bottom-left) and sets button 0.
-		// A press or release shows in GetMouseButtonDown/Up during the next Frame only.
+		// A release shows in GetMouseButtonUp during the next Frame only.
 		public static void SetMouse(Vector3 screenPosition, bool pressed)
 		{
 			position = screenPosition;

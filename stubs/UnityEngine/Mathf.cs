@@ -5,7 +5,6 @@ namespace UnityEngine
 {
 	public static class Mathf
 	{
-		public const float PI = (float)Math.PI;
 		public const float Deg2Rad = (float)(Math.PI / 180.0);
 		public const float Rad2Deg = (float)(180.0 / Math.PI);
 		public const float Infinity = float.PositiveInfinity;
@@ -31,11 +30,6 @@ namespace UnityEngine
 		}
 
 		public static int Max(int a, int b)
-		{
-			return a > b ? a : b;
-		}
-
-		public static float Max(float a, float b)
 		{
 			return a > b ? a : b;
 		}

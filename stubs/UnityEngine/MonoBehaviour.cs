@@ -38,45 +38,10 @@ namespace UnityEngine
 			EngineLoop.StopCoroutines(c => ReferenceEquals(c.owner, this) && c.methodName == methodName);
 		}
 
-		public void StopCoroutine(IEnumerator routine)
-		{
-			EngineLoop.StopCoroutines(c => ReferenceEquals(c.owner, this) && ReferenceEquals(c.routine, routine));
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			EngineLoop.StopCoroutines(c => ReferenceEquals(c.owner, this) && ReferenceEquals(c, routine));
-		}
-
-		public void StopAllCoroutines()
-		{
-			EngineLoop.StopCoroutines(c => ReferenceEquals(c.owner, this));
-		}
-
 		// Calls the parameterless method of that name after time seconds of game time.
 		public void Invoke(string methodName, float time)
 		{
 			EngineLoop.AddInvoke(this, methodName, time);
-		}
-
-		public void CancelInvoke()
-		{
-			EngineLoop.CancelInvokes(this, null);
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			EngineLoop.CancelInvokes(this, methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return EngineLoop.IsInvoking(this, null);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return EngineLoop.IsInvoking(this, methodName);
 		}
 	}
 }

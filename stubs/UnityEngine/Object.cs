@@ -94,11 +94,6 @@ namespace UnityEngine
 			return !(a == b);
 		}
 
-		public static implicit operator bool(Object o)
-		{
-			return Alive(o);
-		}
-
 		// Queued; the object goes at the end of the current (or next) frame.
 		public static void Destroy(Object obj)
 		{
@@ -112,20 +107,6 @@ namespace UnityEngine
 				return;
 			}
 			EngineLoop.QueueDestroy(obj);
-		}
-
-		public static void DestroyImmediate(Object obj)
-		{
-			if (!Alive(obj))
-			{
-				return;
-			}
-			if (obj is Transform)
-			{
-				Debug.LogError("Destroying the transform component is not permitted.");
-				return;
-			}
-			EngineLoop.DestroyNow(obj);
 		}
 
 		// Marks a root GameObject (or a component's), which EngineLoop.UnloadScene then keeps.

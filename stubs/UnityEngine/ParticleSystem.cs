@@ -7,11 +7,6 @@ namespace UnityEngine
 	{
 		bool playing;
 
-		public bool isPlaying
-		{
-			get { return playing; }
-		}
-
 		public Color startColor { get; set; } = Color.white;
 
 		// Also plays the particle systems of the children.

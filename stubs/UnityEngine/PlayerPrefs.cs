@@ -8,7 +8,7 @@ using System.Text;
 namespace UnityEngine
 {
 	// Kept in <Application.persistentDataPath>/PlayerPrefs.txt, one "type<TAB>key<TAB>value" a line
-	// (type i, f or s; tab, newline and backslash escaped). Read on first use and again whenever
+	// (type i or f; tab, newline and backslash escaped). Read on first use and again whenever
 	// persistentDataPath changes; written through on every change.
 	public static class PlayerPrefs
 	{
@@ -33,11 +33,6 @@ namespace UnityEngine
 			return defaultValue;
 		}
 
-		public static int GetInt(string key)
-		{
-			return GetInt(key, 0);
-		}
-
 		public static void SetInt(string key, int value)
 		{
 			Set(key, 'i', value.ToString(CultureInfo.InvariantCulture));
@@ -53,32 +48,9 @@ namespace UnityEngine
 			return defaultValue;
 		}
 
-		public static float GetFloat(string key)
-		{
-			return GetFloat(key, 0f);
-		}
-
 		public static void SetFloat(string key, float value)
 		{
 			Set(key, 'f', value.ToString("R", CultureInfo.InvariantCulture));
-		}
-
-		public static string GetString(string key, string defaultValue)
-		{
-			Entry e;
-			if (Prefs().TryGetValue(key, out e) && e.type == 's')
-				return e.value;
-			return defaultValue;
-		}
-
-		public static string GetString(string key)
-		{
-			return GetString(key, string.Empty);
-		}
-
-		public static void SetString(string key, string value)
-		{
-			Set(key, 's', value ?? string.Empty);
 		}
 
 		public static bool HasKey(string key)
@@ -90,12 +62,6 @@ namespace UnityEngine
 		{
 			if (key != null && Prefs().Remove(key))
 				Write();
-		}
-
-		public static void DeleteAll()
-		{
-			Prefs().Clear();
-			Write();
 		}
 
 		// Every change is already on disk; this writes the file once more.

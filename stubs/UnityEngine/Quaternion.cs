@@ -27,11 +27,6 @@ namespace UnityEngine
 			return AxisAngle(0, y) * AxisAngle(1, x) * AxisAngle(2, z);
 		}
 
-		public static Quaternion Euler(Vector3 euler)
-		{
-			return Euler(euler.x, euler.y, euler.z);
-		}
-
 		// axis 0 = y, 1 = x, 2 = z (the order Euler uses them).
 		static Quaternion AxisAngle(int axis, float degrees)
 		{
@@ -43,52 +38,6 @@ namespace UnityEngine
 			if (axis == 1)
 				return new Quaternion(s, 0f, 0f, c);
 			return new Quaternion(0f, 0f, s, c);
-		}
-
-		// Angles in degrees, each in 0..360, that Euler turns back into this rotation.
-		public Vector3 eulerAngles
-		{
-			get
-			{
-				Quaternion q = Normalized(this);
-				float r02 = 2f * (q.x * q.z + q.y * q.w);
-				float r10 = 2f * (q.x * q.y + q.z * q.w);
-				float r11 = 1f - 2f * (q.x * q.x + q.z * q.z);
-				float r12 = 2f * (q.y * q.z - q.x * q.w);
-				float r22 = 1f - 2f * (q.x * q.x + q.y * q.y);
-				double ex, ey, ez;
-				if (Math.Abs(r12) < 0.99999f)
-				{
-					ex = Math.Asin(-r12);
-					ey = Math.Atan2(r02, r22);
-					ez = Math.Atan2(r10, r11);
-				}
-				else
-				{
-					// Looking straight up or down: z folds into y.
-					float r00 = 1f - 2f * (q.y * q.y + q.z * q.z);
-					float r20 = 2f * (q.x * q.z - q.y * q.w);
-					ex = r12 < 0f ? Math.PI * 0.5 : -Math.PI * 0.5;
-					ey = Math.Atan2(-r20, r00);
-					ez = 0.0;
-				}
-				return new Vector3(Wrap360(ex), Wrap360(ey), Wrap360(ez));
-			}
-			set
-			{
-				this = Euler(value.x, value.y, value.z);
-			}
-		}
-
-		static float Wrap360(double radians)
-		{
-			float d = (float)(radians * Mathf.Rad2Deg) % 360f;
-			if (d < 0f)
-				d += 360f;
-			if (d >= 360f)
-				d -= 360f;
-			// + 0 turns -0 into 0.
-			return d + 0f;
 		}
 
 		public static float Dot(Quaternion a, Quaternion b)
@@ -173,17 +122,6 @@ namespace UnityEngine
 				(1f - 2f * (yy + zz)) * v.x + 2f * (xy - wz) * v.y + 2f * (xz + wy) * v.z,
 				2f * (xy + wz) * v.x + (1f - 2f * (xx + zz)) * v.y + 2f * (yz - wx) * v.z,
 				2f * (xz - wy) * v.x + 2f * (yz + wx) * v.y + (1f - 2f * (xx + yy)) * v.z);
-		}
-
-		// Equal when they turn things the same way (nearly).
-		public static bool operator ==(Quaternion a, Quaternion b)
-		{
-			return Dot(a, b) > 0.999999f;
-		}
-
-		public static bool operator !=(Quaternion a, Quaternion b)
-		{
-			return !(a == b);
 		}
 
 		public bool Equals(Quaternion other)

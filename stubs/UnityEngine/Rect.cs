@@ -3,7 +3,7 @@ using System.Globalization;
 
 namespace UnityEngine
 {
-	// x, y is the lower corner (xMin, yMin).
+	// x, y is the lower corner.
 	public struct Rect
 	{
 		float m_X;
@@ -19,15 +19,10 @@ namespace UnityEngine
 			m_Height = height;
 		}
 
-		public float x { get { return m_X; } set { m_X = value; } }
-		public float y { get { return m_Y; } set { m_Y = value; } }
 		public float width { get { return m_Width; } set { m_Width = value; } }
 		public float height { get { return m_Height; } set { m_Height = value; } }
 
-		public float xMin { get { return m_Width < 0f ? m_X + m_Width : m_X; } }
 		public float yMin { get { return m_Height < 0f ? m_Y + m_Height : m_Y; } }
-		public float xMax { get { return m_Width < 0f ? m_X : m_X + m_Width; } }
-		public float yMax { get { return m_Height < 0f ? m_Y : m_Y + m_Height; } }
 
 		public override string ToString()
 		{

@@ -7,8 +7,6 @@ namespace UnityEngine
 		Material shared;
 		Material own;
 
-		public bool enabled { get; set; } = true;
-
 		// Not a Unity API: the size of what it draws before the transform's scale.
 		// Default: a unit quad (1, 1, 0).
 		public Vector3 localSize { get; set; } = new Vector3(1f, 1f, 0f);
@@ -30,16 +28,6 @@ namespace UnityEngine
 					Mathf.Abs(ax.y) + Mathf.Abs(ay.y) + Mathf.Abs(az.y),
 					Mathf.Abs(ax.z) + Mathf.Abs(ay.z) + Mathf.Abs(az.z));
 				return new Bounds(t.position, size);
-			}
-		}
-
-		public Material sharedMaterial
-		{
-			get { return shared; }
-			set
-			{
-				shared = value;
-				own = null;
 			}
 		}
 

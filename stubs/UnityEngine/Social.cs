@@ -8,18 +8,6 @@ namespace UnityEngine
 	{
 		// The platform social calls go to; null until someone sets one.
 		public static ISocialPlatform Active { get; set; }
-
-		// Forwards to Active; with none, answers false.
-		public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
-		{
-			if (Active == null)
-			{
-				if (callback != null)
-					callback(false);
-				return;
-			}
-			Active.ReportProgress(achievementID, progress, callback);
-		}
 	}
 }
 

@@ -12,11 +12,6 @@ namespace UnityEngine
 
 		public static float deltaTime { get; internal set; }
 
-		public static float time
-		{
-			get { return (float)timeD; }
-		}
-
 		public static float realtimeSinceStartup
 		{
 			get { return (float)realtimeD; }

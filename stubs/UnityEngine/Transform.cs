@@ -36,12 +36,6 @@ namespace UnityEngine
 			set { localScl = value; }
 		}
 
-		public Vector3 localEulerAngles
-		{
-			get { return localRot.eulerAngles; }
-			set { localRot = Quaternion.Euler(value.x, value.y, value.z); }
-		}
-
 		public Vector3 position
 		{
 			get { return parentTransform == null ? localPos : parentTransform.TransformPoint(localPos); }
@@ -52,12 +46,6 @@ namespace UnityEngine
 		{
 			get { return parentTransform == null ? localRot : parentTransform.rotation * localRot; }
 			set { localRot = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
-		}
-
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value.x, value.y, value.z); }
 		}
 
 		// World scale as the product of the local scales up the chain (rotation skew ignored).
@@ -89,11 +77,6 @@ namespace UnityEngine
 		{
 			get { return parentTransform; }
 			set { SetParent(value, true); }
-		}
-
-		public void SetParent(Transform parent)
-		{
-			SetParent(parent, true);
 		}
 
 		// worldPositionStays keeps the world position, rotation and scale; otherwise the local values stay.

@@ -15,9 +15,6 @@ namespace UnityEngine
 			this.y = y;
 		}
 
-		public static Vector2 zero { get { return new Vector2(0f, 0f); } }
-		public static Vector2 one { get { return new Vector2(1f, 1f); } }
-
 		public float magnitude
 		{
 			get { return (float)Math.Sqrt(x * x + y * y); }
@@ -28,32 +25,9 @@ namespace UnityEngine
 			return (a - b).magnitude;
 		}
 
-		public static Vector2 operator +(Vector2 a, Vector2 b)
-		{
-			return new Vector2(a.x + b.x, a.y + b.y);
-		}
-
 		public static Vector2 operator -(Vector2 a, Vector2 b)
 		{
 			return new Vector2(a.x - b.x, a.y - b.y);
-		}
-
-		public static Vector2 operator *(Vector2 a, float d)
-		{
-			return new Vector2(a.x * d, a.y * d);
-		}
-
-		// Equal when closer than a tiny distance, as the engine compares vectors.
-		public static bool operator ==(Vector2 a, Vector2 b)
-		{
-			float dx = a.x - b.x;
-			float dy = a.y - b.y;
-			return dx * dx + dy * dy < 1e-10f;
-		}
-
-		public static bool operator !=(Vector2 a, Vector2 b)
-		{
-			return !(a == b);
 		}
 
 		public bool Equals(Vector2 other)

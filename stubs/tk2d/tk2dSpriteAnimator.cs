@@ -8,12 +8,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 	tk2dSpriteAnimationClip currentClip;
 	bool playing;
 
-	// The clip last played, or null.
-	public tk2dSpriteAnimationClip CurrentClip
-	{
-		get { return currentClip; }
-	}
-
 	// Starts the named clip from its first frame.
 	public void Play(string name)
 	{
@@ -31,10 +25,5 @@ public class tk2dSpriteAnimator : MonoBehaviour
 	public void StopAndResetFrame()
 	{
 		playing = false;
-	}
-
-	public bool IsPlaying(string name)
-	{
-		return playing && currentClip != null && currentClip.name == name;
 	}
 }
