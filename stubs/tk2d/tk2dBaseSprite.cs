@@ -5,27 +5,11 @@ using UnityEngine;
 // the transform). It is drawn by a renderer on the same GameObject; one is added if missing.
 public abstract class tk2dBaseSprite : MonoBehaviour
 {
-	string _spriteName = "";
-	Color _color = Color.white;
-	Vector3 _scale = Vector3.one;
+	public string spriteName { get; set; } = "";
 
-	public string spriteName
-	{
-		get { return _spriteName; }
-		set { _spriteName = value; }
-	}
+	public Color color { get; set; } = Color.white;
 
-	public Color color
-	{
-		get { return _color; }
-		set { _color = value; }
-	}
-
-	public Vector3 scale
-	{
-		get { return _scale; }
-		set { _scale = value; }
-	}
+	public Vector3 scale { get; set; } = Vector3.one;
 
 	protected void Awake()
 	{

@@ -6,8 +6,6 @@ using UnityEngine;
 public class tk2dTextMesh : MonoBehaviour
 {
 	string _text = "";
-	Color _color = Color.white;
-	Vector3 _scale = Vector3.one;
 
 	public string text
 	{
@@ -15,17 +13,9 @@ public class tk2dTextMesh : MonoBehaviour
 		set { _text = value ?? ""; }
 	}
 
-	public Color color
-	{
-		get { return _color; }
-		set { _color = value; }
-	}
+	public Color color { get; set; } = Color.white;
 
-	public Vector3 scale
-	{
-		get { return _scale; }
-		set { _scale = value; }
-	}
+	public Vector3 scale { get; set; } = Vector3.one;
 
 	// Makes the changes show now; with no mesh to rebuild they already do.
 	public void Commit()
