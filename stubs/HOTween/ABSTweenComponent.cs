@@ -107,6 +107,21 @@ namespace Holoville.HOTween
 			return loopType == LoopType.Yoyo && (loop & 1) == 1;
 		}
 
+		// Starts the tween on its first move (from -1: everything before its start is crossed);
+		// false when its OnStart killed it.
+		bool StartOnce(ref float from)
+		{
+			if (isStarted)
+				return true;
+			isStarted = true;
+			Startup();
+			Call(onStart);
+			if (isKilled)
+				return false;
+			from = -1f;
+			return true;
+		}
+
 		// One frame for a tween driven on its own (called by the driver only).
 		internal void Step(float deltaTime)
 		{
@@ -117,15 +132,8 @@ namespace Holoville.HOTween
 			}
 
 			float from = elapsed;
-			if (!isStarted)
-			{
-				isStarted = true;
-				Startup();
-				Call(onStart);
-				if (isKilled)
-					return;
-				from = -1f;
-			}
+			if (!StartOnce(ref from))
+				return;
 
 			float full = FullDuration;
 			elapsed = Math.Min(elapsed + deltaTime, full);
@@ -158,15 +166,8 @@ namespace Holoville.HOTween
 				return false;
 
 			float from = elapsed;
-			if (!isStarted)
-			{
-				isStarted = true;
-				Startup();
-				Call(onStart);
-				if (isKilled)
-					return true;
-				from = -1f;
-			}
+			if (!StartOnce(ref from))
+				return true;
 
 			elapsed = full;
 			Advance(from, full);
