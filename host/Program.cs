@@ -63,8 +63,11 @@ static class Program
 	static bool Command( string[] w )
 	{
 		BoardControl board = BoardControl.Instance;
-		int colour;
-		if( w[0] == "play" && w.Length > 1 && ( w.Length == 2 || w[2] == "booster" ) )
+		// a popup is modal, and a locked scene takes no input
+		bool free = popup == null && !Scene.IsLocked;
+		int colour, stage, x, y;
+		if( w[0] == "play" && w.Length > 1 && ( w.Length == 2 || w[2] == "booster" ) && int.TryParse( w[1], out stage )
+			&& stage >= 1 && stage <= DataContainer<Data.Root>.Data.levelData.Length )
 		{
 			// as the stage map opens a stage, with the boosters picked for this start
 			bool[] boosters = new bool[3];
@@ -76,11 +79,11 @@ static class Program
 				boosters[booster] = true;
 			}
 			PlaySceneHandler.boosters = boosters;
-			PlaySceneHandler.stageToPlay = int.Parse( w[1] );
+			PlaySceneHandler.stageToPlay = stage;
 			isOver = false;
 			Scene.ChangeTo( "PlayScene" );
 		}
-		else if( w[0] == "item" && w.Length > 1 && PlaySceneHandler.Instance != null )
+		else if( w[0] == "item" && w.Length > 1 && PlaySceneHandler.Instance != null && free )
 		{
 			// a click on that button of the item bar
 			ItemInfo item = Array.Find( PlaySceneHandler.Instance.itemInfos, i => i.itemMode == ItemMode( w[1] ) );
@@ -93,9 +96,9 @@ static class Program
 			// the popup offers the six colours, and 0 for none
 			Answer( colour );
 		}
-		else if( w[0] == "tap" && w.Length > 2 && board != null )
+		else if( w[0] == "tap" && w.Length > 2 && board != null && free && int.TryParse( w[1], out x ) && int.TryParse( w[2], out y ) )
 		{
-			Vector3 world = board.transform.TransformPoint( BlockControl.GetPos( int.Parse( w[1] ), int.Parse( w[2] ) ) );
+			Vector3 world = board.transform.TransformPoint( BlockControl.GetPos( x, y ) );
 			Vector3 screen = Camera.main.WorldToScreenPoint( world );
 			Input.SetMouse( screen, true );
 			EngineLoop.Frame( FRAME );
