@@ -15,7 +15,6 @@ public class PlaySceneHandler : Scene
 	public enum PLAY_CONDITION
 	{
 		NORMAL,
-		RETRY,
 	}
 
 	public static PlaySceneHandler Instance { get; private set; }

@@ -1763,18 +1763,18 @@ public class BlockControl : BMRecycler {
 			Prop("scale", new Vector3(0.4f, 0.4f, 1f)).
 			Ease(EaseType.EaseOutBack);
 		
-		this.warningSeq.Insert(0f, HOTween.To (this.limit, 0.15f, parms));
+		this.warningSeq.Insert(0f, HOTween.To (this.limit.transform.parent, 0.15f, parms));
 		
 		parms = new TweenParms().
 			Prop("scale", new Vector3(0.55f, 0.55f, 1f)).
 			Ease(EaseType.EaseOutBack);
 		
-		warningSeq.Insert(0.15f, HOTween.To (this.limit, 0.2f, parms));
+		warningSeq.Insert(0.15f, HOTween.To (this.limit.transform.parent, 0.2f, parms));
 		
 		parms = new TweenParms().
 			Prop("color", new Color(1f, 0.32f, 0.32f));
 		
-		warningSeq.Insert(0f, HOTween.To (this.limit, 0.35f, parms));
+		warningSeq.Insert(0f, HOTween.To (this.limit.transform.parent, 0.35f, parms));
 		
 		this.warningSeq.AppendInterval(0.1f);
 		

@@ -7,7 +7,7 @@ namespace Holoville.HOTween
 {
 	// What Tweener and Sequence share: loops, callbacks, and the clock that the driver (or the
 	// Sequence holding it) moves on.
-	public abstract class ABSTweenComponent : IHOTweenComponent
+	public abstract class ABSTweenComponent
 	{
 		internal int loops = 1;
 		internal LoopType loopType = LoopType.Restart;

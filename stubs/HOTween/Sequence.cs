@@ -47,9 +47,8 @@ namespace Holoville.HOTween
 		}
 
 		// Places a tween so that it starts at 'time' (seconds from the sequence start).
-		public Sequence Insert(float time, IHOTweenComponent twMember)
+		public Sequence Insert(float time, ABSTweenComponent tween)
 		{
-			ABSTweenComponent tween = twMember as ABSTweenComponent;
 			if (tween == null || tween == this || tween.isKilled)
 				return this;
 			if (tween.parent != null)
@@ -63,9 +62,9 @@ namespace Holoville.HOTween
 		}
 
 		// Places a tween after everything already in the sequence.
-		public Sequence Append(IHOTweenComponent twMember)
+		public Sequence Append(ABSTweenComponent tween)
 		{
-			return Insert(duration, twMember);
+			return Insert(duration, tween);
 		}
 
 		// Adds an empty wait at the end.

@@ -15,11 +15,10 @@ namespace UnityEngine
 		}
 	}
 
-	// The box center/size in the GameObject's local space, scaled by lossyScale and turned
-	// with the transform around its world position.
+	// The box size in the GameObject's local space, centred on it, scaled by lossyScale and
+	// turned with the transform around its world position.
 	public class BoxCollider : Collider
 	{
-		public Vector3 center { get; set; } = Vector3.zero;
 		public Vector3 size { get; set; } = Vector3.one;
 
 		// A ray starting inside the box does not hit it, as in the engine.
@@ -31,7 +30,7 @@ namespace UnityEngine
 			Quaternion toLocal = Quaternion.Inverse(t.rotation);
 			Vector3 boxSize = Vector3.Scale(size, scale);
 			boxSize = new Vector3(Mathf.Abs(boxSize.x), Mathf.Abs(boxSize.y), Mathf.Abs(boxSize.z));
-			Bounds box = new Bounds(Vector3.Scale(center, scale), boxSize);
+			Bounds box = new Bounds(Vector3.zero, boxSize);
 			// The ray in the box's frame (turned, not scaled, so distances stay the same).
 			Ray local = new Ray(toLocal * (ray.origin - t.position), toLocal * ray.direction);
 			if (box.Contains(local.origin))

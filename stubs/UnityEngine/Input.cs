@@ -7,9 +7,9 @@ namespace UnityEngine
 	{
 		static Vector3 position;
 		static bool pressed;
-		// Changes since the last frame, and the flags the current frame shows.
-		static bool downPending, upPending;
-		static bool downNow, upNow;
+		// A release since the last frame, and the flag the current frame shows.
+		static bool upPending;
+		static bool upNow;
 
 		public static Vector3 mousePosition
 		{
@@ -34,11 +34,7 @@ namespace UnityEngine
 			if (pressed != Input.pressed)
 			{
 				Input.pressed = pressed;
-				if (pressed)
-				{
-					downPending = true;
-				}
-				else
+				if (!pressed)
 				{
 					upPending = true;
 				}
@@ -47,15 +43,12 @@ namespace UnityEngine
 
 		internal static void BeginFrame()
 		{
-			downNow = downPending;
 			upNow = upPending;
-			downPending = false;
 			upPending = false;
 		}
 
 		internal static void EndFrame()
 		{
-			downNow = false;
 			upNow = false;
 		}
 
@@ -63,7 +56,7 @@ namespace UnityEngine
 		{
 			position = Vector3.zero;
 			pressed = false;
-			downPending = upPending = downNow = upNow = false;
+			upPending = upNow = false;
 		}
 	}
 }

@@ -7,18 +7,14 @@ namespace UnityEngine
 		Material shared;
 		Material own;
 
-		// Not a Unity API: the size of what it draws before the transform's scale.
-		// Default: a unit quad (1, 1, 0).
-		public Vector3 localSize { get; set; } = new Vector3(1f, 1f, 0f);
-
-		// World box around the transform position: localSize scaled by lossyScale and turned
-		// with the transform.
+		// World box around the transform position: what it draws, a unit quad (1, 1, 0), scaled
+		// by lossyScale and turned with the transform.
 		public Bounds bounds
 		{
 			get
 			{
 				Transform t = transform;
-				Vector3 s = Vector3.Scale(localSize, t.lossyScale);
+				Vector3 s = Vector3.Scale(new Vector3(1f, 1f, 0f), t.lossyScale);
 				Quaternion r = t.rotation;
 				Vector3 ax = r * new Vector3(s.x, 0f, 0f);
 				Vector3 ay = r * new Vector3(0f, s.y, 0f);

@@ -20,8 +20,8 @@ public class iTween : MonoBehaviour
 	Quaternion startRotation;
 	bool isDone;
 
-	// Rotates the object by the hashtable's "x", "y", "z" (whole turns; or "amount" as a Vector3
-	// of turns) over "time" seconds (default 1), linearly; "looptype" loop repeats it.
+	// Rotates the object by the hashtable's "x", "y", "z" (whole turns) over "time" seconds
+	// (default 1), linearly; "looptype" loop repeats it.
 	public static void RotateBy(GameObject target, Hashtable args)
 	{
 		if (target == null)
@@ -37,16 +37,13 @@ public class iTween : MonoBehaviour
 		if (from.x == 0f && from.y == 0f && from.z == 0f && from.w == 0f)
 			startRotation = Quaternion.Euler(0f, 0f, 0f);
 
-		if (args.ContainsKey("amount") && args["amount"] is Vector3)
-			turns = (Vector3)args["amount"];
 		turns.x = Number(args, "x", turns.x);
 		turns.y = Number(args, "y", turns.y);
 		turns.z = Number(args, "z", turns.z);
 		time = Number(args, "time", time);
 
 		object loopType = args["looptype"];
-		isLoop = (loopType is LoopType && (LoopType)loopType == LoopType.loop)
-			|| (loopType is string && string.Equals((string)loopType, "loop", StringComparison.OrdinalIgnoreCase));
+		isLoop = loopType is LoopType && (LoopType)loopType == LoopType.loop;
 	}
 
 	static float Number(Hashtable args, string key, float fallback)

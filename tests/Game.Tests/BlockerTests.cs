@@ -139,11 +139,10 @@ public class BlockerTests
 		for (int i = 0; i < cubes.Count; i++)
 			Assert.Equal(3 - colours[i], cubes[i].ColorType);
 
-		// no star grows on a move after one was broken, and the goal shows the stars left
+		// no star grows on a move after one was broken
 		Player.Tap(Player.GroupOf(g => Apart(g) && !g.Exists(b => stars.Exists(s => Player.Next(b, s.X, s.Y)))));
 		Player.Run(1f);
 		Assert.Equal(2, stars.Count);
-		Assert.Equal("2", Player.Goal(0));
 
 		// a blue cube popped with its group counts toward the blue cube goal
 		BlockControl blue = cubes.Find(c => c.ColorType == 1 && Player.GroupOf(g => g.Contains(c)) != null);

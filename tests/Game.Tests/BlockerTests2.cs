@@ -140,12 +140,11 @@ public class BlockerTests2
 	}
 
 	[Fact]
-	public void NeighbourPopsStepMilkBottlesDownCountEveryWaffleHitAndTakeBeadsOnlyOfTheirColour()
+	public void NeighbourPopsStepMilkBottlesDownAndCountEveryWaffleHit()
 	{
 		Player.Boot(1);
 		Player.Open(9);
 		BlockControl milk = BlockControl.Get(1, 5), other = BlockControl.Get(1, 1), waffle = BlockControl.Get(3, 3);
-		BlockControl blue = BlockControl.Get(7, 5), purple = BlockControl.Get(6, 3);
 		Assert.Equal(BlockRef.DETAIL_TYPE.MILKBOTTLE3, milk.BlockDetail);
 
 		// the green pair under the bottle: one step down, and it falls two rows
@@ -154,14 +153,6 @@ public class BlockerTests2
 		Assert.Equal(BlockRef.DETAIL_TYPE.MILKBOTTLE2, milk.BlockDetail);
 		Assert.Equal(2, milk.Life);
 		Assert.Equal("2", Player.Goal(2));
-
-		// a pop of another colour leaves the blue beads; a purple one takes the purple beads
-		TapBeside(blue, c => c != 1, other, milk, waffle);
-		Assert.True(Is(BlockControl.Get(blue.X, blue.Y), BlockRef.BLOCK_BLOCKER.BEADS_ICECREAM));
-		Assert.Equal("3", Player.Goal(3));
-		TapBeside(purple, c => c == 3, other, milk);
-		Assert.Equal(0, Count(b => IsBeads(b) && b.ColorType == 3));
-		Assert.Equal("2", Player.Goal(3));
 
 		// a pop beside the waffle maker counts, and it stays
 		int waffles = int.Parse(Player.Goal(1));

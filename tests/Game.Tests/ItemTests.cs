@@ -8,8 +8,8 @@ public class ItemTests
 	{
 		Player.Boot(1);
 		BoardControl board = Player.Open(3);
-		// the biggest group of at most five: five, when the tap makes an item
-		int[] cell = Player.Group(c => true, 5);
+		// a group of five: the tap makes an item
+		int[] cell = Player.GroupOf(g => g.Count == 5);
 
 		Player.Tap(cell[0], cell[1]);
 
@@ -91,7 +91,7 @@ public class ItemTests
 			for (int y = 0; y < 9; y++)
 				BlockControl.Get(x, y).ChangeColor(colours[(x + 2 * y) % 4]);
 		Player.Run(1f);
-		Assert.Null(Player.Group(c => true, 81));
+		Assert.Null(Player.GroupOf(g => true));
 
 		// the hammer's refill leaves no move, so the board shuffles; the row breaker is armed
 		// while the shuffle is on its way
@@ -102,7 +102,7 @@ public class ItemTests
 		PlaySceneHandler.Instance.OnClickItem(row);
 		Player.Settle();
 
-		Assert.NotNull(Player.Group(c => true, 81));
+		Assert.NotNull(Player.GroupOf(g => true));
 		Assert.Equal(0, Wallet.GetItemCount("hammer"));
 		Assert.Equal(1, Wallet.GetItemCount("rowbreaker"));
 		Assert.True(row.itemToggleButton.IsOn);

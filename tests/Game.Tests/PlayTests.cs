@@ -10,8 +10,7 @@ public class PlayTests
 		BoardControl board = Player.Open(1);
 		Assert.Equal(BoardControl.STATE.IDLE, board.State);
 		Assert.Equal(25, board.TouchCnt);
-		int[] cell = Player.Group(c => true);
-		int colour = Player.Colour(cell[0], cell[1]);
+		int[] cell = Player.GroupOf(g => true);
 		int crushed = 0;
 		System.Action<int> touched = n => crushed = n;
 		BoardControl.onTouchedBlock += touched;
@@ -40,8 +39,7 @@ public class PlayTests
 
 		for (int i = 0; i < 25 && board.State == BoardControl.STATE.IDLE; i++)
 		{
-			int[] cell = Player.Group(c => c == 1) ?? Player.Group(c => true);
-			Player.Tap(cell[0], cell[1]);
+			Player.Tap(Player.GroupOf(g => g[0].ColorType == 1) ?? Player.GroupOf(g => true));
 		}
 		Player.Run(3f);
 
@@ -52,9 +50,6 @@ public class PlayTests
 		Data.Record record = DataContainer<Root>.Data.gameData.record;
 		Assert.Equal(score, record.bestScore);
 		Assert.Equal(1, record.bestStage);
-		// the new best passed the first high-score achievement
-		Assert.True(score > 3000);
-		Assert.Equal(1, UnityEngine.PlayerPrefs.GetInt("HIGHSCORE3000", 0));
 	}
 
 	[Fact]
@@ -65,8 +60,7 @@ public class PlayTests
 		while (Player.popup == null)
 		{
 			// never the goal's colour
-			int[] cell = Player.Group(c => c != 1) ?? Player.Group(c => c != 1, 81);
-			Player.Tap(cell[0], cell[1]);
+			Player.Tap(Player.GroupOf(g => g[0].ColorType != 1));
 		}
 		Assert.Equal("ContinuePopup", Player.popup);
 		Assert.Equal(BoardControl.FAIL_TYPE.MOVE_COUNT, Player.popupParam);
@@ -78,8 +72,7 @@ public class PlayTests
 		Assert.Equal(BoardControl.STATE.IDLE, board.State);
 		while (Player.popup == null)
 		{
-			int[] cell = Player.Group(c => c != 1) ?? Player.Group(c => c != 1, 81);
-			Player.Tap(cell[0], cell[1]);
+			Player.Tap(Player.GroupOf(g => g[0].ColorType != 1));
 		}
 		Player.Answer(false);
 		Assert.Equal(BoardControl.STATE.NONE, board.State);

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
+// the engine stand-in is one static world: tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>
 /// Plays as the host does: boots the Director over a fresh data folder, opens a stage as the stage
 /// map does, taps cells with the mouse and answers popups.
@@ -79,44 +82,6 @@ public static class Player
 		popup = null;
 		answer(result);
 		Settle();
-	}
-
-	// a cell of the biggest plain group of two to most blocks whose colour passes the test, or null.
-	public static int[] Group(Func<int, bool> colour, int most = 4)
-	{
-		int[] best = null;
-		int bestSize = 1;
-		bool[,] seen = new bool[9, 9];
-		for (int x = 0; x < 9; x++)
-		{
-			for (int y = 0; y < 9; y++)
-			{
-				int c = Colour(x, y);
-				if (seen[x, y] || c == 0 || !colour(c)) continue;
-				int size = 0;
-				Stack<int[]> open = new Stack<int[]>();
-				open.Push(new[] { x, y });
-				seen[x, y] = true;
-				while (open.Count > 0)
-				{
-					int[] p = open.Pop();
-					size++;
-					foreach (int[] d in new[] { new[] { 1, 0 }, new[] { -1, 0 }, new[] { 0, 1 }, new[] { 0, -1 } })
-					{
-						int nx = p[0] + d[0], ny = p[1] + d[1];
-						if (nx < 0 || ny < 0 || nx > 8 || ny > 8 || seen[nx, ny] || Colour(nx, ny) != c) continue;
-						seen[nx, ny] = true;
-						open.Push(new[] { nx, ny });
-					}
-				}
-				if (size > bestSize && size <= most)
-				{
-					best = new[] { x, y };
-					bestSize = size;
-				}
-			}
-		}
-		return best;
 	}
 
 	// a plain block's colour, 0 for anything else or a caged cell.

@@ -1,0 +1,7 @@
+namespace protocol.game
+{
+	// Only makes the namespace exist (LeaderBoardReporter imports it).
+	internal static class GameNamespaceMarker
+	{
+	}
+}
