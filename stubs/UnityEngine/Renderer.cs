@@ -14,15 +14,14 @@ namespace UnityEngine
 			get
 			{
 				Transform t = transform;
-				Vector3 s = Vector3.Scale(new Vector3(1f, 1f, 0f), t.lossyScale);
+				Vector3 s = t.lossyScale;
 				Quaternion r = t.rotation;
 				Vector3 ax = r * new Vector3(s.x, 0f, 0f);
 				Vector3 ay = r * new Vector3(0f, s.y, 0f);
-				Vector3 az = r * new Vector3(0f, 0f, s.z);
 				Vector3 size = new Vector3(
-					Mathf.Abs(ax.x) + Mathf.Abs(ay.x) + Mathf.Abs(az.x),
-					Mathf.Abs(ax.y) + Mathf.Abs(ay.y) + Mathf.Abs(az.y),
-					Mathf.Abs(ax.z) + Mathf.Abs(ay.z) + Mathf.Abs(az.z));
+					Mathf.Abs(ax.x) + Mathf.Abs(ay.x),
+					Mathf.Abs(ax.y) + Mathf.Abs(ay.y),
+					Mathf.Abs(ax.z) + Mathf.Abs(ay.z));
 				return new Bounds(t.position, size);
 			}
 		}

@@ -66,25 +66,32 @@ public class ClearRuleTests
 		return counts;
 	}
 
+	// whether the board reported a clear while play ran.
+	static bool Clears(Action play)
+	{
+		bool cleared = false;
+		Action<bool, BoardControl.FAIL_TYPE> ended = (isClear, failType) => cleared |= isClear;
+		BoardControl.onClearStage += ended;
+		play();
+		BoardControl.onClearStage -= ended;
+		return cleared;
+	}
+
 	[Fact]
 	public void BlockGoalsAddUpTheirColourOverMovesAndAMultiColourGoalTakesEveryPlainColour()
 	{
 		Player.Boot(1);
 		// red x4; any plain colour x6 (the goal names blue)
 		Open(PAIRS, NO_LAYERS, Block(2, 4), Block(1, 6, true));
-		bool cleared = false;
-		Action<bool, BoardControl.FAIL_TYPE> ended = (isClear, failType) => cleared |= isClear;
-		BoardControl.onClearStage += ended;
 
-		Player.Tap(7, 0);
-		Assert.Equal(new[] { "2", "4" }, Counts(2));
-		Player.Tap(4, 0);
-		Assert.Equal(new[] { "2", "2" }, Counts(2));
-		Assert.False(cleared);
-		Player.Tap(0, 0);
-
-		BoardControl.onClearStage -= ended;
-		Assert.True(cleared);
+		Assert.False(Clears(() =>
+		{
+			Player.Tap(7, 0);
+			Assert.Equal(new[] { "2", "4" }, Counts(2));
+			Player.Tap(4, 0);
+			Assert.Equal(new[] { "2", "2" }, Counts(2));
+		}));
+		Assert.True(Clears(() => Player.Tap(0, 0)));
 		Assert.Equal(new[] { "done", "done" }, Counts(2));
 	}
 
@@ -105,19 +112,15 @@ public class ClearRuleTests
 			2 1 . . . . . 2 2",
 			new Goal { type = (int)GOAL_TYPE.LAYER, detailType = 2, targetValue = 3 },
 			new Goal { type = (int)GOAL_TYPE.LAYER, detailType = 1, targetValue = 1 });
-		bool cleared = false;
-		Action<bool, BoardControl.FAIL_TYPE> ended = (isClear, failType) => cleared |= isClear;
-		BoardControl.onClearStage += ended;
 
-		Player.Tap(7, 0);
-		Assert.Equal(new[] { "1", "1" }, Counts(2));
-		Player.Tap(4, 0);
-		Assert.Equal(new[] { "1", "1" }, Counts(2));
-		Assert.False(cleared);
-		Player.Tap(0, 0);
-
-		BoardControl.onClearStage -= ended;
-		Assert.True(cleared);
+		Assert.False(Clears(() =>
+		{
+			Player.Tap(7, 0);
+			Assert.Equal(new[] { "1", "1" }, Counts(2));
+			Player.Tap(4, 0);
+			Assert.Equal(new[] { "1", "1" }, Counts(2));
+		}));
+		Assert.True(Clears(() => Player.Tap(0, 0)));
 		Assert.Equal(new[] { "done", "done" }, Counts(2));
 	}
 
@@ -137,16 +140,12 @@ public class ClearRuleTests
 			5 6 4 5 6 4 5 6 4
 			6 1 5 6 4 5 6 1 5
 			61 1 6 4 3 3 4 1 61", NO_LAYERS, Block(61, 5, false, true));
-		bool cleared = false;
-		Action<bool, BoardControl.FAIL_TYPE> ended = (isClear, failType) => cleared |= isClear;
-		BoardControl.onClearStage += ended;
 
-		Player.Tap(7, 0);
-		Assert.Equal(new[] { "1" }, Counts(1));
-		Assert.False(cleared);
-		Player.Tap(1, 0);
-
-		BoardControl.onClearStage -= ended;
-		Assert.True(cleared);
+		Assert.False(Clears(() =>
+		{
+			Player.Tap(7, 0);
+			Assert.Equal(new[] { "1" }, Counts(1));
+		}));
+		Assert.True(Clears(() => Player.Tap(1, 0)));
 	}
 }
