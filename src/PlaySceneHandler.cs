@@ -213,7 +213,7 @@ public class PlaySceneHandler : Scene
 		gameClearMission.UpdateMissionUI();
 	}
 
-	// The board may report the end more than once: the stage ends once.
+	// The stage ends once: a second report of its end changes nothing.
 	private void OnClearStage(bool isClear, BoardControl.FAIL_TYPE _failType)
 	{
 		if (isEnded)

@@ -340,6 +340,7 @@ public class BlockControl : BMRecycler {
 		this.gameObject.transform.localScale = Vector3.one;
 		
 		this.blockItem = BlockRef.BLOCK_ITEM.NONE;
+		this.blockBlocker = BlockRef.BLOCK_BLOCKER.NONE;
 		isLayered = false;
 		this.HasGameEnded = false;
 		
@@ -1763,18 +1764,18 @@ public class BlockControl : BMRecycler {
 			Prop("scale", new Vector3(0.4f, 0.4f, 1f)).
 			Ease(EaseType.EaseOutBack);
 		
-		this.warningSeq.Insert(0f, HOTween.To (this.limit.transform.parent, 0.15f, parms));
+		this.warningSeq.Insert(0f, HOTween.To (this.limit, 0.15f, parms));
 		
 		parms = new TweenParms().
 			Prop("scale", new Vector3(0.55f, 0.55f, 1f)).
 			Ease(EaseType.EaseOutBack);
 		
-		warningSeq.Insert(0.15f, HOTween.To (this.limit.transform.parent, 0.2f, parms));
+		warningSeq.Insert(0.15f, HOTween.To (this.limit, 0.2f, parms));
 		
 		parms = new TweenParms().
 			Prop("color", new Color(1f, 0.32f, 0.32f));
 		
-		warningSeq.Insert(0f, HOTween.To (this.limit.transform.parent, 0.35f, parms));
+		warningSeq.Insert(0f, HOTween.To (this.limit, 0.35f, parms));
 		
 		this.warningSeq.AppendInterval(0.1f);
 		
@@ -2226,6 +2227,7 @@ public class BlockControl : BMRecycler {
 	/// arcs to the right.
 	/// </summary>
 	public void DestroyAfterUpDownEffect(bool isFakeBlock = false) {
+		int x = this.X;
 		if (isFakeBlock != true) {
 			BlockControl.blocks[this.X, this.Y] = null;
 			this._x = -1;
@@ -2242,7 +2244,7 @@ public class BlockControl : BMRecycler {
 		upPos.y += (AccessOption.CELL_SCALE * 1.5f);
 		// Blocks in the left columns (X below 5) arc 0.7 cells right, and the others 2 cells left.
 		// This keeps the arc on the board.
-		upPos.x += (this.X < 5) ? AccessOption.CELL_SCALE * 0.7f : -AccessOption.CELL_SCALE * 2f; 
+		upPos.x += (x < 5) ? AccessOption.CELL_SCALE * 0.7f : -AccessOption.CELL_SCALE * 2f; 
 		Vector3 downPos = upPos;
 		downPos.y -= (AccessOption.CELL_SCALE * 3.3f);
 			

@@ -80,17 +80,19 @@ public class BlockCrash : BMRecycler
             
             cloudR.gameObject.SetActive (true);
             
-            Holoville.HOTween.HOTween.To (gameObject.transform, 2f, new Holoville.HOTween.TweenParms ().Prop ("localPosition", Rterget));
+            Holoville.HOTween.HOTween.To (gameObject.transform, 1.75f, new Holoville.HOTween.TweenParms ().Prop ("localPosition", Rterget));
             break;
         }
         
-        // Hides both clouds and clears the item-in-use flag after 1.8 s, so another item can only
-        // be used once this breaker has run.
+        // Hides both clouds, clears the item-in-use flag and calls back after 1.8 s, so another
+        // item can only be used once this breaker has run.
         Abandon (1.8f, 1.8f, true,delegate {
             cloudR.gameObject.SetActive (false);
             cloudU.gameObject.SetActive (false);
             
             BoardControl.Instance.isAlreadyUseItem = false;
+            if (callback != null)
+                callback ();
         });
     }
 
@@ -282,7 +284,7 @@ public class BlockCrash : BMRecycler
         
         Color[] colors = new Color[]{
             new Color(0/255f, 0/255f, 255/255f,0.3921569f),
-            new Color(0f, 192/255f, 193f,0.3921569f),
+            new Color(0f, 192/255f, 193/255f,0.3921569f),
             new Color(255/255f, 255/255f, 0/255f,0.3921569f),
             new Color(255/255f, 0/255f, 0/255f,0.3921569f),
             new Color(135/255f, 0/255f, 255/255f,0.3921569f),
@@ -297,7 +299,7 @@ public class BlockCrash : BMRecycler
         Holoville.HOTween.Sequence seq = new Holoville.HOTween.Sequence ();
         
         List<tk2dSprite> rainbowImages = new List<tk2dSprite> ();
-        for (int i=0; i < rainbowRoot.transform.childCount; ++i) {
+        for (int i=0; i < rainbowRoot.transform.GetChild (0).childCount; ++i) {
             // Collects the "Circle" sprites from the root's first child.
             if (rainbowRoot.transform.GetChild (0).GetChild (i).gameObject.name.StartsWith ("Circle")) 
             {

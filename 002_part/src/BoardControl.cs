@@ -1505,9 +1505,9 @@ public class BoardControl : MonoBehaviour {
         int animateBlockCountAtOnce = 1;
         List<BlockControl> visited = new List<BlockControl>();
         List<BlockControl> targetList = null;
-        blockCount = 0;
 
         if (crushList.Count > 0) {
+            blockCount = 0;
             BlockControl item = crushList[0];
             crushList.Remove(item);
             targetList = GetMatchedBlocksByItem(item, ref animateBlockCountAtOnce);
@@ -1980,7 +1980,6 @@ public class BoardControl : MonoBehaviour {
         if (items.Count == 0) {
             isAnimationShiningCube = false;
 
-            isDoubleLollipop = false;
             float wait = accumulationAnimationTime - blockBreakingGap;
             accumulationAnimationTime += animateTime;
 
@@ -1993,6 +1992,7 @@ public class BoardControl : MonoBehaviour {
             if (blockItem == BlockRef.BLOCK_ITEM.LOLLIPOP && isDoubleLollipop == false) {
                 yield return new WaitForSeconds(0.3f);
             }
+            isDoubleLollipop = false;
 
             GetSinkerOnBottom(true);
 
@@ -3402,7 +3402,8 @@ public class BoardControl : MonoBehaviour {
                     }
                 }
 
-                spreadList = nextSpreadList.ToList();
+                // A block beside two blocks of this ring is queued once.
+                spreadList = nextSpreadList.Distinct().ToList();
                 nextSpreadList.Clear();
 
                 spreadStep++;
@@ -3617,8 +3618,8 @@ public class BoardControl : MonoBehaviour {
 
     /// <summary>
     /// Waits until item animations end (at most 3 s). It then rules the stage cleared, or on a
-    /// move-limited level with no moves left rules it cleared or failed; it also sets off expired
-    /// move bombs.
+    /// move-limited level with no moves left rules it cleared or failed, unless the stage has
+    /// ended already; it also sets off expired move bombs.
     /// </summary>
     private IEnumerator CoWaitAnimationTime(bool isClear) {
         float clearWaitTime = 0f;
@@ -3632,10 +3633,13 @@ public class BoardControl : MonoBehaviour {
 
         yield return new WaitForSeconds(0.1f);
 
+        // An end that BecomeStable has reported already is not reported again.
+        bool isReported = endStage;
+
         if (isClear) {
             endStage = true;
             BlockControl.StopAnimationAllBomb();
-            if (onClearStage != null) {
+            if (onClearStage != null && !isReported) {
                 State = STATE.CLEAR;
                 onClearStage(true, FAIL_TYPE.NONE);
                 DefaultBlocks();
@@ -3647,13 +3651,13 @@ public class BoardControl : MonoBehaviour {
                 if (isClear) {
                     endStage = true;
                     BlockControl.StopAnimationAllBomb();
-                    if (onClearStage != null) {
+                    if (onClearStage != null && !isReported) {
                         State = STATE.CLEAR;
                         onClearStage(true, FAIL_TYPE.NONE);
                         DefaultBlocks();
                     }
                 }
-                else if (onClearStage != null) {
+                else if (onClearStage != null && !isReported) {
                     State = STATE.FAILED;
                     onClearStage(false, FAIL_TYPE.MOVE_COUNT);
                     DefaultBlocks();
@@ -3955,6 +3959,9 @@ public class BoardControl : MonoBehaviour {
                     set = resultSet;
                     break;
                 }
+            }
+            if (set.Count > 0) {
+                break;
             }
         }
 
@@ -4268,6 +4275,9 @@ public class BoardControl : MonoBehaviour {
                         break;
                     }
                 }
+                if (!isNeedShuffle) {
+                    break;
+                }
             }
 
             object[] output = GetMatchedBlocks(remainBlocks[i]);
@@ -4392,6 +4402,7 @@ public class BoardControl : MonoBehaviour {
 
             if (cnt == 0) {
                 OnMakers();
+                return;
             }
 
             if (levelData.spawnDataArray != null) {
@@ -4648,7 +4659,7 @@ public class BoardControl : MonoBehaviour {
                         _y++;
                     }
                     else if(inTelePortMap[_x, _y + 1] != 0) {
-                        TeleportManager tele = GetPartnerTeleport(false, inTelePortMap[_x, _y]);
+                        TeleportManager tele = GetPartnerTeleport(false, inTelePortMap[_x, _y + 1]);
                         _x = tele.x;
                         _y = tele.y;
                        
@@ -5135,7 +5146,7 @@ public class BoardControl : MonoBehaviour {
     public void ShowDoubleItemsEffect() {
         foreach(BlockControl _bc in onBoardItemList) {
             if(_bc.X < 0 || _bc.Y < 0) {//레이어드 블록 처리를 없애주기 위함.
-                break;
+                continue;
             }
             LayeredBlockControl lbc = LayeredBlockControl.blocks[_bc.X, _bc.Y];
             if(lbc == null || (lbc != null && lbc.BlockType != BlockRef.LAYERTYPE.CAGE)) {

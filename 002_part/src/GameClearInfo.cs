@@ -88,6 +88,9 @@ public class GameClearInfo
 			}
 			else
 			{
+				if(goal.allowMultiColor)
+					allowMultiColor = true;
+
 				// Even a one-chain frozen-star goal gets a key here, so lookups on type 61 don't
 				// throw.
 				if(goal.detailType == 61) //if this stage is frozenStar, totalCrushBlockCount must have frozenstar. Because IsClear()'s "BlockControl.frozenstars.Count". 

@@ -127,8 +127,9 @@ public class GameClearMission : MonoBehaviour
         int missionCount = 0;
         int totalMissionCount = 0;
 
-        // Counts non-score goals to pick the icon layout. Every goal is still given a slot below,
-        // so a score goal that gets a condition shifts the indices against this count.
+        // Counts non-score goals to pick the icon layout. Every goal that gets a condition, up to
+        // four, is given a slot below, so a score goal that gets one shifts the indices against
+        // this count.
         foreach( var data in level.goal )
         {
             if( data.Type != Data.GOAL_TYPE.SCORE )
@@ -139,6 +140,9 @@ public class GameClearMission : MonoBehaviour
 
         foreach( var data in level.goal )
         {
+            if( clearConditions.Count == 4 )
+                break;
+
             GameClearCondition item = GameClearCondition.Create( data );
 
             if( item == null )
@@ -155,9 +159,8 @@ public class GameClearMission : MonoBehaviour
         }
 
     
-        // Only the first four conditions are kept, to match the four icon slots. SetMissionIcon
-        // has already been called for every goal above, so a fifth goal would index past the slot
-        // arrays.
+        // Only the first four conditions are kept, to match the four icon slots; the loop above
+        // stops at four, so no goal past them gets a slot.
         if ( clearConditions.Count > 4 )
             clearConditions.RemoveRange( 4, clearConditions.Count - 4 );
     }
@@ -222,8 +225,8 @@ public class GameClearMission : MonoBehaviour
         if ( isRotateIcon[idx] == true )
         {
             Vector3 pos = missionIcons[idx].transform.localPosition;
-            pos.x += 0.24f;
-            pos.y -= 0.04f;
+            pos.x += 0.43f;
+            pos.y -= 0.25f;
             missionIcons[idx].transform.localPosition = pos;
 
             missionIcons[idx].transform.localRotation = Quaternion.Euler( 0, 0, 0);
@@ -489,7 +492,7 @@ public class GameClearMission : MonoBehaviour
 		// dimensions.x
         Vector2 starGaugeSize = starGauge.dimensions;
 
-		starGaugeSize.x = score * 1.2f * starGaugeRatio;
+		starGaugeSize.x = score * starGaugeRatio;
 		
 		// A score of zero leaves the current width unchanged rather than shrinking it.
 		if ( starGaugeSize.x > 0f )

@@ -294,10 +294,9 @@ public static class Generator
         if (x < SX - 1)
             marbles.Remove(board[(x + 1) * SY + y]); // right
 
-        // When every colour touches a neighbour, a random value from 0 to maxVal is picked, so 0
-        // (empty) can come back.
+        // When every colour touches a neighbour, a random colour from 1 to maxVal is picked.
         if (marbles.Count == 0)
-            return (byte)UnityEngine.Random.Range(0, maxVal + 1);
+            return (byte)UnityEngine.Random.Range(1, maxVal + 1);
         return (byte)marbles[UnityEngine.Random.Range(0, marbles.Count)];
     }
 
@@ -334,10 +333,10 @@ public static class Generator
         float avgLen = (float)(SXY) / numTouch;
 
         var lenList = new List<int>();
+        // Each pair takes two average runs, so the pairs never pass the board; an odd count's last
+        // run gets the rest. For numTouch = 1 no pairs are made and the single run gets all 81
+        // cells.
         var al = (int)(2.0f * avgLen);
-        // For numTouch = 1, numTouch / 2 is zero, so the float division gives infinity. No pairs
-        // are then made and the single run gets all 81 cells.
-        al = (int)(2.0f * avgLen * (1f + 1f / (numTouch / 2)));
 
         for (int i = 0; i < numTouch / 2; i++)
         {
@@ -435,7 +434,6 @@ public static class Generator
 
         var lenList = new List<int>();
         var al = (int)(2.0f * avgLen);
-        al = (int)(2.0f * avgLen * (1f + 1f / (numTouch / 2)));
 
         for (int i = 0; i < numTouch / 2; i++)
         {

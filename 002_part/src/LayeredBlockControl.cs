@@ -159,6 +159,9 @@ public class LayeredBlockControl : BMRecycler {
 	public override void Reset() {
 		base.Reset ();
 
+		if (!HasOutRange (_x, _y) && blocks [_x, _y] == this) {
+			blocks [_x, _y] = null;
+		}
 		_x = -1;
 		_y = -1;
 		image.gameObject.SetActive (true);

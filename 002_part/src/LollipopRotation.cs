@@ -10,12 +10,12 @@ public class LollipopRotation : MonoBehaviour {
 	}
 
 	void OnDisable() {
-		transform.localRotation = new Quaternion (0, 0, 0, 0);
+		transform.localRotation = Quaternion.identity;
 	}
 
 	public void RotateLollipop() {
-		// Starts from an all-zero quaternion, so the iTween loop begins from a known state.
-		transform.localRotation = new Quaternion (0, 0, 0, 0);
+		// Starts from no rotation, so the iTween loop begins from a known state.
+		transform.localRotation = Quaternion.identity;
 		float Rotation = transform.localRotation.z;
 		Hashtable hash = new Hashtable ();
 		// With iTween, RotateBy z 2 means two full turns, so this gives two turns every 3 s,

@@ -8,7 +8,7 @@ using Holoville.HOTween;
 public class StarDust : MonoBehaviour {
 	public tk2dSprite starDust; // 기본 스타 더스트
 	private Holoville.HOTween.Tweener stardustIdleTweener; // idle
-	private Holoville.HOTween.Tweener stardustRemoveTweener; // 제거되는 애니메이션을 담당
+	private Holoville.HOTween.Sequence stardustRemoveTweener; // 제거되는 애니메이션을 담당
 	private Vector3 orgPos;
 
 	void Awake() {
@@ -105,6 +105,7 @@ public class StarDust : MonoBehaviour {
 		
 		// 시퀀스 생성
 		Holoville.HOTween.Sequence blockerSeq = new Holoville.HOTween.Sequence();
+		stardustRemoveTweener = blockerSeq;
 		// 중간 위치 조정
 
 		Vector3 targetMiddlePos = startPos;

@@ -150,11 +150,15 @@ public class BlockerTests
 		Assert.DoesNotContain(blue, BlockControl.shiningcubes);
 		Assert.Equal("1", Player.Goal(1));
 
-		// the stage opened next holds none of these cubes: its moves turn no block into one
+		// the stage opened next holds none of these cubes: its moves turn no block into one, and
+		// the blocks the pool gives it again as plain ones are no blockers
 		Player.Open(4);
 		Player.Tap(0, 0);
 		foreach (BlockControl b in BlockControl.blocks)
+		{
 			Assert.False(b != null && (int)b.BlockDetail >= 46 && (int)b.BlockDetail <= 51);
+			Assert.False(b != null && b.BlockType == BlockRef.BLOCK_TYPE.BLOCK && b.BlockBlocker != BlockRef.BLOCK_BLOCKER.NONE);
+		}
 	}
 
 

@@ -93,6 +93,21 @@ public class ClearRuleTests
 		}));
 		Assert.True(Clears(() => Player.Tap(0, 0)));
 		Assert.Equal(new[] { "done", "done" }, Counts(2));
+
+		// a one-crush goal of any plain colour is met by the first pop
+		Open(PAIRS, NO_LAYERS, Block(1, 1, true, true));
+		Assert.True(Clears(() => Player.Tap(7, 0)));
+	}
+
+	[Fact]
+	public void AStageOfFiveGoalsShowsAndPlaysTheFirstFour()
+	{
+		Player.Boot(1);
+		Open(PAIRS, NO_LAYERS, Block(2, 4), Block(3, 2), Block(4, 9), Block(5, 9), Block(6, 9));
+
+		Assert.Equal(new[] { "4", "2", "9", "9" }, Counts(4));
+		Player.Tap(4, 0);
+		Assert.Equal(new[] { "4", "done", "9", "9" }, Counts(4));
 	}
 
 	[Fact]

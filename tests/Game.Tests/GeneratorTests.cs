@@ -51,4 +51,18 @@ public class GeneratorTests
 		}
 		Assert.True(holesSeen > 0);
 	}
+
+	[Fact]
+	public void WithColoursToSpareAPerfectBoardLaysOneRunOfItsOwnColourForEachTouch()
+	{
+		foreach (int touch in new[] { 3, 4, 5 })
+		{
+			for (int seed = 0; seed < 10; seed++)
+			{
+				UnityEngine.Random.InitState(seed);
+				byte[] perfect = Generator.Make(new[] { 0, 1, 2, 3, 4, 5 }, touch, true);
+				Assert.Equal(touch, perfect.Where(c => c != 0).Distinct().Count());
+			}
+		}
+	}
 }

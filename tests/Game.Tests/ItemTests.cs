@@ -1,3 +1,5 @@
+using System;
+using Data;
 using PriveLio;
 using Xunit;
 
@@ -39,6 +41,22 @@ public class ItemTests
 					Assert.Same(before[x, y < cell[1] ? y : y + 1], BlockControl.Get(x, y));
 			}
 		}
+	}
+
+	[Fact]
+	public void TwoLollipopsSetOffTogetherPlayTheRainbowWithAllItsRings()
+	{
+		Player.Boot(4);
+		// lollipops at 0, 0 and 1, 0
+		byte[] map = DataContainer<Root>.Data.levelData[2].blocker.mapData;
+		map[0] = 24;
+		map[9] = 25;
+		Player.Open(3);
+
+		Player.Press(0, 0);
+		Player.Run(0.8f);
+
+		Assert.Equal(10, Array.FindAll(UnityEngine.Object.FindObjectsOfType<tk2dSprite>(), s => s.spriteName == "rainbow_circle").Length);
 	}
 
 	[Fact]

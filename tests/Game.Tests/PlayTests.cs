@@ -57,11 +57,17 @@ public class PlayTests
 	{
 		Player.Boot(3);
 		BoardControl board = Player.Open(1);
+		int reports = 0;
+		System.Action<bool, BoardControl.FAIL_TYPE> ended = (isClear, failType) => reports++;
+		BoardControl.onClearStage += ended;
 		while (Player.popup == null)
 		{
 			// never the goal's colour
 			Player.Tap(Player.GroupOf(g => g[0].ColorType != 1));
 		}
+		BoardControl.onClearStage -= ended;
+		// the fail is reported once
+		Assert.Equal(1, reports);
 		Assert.Equal("ContinuePopup", Player.popup);
 		Assert.Equal(BoardControl.FAIL_TYPE.MOVE_COUNT, Player.popupParam);
 		Assert.Equal(BoardControl.STATE.FAILED, board.State);
