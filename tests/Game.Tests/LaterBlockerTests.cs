@@ -6,7 +6,7 @@ using Xunit;
 /// The blocker families, teleporters and spawn tables of stages 8 to 10, played as the host plays
 /// them.
 /// </summary>
-public class BlockerTests2
+public class LaterBlockerTests
 {
 	[Fact]
 	public void ACakeLosesAtMostTwoSlicesATurnAndGoesWholeAtNoneWhileAColourCakeTakesOnlyItsColour()
