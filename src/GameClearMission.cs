@@ -191,8 +191,8 @@ public class GameClearMission : MonoBehaviour
             // three-star marker sits at distance 1 (100%) and uses the last entry,
             // yStarPosList[10]. A marker at twice the three-star score or beyond would index past
             // the 11 entries.
-            float target_score = Mathf.Abs( mid_value - starCondition[i] );
-            int percentage = Mathf.RoundToInt( ( target_score / mid_value ) * 100 );
+            float distance_from_mid = Mathf.Abs( mid_value - starCondition[i] );
+            int percentage = Mathf.RoundToInt( ( distance_from_mid / mid_value ) * 100 );
 
             starPos.y = yStarPosList[percentage / 10];
             starPositions[i].localPosition = starPos;
@@ -203,9 +203,9 @@ public class GameClearMission : MonoBehaviour
         // Pixel width per point of score. Three-star 3000 gives 170 / 3600, so the gauge reaches
         // 170 pixels at 3600 points.
         starGaugeRatio = STAR_GAUGE_DIMENSIONS_X / ( starCondition[2] * 1.2f );
-		Vector2 v2 = starGauge.dimensions;
-		v2.x = 0f;
-		starGauge.dimensions = v2;
+		Vector2 starGaugeSize = starGauge.dimensions;
+		starGaugeSize.x = 0f;
+		starGauge.dimensions = starGaugeSize;
 		
 		isStarGaugeFull = false;
 	}
@@ -304,9 +304,9 @@ public class GameClearMission : MonoBehaviour
 			// -1 means there is none.
 			if ( typeof( AccumulationBlock ).IsAssignableFrom( type ) )
 			{
-				var type2 = ( clearConditions[i] as AccumulationBlock ).Type;
+				var blockType = ( clearConditions[i] as AccumulationBlock ).Type;
 
-				if( BlockControl.GetBlockType( type2 ) == BlockRef.BLOCK_TYPE.SINKER )
+				if( BlockControl.GetBlockType( blockType ) == BlockRef.BLOCK_TYPE.SINKER )
 				{
 					result = i;
 				}
