@@ -32,7 +32,7 @@ public abstract class GameClearCondition
 			{
 				// A one-chain goal on type 61 is tracked as an accumulation goal that reads the
 				// board's frozenstars list, and it flags the board for that mode.
-				if(type == 61)
+				if(type == (int)BlockRef.DETAIL_TYPE.FROZENSTAR)
 				{
 					BoardControl.Instance.isClearFrozenStartStage = true;
 					return new AccumulationBlock(type, goal.targetValue, true);

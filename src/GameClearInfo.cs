@@ -93,7 +93,7 @@ public class GameClearInfo
 
 				// Even a one-chain frozen-star goal gets a key here, so lookups on type 61 don't
 				// throw.
-				if(goal.detailType == 61) //if this stage is frozenStar, totalCrushBlockCount must have frozenstar. Because IsClear()'s "BlockControl.frozenstars.Count". 
+				if(goal.detailType == (int)BlockRef.DETAIL_TYPE.FROZENSTAR) //if this stage is frozenStar, totalCrushBlockCount must have frozenstar. Because IsClear()'s "BlockControl.frozenstars.Count". 
 				{
 					totalCrushBlockCount.Add(goal.detailType, 0);
 				}
