@@ -135,12 +135,12 @@ public class StartInfo : MonoBehaviour
 	private void ReArrangeGoalUI(BlockerMission blockerMission, int _touchLimit) {
 		Debugger.Assert(blockerMission != null, "StartInfo.ReArrangeGoalUI : blockerMission is null");
 		
-		var dic = blockerMission.blockers;
-		var keysValue = dic.Keys.ToArray();
+		var blockers = blockerMission.blockers;
+		var blockerTypes = blockers.Keys.ToArray();
 		
 		// Slots beyond the blocker count keep their previous active state; ResetGoalUI hides them
 		// all.
-		var x0 = -1.3f * dic.Count + 1.3f;
+		var x0 = -1.3f * blockers.Count + 1.3f;
 		var repos = new Vector3(x0, 0, 0);
 		
 		
@@ -148,7 +148,7 @@ public class StartInfo : MonoBehaviour
 		this.touchLimit.Commit();
 		
 			// A single goal sits at a fixed spot beside the move count instead of the centred row.
-			if (keysValue.Length == 1) {
+			if (blockerTypes.Length == 1) {
 				this.touchLimit.transform.localPosition = new Vector3(-0.53f, -0.99f, -1f);
 				repos = new Vector3(2.06f, 1.28f, 0);
 			} else {
@@ -156,7 +156,7 @@ public class StartInfo : MonoBehaviour
 				// the new text is counted.
 				this.touchLimit.transform.localPosition = new Vector3(touchLimit.GetComponent<Renderer>().bounds.size.x *0.5f, -0.99f, -1f);
 			}
-			for(var j = 0; j < keysValue.Length; j++)
+			for(var j = 0; j < blockerTypes.Length; j++)
 			{
 			objBlockers[j].SetActive(true);
 			
@@ -165,7 +165,7 @@ public class StartInfo : MonoBehaviour
 			
 			string[] icon;
 			
-			var blockType = keysValue[j];
+			var blockType = blockerTypes[j];
 			// Positive types use normal block sprites, zero or negative use layered ones; index 0
 			// is the icon and index 1 an optional state overlay.
 			if (0 < blockType) {
@@ -175,7 +175,7 @@ public class StartInfo : MonoBehaviour
 				icon = LayeredBlockControl.GetSprite(blockType);
 			}
 			
-			Debugger.Assert(icon[0] != (string.Empty), "BlockerMission.ReArrangeGoalUI- " + keysValue[j]);
+			Debugger.Assert(icon[0] != (string.Empty), "BlockerMission.ReArrangeGoalUI- " + blockerTypes[j]);
 			this.icons[j].spriteName = icon[0];
 			
 			//State 변경
@@ -191,7 +191,7 @@ public class StartInfo : MonoBehaviour
 			
 			
 			// Only the first count in each blocker entry is shown.
-			this.texts[j].text = dic[keysValue[j]][0].ToString();
+			this.texts[j].text = blockers[blockerTypes[j]][0].ToString();
 			this.texts[j].Commit();
 		}
 	}
