@@ -44,7 +44,7 @@ public class AchievementReporter
     
     public static void ReportProgressHighScore( bool isForce )
     {
-        string achievementPostfix = "com.privelio.popstarice.achievement.";
+        string achievementPrefix = "com.privelio.popstarice.achievement.";
         int bestScore = DataContainer<Data.Root>.Data.gameData.record.bestScore;
         for ( int i=0, count=highScores.Length; i < count; i++ )
         {
@@ -56,7 +56,7 @@ public class AchievementReporter
                 // account.
                 if( isForce || PlayerPrefs.GetInt( key, 0 ) == 0 )
                 {
-                    string achievementID = string.Concat( achievementPostfix, "highscore",
+                    string achievementID = string.Concat( achievementPrefix, "highscore",
                         highScores[i] );
                     SocialInfoReporter.ReportProgress( 100.0f, achievementID, delegate ( bool success ) {
                         if( success )
