@@ -89,13 +89,13 @@ public static class AccessOption
 
 		Rect extent = _tk2dCam.ScreenExtents;
 
-        Vector3 temp = Vector3.zero;
-        temp.x = extent.width * 0.5f;
+        Vector3 buttonPos = Vector3.zero;
+        buttonPos.x = extent.width * 0.5f;
         // Horizontally centered, resting on the top of the banner, or the screen bottom when no
         // ads show.
-        temp.y = extent.yMin + _bannerSize;
+        buttonPos.y = extent.yMin + _bannerSize;
 
-        go.transform.localPosition = temp;
+        go.transform.localPosition = buttonPos;
     }
 
     public static Vector3 GetCoinTextScale( int val, int unit )
