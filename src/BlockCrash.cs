@@ -61,13 +61,13 @@ public class BlockCrash : BMRecycler
             
             transform.localPosition = pos;
 
-            Vector3 upterget = new Vector3 (pos.x, ctSize * 20, -1);
+            Vector3 upTarget = new Vector3 (pos.x, ctSize * 20, -1);
             
             cloudU.gameObject.SetActive (true);
             
             // Rising tween of 1.75 s finishes before the 1.8 s Abandon below returns the object to
             // the pool.
-            Holoville.HOTween.HOTween.To (gameObject.transform, 1.75f, new Holoville.HOTween.TweenParms ().Prop ("localPosition", upterget));
+            Holoville.HOTween.HOTween.To (gameObject.transform, 1.75f, new Holoville.HOTween.TweenParms ().Prop ("localPosition", upTarget));
             break;
         case INGAMEBREAKER_TYPE.ROW:
             cloudR.transform.localPosition = Vector3.zero;
@@ -76,11 +76,11 @@ public class BlockCrash : BMRecycler
             pos.x = - (p.x + 1) * ctSize;
             transform.localPosition = pos;
             
-            Vector3 Rterget = new Vector3 (ctSize * 15, pos.y, -1);
+            Vector3 rightTarget = new Vector3 (ctSize * 15, pos.y, -1);
             
             cloudR.gameObject.SetActive (true);
             
-            Holoville.HOTween.HOTween.To (gameObject.transform, 1.75f, new Holoville.HOTween.TweenParms ().Prop ("localPosition", Rterget));
+            Holoville.HOTween.HOTween.To (gameObject.transform, 1.75f, new Holoville.HOTween.TweenParms ().Prop ("localPosition", rightTarget));
             break;
         }
         
@@ -282,7 +282,7 @@ public class BlockCrash : BMRecycler
         
         lolliBangBang.color = new Color (255f, 255f, 255f, 255f);
         
-        Color[] colors = new Color[]{
+        Color[] ringColors = new Color[]{
             new Color(0/255f, 0/255f, 255/255f,0.3921569f),
             new Color(0f, 192/255f, 193/255f,0.3921569f),
             new Color(255/255f, 255/255f, 0/255f,0.3921569f),
@@ -310,7 +310,7 @@ public class BlockCrash : BMRecycler
         
         for (int i=0; i<rainbowImages.Count; ++i) {
             // The colour table has ten entries, so at most ten circles can be coloured.
-            rainbowImages [i].color = colors [i];
+            rainbowImages [i].color = ringColors [i];
             
             rainbowImages [i].transform.localScale = Vector3.zero;
             
@@ -509,16 +509,16 @@ public class BlockCrash : BMRecycler
     public void PlayLollipopEffect(int index)
     {
         GameObject LolliPopStar = SweetopiaPool.GetItem("LolliPopEffectStar", transform);
-        GameObject LolliPopstars = SweetopiaPool.GetItem("LineCircle", transform);
-        GameObject LilliPop = SweetopiaPool.GetItem("PastelColorCircle", transform);
+        GameObject lineCircle = SweetopiaPool.GetItem("LineCircle", transform);
+        GameObject pastelColorCircle = SweetopiaPool.GetItem("PastelColorCircle", transform);
 
         // The index selects the star's start colour from the colors array, so it must be within
         // its length.
         LolliPopStar.transform.GetChild(0).
                     GetComponent<ParticleSystem>().startColor = colors[index];
              
-        LolliPopstars.SetActive(true);
-        LilliPop.SetActive(true);
+        lineCircle.SetActive(true);
+        pastelColorCircle.SetActive(true);
         LolliPopStar.SetActive(true);
 
         Abandon(1f, 1f, true);
