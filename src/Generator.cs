@@ -63,11 +63,11 @@ public static class Generator
 
         if (col < SX - 1) // 가장자리 아니면
         {
-            int col2 = col + 1;
+            int nextCol = col + 1;
 
             for (int r = r0; r < r0 + rCnt; r++)
             {
-                if (_board[col2 * SY + r] == color)
+                if (_board[nextCol * SY + r] == color)
                     return false;
             }
         }
@@ -322,8 +322,8 @@ public static class Generator
         return (byte)marbles[UnityEngine.Random.Range(0, marbles.Count)];
     }
 
-    static System.Comparison<int> ala = (int a, int b) => { return a.CompareTo(b); };
-    static System.Comparison<int> alb = (int a, int b) => { return b.CompareTo(a); };
+    static System.Comparison<int> ascending = (int a, int b) => { return a.CompareTo(b); };
+    static System.Comparison<int> descending = (int a, int b) => { return b.CompareTo(a); };
 
     public static byte[] Make(int maxVal, int numTouch, bool perfect = false)
     {
@@ -336,13 +336,13 @@ public static class Generator
         // Each pair takes two average runs, so the pairs never pass the board; an odd count's last
         // run gets the rest. For numTouch = 1 no pairs are made and the single run gets all 81
         // cells.
-        var al = (int)(2.0f * avgLen);
+        var pairLen = (int)(2.0f * avgLen);
 
         for (int i = 0; i < numTouch / 2; i++)
         {
             var a = UnityEngine.Random.Range(Mathf.Max((int)(avgLen / 2), 2), (int)(avgLen * 1.5f));
             lenList.Add(a);
-            lenList.Add((al) - a);
+            lenList.Add(pairLen - a);
         }
 
         var sum = lenList.Sum();
@@ -356,7 +356,7 @@ public static class Generator
         sum = lenList.Sum();
         Debugger.Assert(sum == SXY, "sum is " + sum);
         // Runs are placed longest first.
-        lenList.Sort(alb);
+        lenList.Sort(descending);
 
 
         // 진행
@@ -375,34 +375,34 @@ public static class Generator
             ci %= colors.Length;
             var color = colors[ci];
 
-            var fbiiInc = 0;
-            int chosenRow = -1;
-            bool fbiiFirst = false;
+            var shortenBy = 0;
+            int segmentStart = -1;
+            bool triedNextColor = false;
 
             // If placement fails, it retries once with the next colour, then shortens the run by
             // one each time. A run that can't be placed at length 2 or more is dropped, and its
             // cells are filled in later.
-            while (len - fbiiInc >= 2)
+            while (len - shortenBy >= 2)
             {
-                chosenRow = GenerateColorSegment((byte)color, len - fbiiInc);
-                if (chosenRow >= 0) break;
+                segmentStart = GenerateColorSegment((byte)color, len - shortenBy);
+                if (segmentStart >= 0) break;
 
-                if (fbiiFirst == false)
+                if (triedNextColor == false)
                 {
-                    fbiiFirst = true;
+                    triedNextColor = true;
                     ci++;
                     ci %= colors.Length;
                     color = colors[ci];
                 }
                 else
-                    fbiiInc++;
+                    shortenBy++;
             }
         }
 
         UpdateVacancy(board);
 
         lastHoleCnt = 0;
-        var n = 0;
+        var holeCnt = 0;
         for (int x = 0; x < SX; x++)
         {
             for (int y = 0; y < SY; y++)
@@ -413,14 +413,14 @@ public static class Generator
                 // colour that differs from their neighbours.
                 if (board[idx] == 0)
                 {
-                    n++;
+                    holeCnt++;
 
                     if (perfect == false)
                         board[idx] = FindDisconnColor(x, y, maxVal); // 옆 칸과 세트가 되는 것을 방지.
                 }
             }
         }
-        lastHoleCnt = n;
+        lastHoleCnt = holeCnt;
 
         return board;
     }
@@ -433,13 +433,13 @@ public static class Generator
         float avgLen = (float)(SXY) / numTouch;
 
         var lenList = new List<int>();
-        var al = (int)(2.0f * avgLen);
+        var pairLen = (int)(2.0f * avgLen);
 
         for (int i = 0; i < numTouch / 2; i++)
         {
             var a = UnityEngine.Random.Range(Mathf.Max((int)(avgLen / 2), 2), (int)(avgLen * 1.5f));
             lenList.Add(a);
-            lenList.Add((al) - a);
+            lenList.Add(pairLen - a);
         }
 
         var sum = lenList.Sum();
@@ -452,7 +452,7 @@ public static class Generator
 
         sum = lenList.Sum();
         Debugger.Assert(sum == SXY, "sum is " + sum);
-        lenList.Sort(alb);
+        lenList.Sort(descending);
 
 
         // 진행
@@ -474,31 +474,31 @@ public static class Generator
             ci %= colors.Length;
             var color = colors[ci];
 
-            var fbiiInc = 0;
-            int chosenRow = -1;
-            bool fbiiFirst = false;
+            var shortenBy = 0;
+            int segmentStart = -1;
+            bool triedNextColor = false;
 
-            while (len - fbiiInc >= 2)
+            while (len - shortenBy >= 2)
             {
-                chosenRow = GenerateColorSegment((byte)color, len - fbiiInc);
-                if (chosenRow >= 0) break;
+                segmentStart = GenerateColorSegment((byte)color, len - shortenBy);
+                if (segmentStart >= 0) break;
 
-                if (fbiiFirst == false)
+                if (triedNextColor == false)
                 {
-                    fbiiFirst = true;
+                    triedNextColor = true;
                     ci++;
                     ci %= colors.Length;
                     color = colors[ci];
                 }
                 else
-                    fbiiInc++;
+                    shortenBy++;
             }
         }
 
         UpdateVacancy(board);
 
         lastHoleCnt = 0;
-        var n = 0;
+        var holeCnt = 0;
         for (int x = 0; x < SX; x++)
         {
             for (int y = 0; y < SY; y++)
@@ -507,14 +507,14 @@ public static class Generator
 
                 if (board[idx] == 0)
                 {
-                    n++;
+                    holeCnt++;
 
                     if (perfect == false)
                         board[idx] = FindDisconnColor(x, y, colors); // 옆 칸과 세트가 되는 것을 방지.
                 }
             }
         }
-        lastHoleCnt = n;
+        lastHoleCnt = holeCnt;
 
         return board;
     }
