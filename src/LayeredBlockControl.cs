@@ -357,10 +357,10 @@ public class LayeredBlockControl : BMRecycler {
 		while (elp < dur) {
 			vel += offset * (ACC * Time.deltaTime);
 			pos += vel * Time.deltaTime;
-			Vector3 a = to - pos;
+			Vector3 remaining = to - pos;
 			// Snaps to the destination once any axis is past it; this clamp only fits moves toward
 			// decreasing x and y.
-			if (a.x > 0 || a.y > 0) {
+			if (remaining.x > 0 || remaining.y > 0) {
 				transform.localPosition = to;
 			} else {
 				transform.localPosition = pos;
@@ -407,7 +407,7 @@ public class LayeredBlockControl : BMRecycler {
 		TweenParms parm2 = new TweenParms().Prop("localPosition", endPos).Ease(EaseType.EaseInQuint).OnComplete(delegate()
 		                                                                                                        {
 			// On landing, the bubble becomes a life-1 cage layer at the target cell.
-			Init(target.X, target.Y, 1);
+			Init(target.X, target.Y, (byte)BlockRef.LAYERTYPE.CAGE);
 		});
 
 		seq.Insert (0.4f, Holoville.HOTween.HOTween.To (this.gameObject.transform, 0.4f, parm2));			
