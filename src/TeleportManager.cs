@@ -77,14 +77,14 @@ public class TeleportManager : BMRecycler
 	/// </summary>
 	private string GetTeleporterSpriteName (int teleportNum)
 	{
-		var num = teleportNum % 8;
-		if (num == 0)
+		var spriteNum = teleportNum % 8;
+		if (spriteNum == 0)
 		{
 			return "8";
 		}
 		else
 		{
-			return num.ToString();
+			return spriteNum.ToString();
 		}
 	}
 
