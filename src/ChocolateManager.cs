@@ -15,24 +15,24 @@ public class ChocolateManager : MonoBehaviour {
 			mainChocolate.spriteName = "chocolate_" + color;
 		}
 
-		// CHOCOLATE_1..4 show 1..4 pieces: showCount is the highest piece index turned on, and -1
+		// CHOCOLATE_1..4 show 1..4 pieces: lastPieceIndex is the highest piece index turned on, and -1
 		// shows none.
-		int showCount = 0;
+		int lastPieceIndex = 0;
 		switch (myType) {
 		case BlockRef.DETAIL_TYPE.CHOCOLATE_1:
-			showCount = 0;
+			lastPieceIndex = 0;
 			break;
 		case BlockRef.DETAIL_TYPE.CHOCOLATE_2:
-			showCount = 1;
+			lastPieceIndex = 1;
 			break;
 		case BlockRef.DETAIL_TYPE.CHOCOLATE_3:
-			showCount = 2;
+			lastPieceIndex = 2;
 			break;
 		case BlockRef.DETAIL_TYPE.CHOCOLATE_4:
-			showCount = 3;
+			lastPieceIndex = 3;
 			break;
 		default:
-			showCount = -1;
+			lastPieceIndex = -1;
 			break;
 		}
 		
@@ -40,8 +40,8 @@ public class ChocolateManager : MonoBehaviour {
 			piece.SetActive(false);
 		}
 		
-		if(showCount > -1) {
-			for(int i=showCount; i>=0; i--) {
+		if(lastPieceIndex > -1) {
+			for(int i=lastPieceIndex; i>=0; i--) {
 				chocolatePieces[i].SetActive(true);
 			}
 		}
