@@ -16,7 +16,6 @@ public class LollipopRotation : MonoBehaviour {
 	public void RotateLollipop() {
 		// Starts from no rotation, so the iTween loop begins from a known state.
 		transform.localRotation = Quaternion.identity;
-		float Rotation = transform.localRotation.z;
 		Hashtable hash = new Hashtable ();
 		// With iTween, RotateBy z 2 means two full turns, so this gives two turns every 3 s,
 		// looping linearly.
