@@ -336,16 +336,15 @@ public sealed class DataBuilder : TypeModel {
 		global::ProtoBuf.SubItemToken token;
 		Data.Item item;
 		bool boolVal;
-		Data.Goal[] arr;
+		Data.Goal[] goals;
 		int i;
 		Data.LimitCondition limitCondition;
 		Data.RegenProbability regenProbability;
 		Data.StarTakeCondition starTakeCondition;
 		Data.CreateCondition createCondition;
 		Data.MapData mapData;
-		Data.SpawnData[] arr0;
-		int i0;
-		int[] arr1;
+		Data.SpawnData[] spawnArr;
+		int[] colors;
 		Data.JennyGift jennyGift;
 		string strVal;
 		val = obj.stage;
@@ -368,13 +367,13 @@ public sealed class DataBuilder : TypeModel {
 			global::ProtoBuf.ProtoWriter.WriteFieldHeader(3, global::ProtoBuf.WireType.Variant, writer);
 			global::ProtoBuf.ProtoWriter.WriteBoolean(boolVal, writer);
 		}
-		arr = obj.goal;
-		if (arr != null) {
+		goals = obj.goal;
+		if (goals != null) {
 			// Null entries are skipped, so an array with a null in it comes back shorter and later
 			// elements move to lower indexes.
-			for (i = 0; i < arr.Length; i++) {
+			for (i = 0; i < goals.Length; i++) {
 				Data.Goal goal;
-				goal = arr[i];
+				goal = goals[i];
 				if (goal != null) {
 					global::ProtoBuf.ProtoWriter.WriteFieldHeader(4, global::ProtoBuf.WireType.String, writer);
 					token = global::ProtoBuf.ProtoWriter.StartSubItem(goal, writer);
@@ -448,12 +447,12 @@ public sealed class DataBuilder : TypeModel {
 			Write(mapData, writer);
 			global::ProtoBuf.ProtoWriter.EndSubItem(token, writer);
 		}
-		arr0 = obj.spawnDataArray;
-		if (arr0 != null) {
+		spawnArr = obj.spawnDataArray;
+		if (spawnArr != null) {
 			// Null entries are skipped as in goal, so reading back compacts the array.
-			for (i0 = 0; i0 < arr0.Length; i0++) {
+			for (i = 0; i < spawnArr.Length; i++) {
 				Data.SpawnData spawnData;
-				spawnData = arr0[i0];
+				spawnData = spawnArr[i];
 				if (spawnData != null) {
 					global::ProtoBuf.ProtoWriter.WriteFieldHeader(14, global::ProtoBuf.WireType.String, writer);
 					token = global::ProtoBuf.ProtoWriter.StartSubItem(spawnData, writer);
@@ -467,12 +466,12 @@ public sealed class DataBuilder : TypeModel {
 			global::ProtoBuf.ProtoWriter.WriteFieldHeader(15, global::ProtoBuf.WireType.Variant, writer);
 			global::ProtoBuf.ProtoWriter.WriteBoolean(boolVal, writer);
 		}
-		arr1 = obj.simpleShiningCubeColorList;
-		if (arr1 != null) {
+		colors = obj.simpleShiningCubeColorList;
+		if (colors != null) {
 			// Every value is written, zeros included, so the list keeps its length and order when
 			// read back.
-			for (i0 = 0; i0 < arr1.Length; i0++) {
-				val = arr1[i0];
+			for (i = 0; i < colors.Length; i++) {
+				val = colors[i];
 				global::ProtoBuf.ProtoWriter.WriteFieldHeader(16, global::ProtoBuf.WireType.Variant, writer);
 				global::ProtoBuf.ProtoWriter.WriteInt32(val, writer);
 			}
