@@ -561,35 +561,35 @@ public sealed class DataBuilder : TypeModel {
 				break;
 			case 5: 
 				if (obj == null) global::ProtoBuf.ProtoReader.NoteObject(obj = new Data.LevelData(), reader);
-				Data.LimitCondition sub = obj.limitCondition;
+				Data.LimitCondition limitCondition = obj.limitCondition;
 				subItemToken = global::ProtoBuf.ProtoReader.StartSubItem(reader);
-				sub = Read(sub, reader);
+				limitCondition = Read(limitCondition, reader);
 				global::ProtoBuf.ProtoReader.EndSubItem(subItemToken, reader);
-				if (sub != null) obj.limitCondition = sub;
+				if (limitCondition != null) obj.limitCondition = limitCondition;
 				break;
 			case 6: 
 				if (obj == null) global::ProtoBuf.ProtoReader.NoteObject(obj = new Data.LevelData(), reader);
-				Data.RegenProbability sub0 = obj.easyRegenProbability;
+				Data.RegenProbability regenProbability = obj.easyRegenProbability;
 				subItemToken = global::ProtoBuf.ProtoReader.StartSubItem(reader);
-				sub0 = Read(sub0, reader);
+				regenProbability = Read(regenProbability, reader);
 				global::ProtoBuf.ProtoReader.EndSubItem(subItemToken, reader);
-				if (sub0 != null) obj.easyRegenProbability = sub0;
+				if (regenProbability != null) obj.easyRegenProbability = regenProbability;
 				break;
 			case 7: 
 				if (obj == null) global::ProtoBuf.ProtoReader.NoteObject(obj = new Data.LevelData(), reader);
-				sub0 = obj.normalRegenProbability;
+				regenProbability = obj.normalRegenProbability;
 				subItemToken = global::ProtoBuf.ProtoReader.StartSubItem(reader);
-				sub0 = Read(sub0, reader);
+				regenProbability = Read(regenProbability, reader);
 				global::ProtoBuf.ProtoReader.EndSubItem(subItemToken, reader);
-				if (sub0 != null) obj.normalRegenProbability = sub0;
+				if (regenProbability != null) obj.normalRegenProbability = regenProbability;
 				break;
 			case 8: 
 				if (obj == null) global::ProtoBuf.ProtoReader.NoteObject(obj = new Data.LevelData(), reader);
-				Data.StarTakeCondition sub1 = obj.starTakeCondition;
+				Data.StarTakeCondition starTakeCondition = obj.starTakeCondition;
 				subItemToken = global::ProtoBuf.ProtoReader.StartSubItem(reader);
-				sub1 = Read(sub1, reader);
+				starTakeCondition = Read(starTakeCondition, reader);
 				global::ProtoBuf.ProtoReader.EndSubItem(subItemToken, reader);
-				if (sub1 != null) obj.starTakeCondition = sub1;
+				if (starTakeCondition != null) obj.starTakeCondition = starTakeCondition;
 				break;
 			case 9: 
 				if (obj == null) global::ProtoBuf.ProtoReader.NoteObject(obj = new Data.LevelData(), reader);
@@ -700,11 +700,11 @@ public sealed class DataBuilder : TypeModel {
 				break;
 			case 19: 
 				if (obj == null) global::ProtoBuf.ProtoReader.NoteObject(obj = new Data.LevelData(), reader);
-				Data.JennyGift sub2 = obj.jennyGift;
+				Data.JennyGift jennyGift = obj.jennyGift;
 				subItemToken = global::ProtoBuf.ProtoReader.StartSubItem(reader);
-				sub2 = Read(sub2, reader);
+				jennyGift = Read(jennyGift, reader);
 				global::ProtoBuf.ProtoReader.EndSubItem(subItemToken, reader);
-				if (sub2 != null) obj.jennyGift = sub2;
+				if (jennyGift != null) obj.jennyGift = jennyGift;
 				break;
 			case 20: 
 				if (obj == null) global::ProtoBuf.ProtoReader.NoteObject(obj = new Data.LevelData(), reader);
