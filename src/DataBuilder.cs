@@ -535,10 +535,10 @@ public sealed class DataBuilder : TypeModel {
 				break;
 			case 4: 
 				if (obj == null) global::ProtoBuf.ProtoReader.NoteObject(obj = new Data.LevelData(), reader);
-				Data.Goal[] arr = obj.goal;
+				Data.Goal[] goals = obj.goal;
 				Data.Goal value;
 				System.Collections.Generic.List<Data.Goal> list = new System.Collections.Generic.List<Data.Goal>();
-				int num = reader.FieldNumber;
+				int goalField = reader.FieldNumber;
 				do {
 					subItemToken = global::ProtoBuf.ProtoReader.StartSubItem(reader);
 					// Each element is read into a fresh object and added even when it is empty, so
@@ -546,18 +546,18 @@ public sealed class DataBuilder : TypeModel {
 					value = Read((Data.Goal)null, reader);
 					global::ProtoBuf.ProtoReader.EndSubItem(subItemToken, reader);
 					list.Add(value);
-				} while (reader.TryReadFieldHeader(num));
+				} while (reader.TryReadFieldHeader(goalField));
 				// Repeated fields append to whatever array is already on the object instead of
 				// replacing it, so a run split by other fields, or a merge into an existing
 				// LevelData, concatenates. Example: two existing goals plus three read here give
 				// an array of five.
-				Data.Goal[] tmp = arr;
-				int offset = tmp == null ? 0 : tmp.Length;
-				Data.Goal[] arr0 = new Data.Goal[offset + list.Count];
-				if (offset != 0) System.Array.Copy(tmp, 0, arr0, 0, offset);
-				list.CopyTo(arr0, offset);
-				arr = arr0;
-				if (arr != null) obj.goal = arr;
+				Data.Goal[] oldGoals = goals;
+				int offset = oldGoals == null ? 0 : oldGoals.Length;
+				Data.Goal[] newGoals = new Data.Goal[offset + list.Count];
+				if (offset != 0) System.Array.Copy(oldGoals, 0, newGoals, 0, offset);
+				list.CopyTo(newGoals, offset);
+				goals = newGoals;
+				if (goals != null) obj.goal = goals;
 				break;
 			case 5: 
 				if (obj == null) global::ProtoBuf.ProtoReader.NoteObject(obj = new Data.LevelData(), reader);
@@ -631,21 +631,21 @@ public sealed class DataBuilder : TypeModel {
 			case 14: 
 				if (obj == null) global::ProtoBuf.ProtoReader.NoteObject(obj = new Data.LevelData(), reader);
 				Data.SpawnData[] spawnArr = obj.spawnDataArray;
-				Data.SpawnData value0;
-				System.Collections.Generic.List<Data.SpawnData> list0 = new System.Collections.Generic.List<Data.SpawnData>();
-				int num0 = reader.FieldNumber;
+				Data.SpawnData spawnData;
+				System.Collections.Generic.List<Data.SpawnData> spawnList = new System.Collections.Generic.List<Data.SpawnData>();
+				int spawnField = reader.FieldNumber;
 				do {
 					subItemToken = global::ProtoBuf.ProtoReader.StartSubItem(reader);
-					value0 = Read((Data.SpawnData)null, reader);
+					spawnData = Read((Data.SpawnData)null, reader);
 					global::ProtoBuf.ProtoReader.EndSubItem(subItemToken, reader);
-					list0.Add(value0);
-				} while (reader.TryReadFieldHeader(num0));
-				Data.SpawnData[] tmp0 = spawnArr;
-				int offset0 = tmp0 == null ? 0 : tmp0.Length;
-				Data.SpawnData[] arr00 = new Data.SpawnData[offset0 + list0.Count];
-				if (offset0 != 0) System.Array.Copy(tmp0, 0, arr00, 0, offset0);
-				list0.CopyTo(arr00, offset0);
-				spawnArr = arr00;
+					spawnList.Add(spawnData);
+				} while (reader.TryReadFieldHeader(spawnField));
+				Data.SpawnData[] oldSpawns = spawnArr;
+				int spawnOffset = oldSpawns == null ? 0 : oldSpawns.Length;
+				Data.SpawnData[] newSpawns = new Data.SpawnData[spawnOffset + spawnList.Count];
+				if (spawnOffset != 0) System.Array.Copy(oldSpawns, 0, newSpawns, 0, spawnOffset);
+				spawnList.CopyTo(newSpawns, spawnOffset);
+				spawnArr = newSpawns;
 				if (spawnArr != null) obj.spawnDataArray = spawnArr;
 				break;
 			case 15: 
@@ -655,32 +655,32 @@ public sealed class DataBuilder : TypeModel {
 				break;
 			case 16: 
 				if (obj == null) global::ProtoBuf.ProtoReader.NoteObject(obj = new Data.LevelData(), reader);
-				int[] arr1 = obj.simpleShiningCubeColorList;
-				System.Collections.Generic.List<int> list1 = new System.Collections.Generic.List<int>();
+				int[] colors = obj.simpleShiningCubeColorList;
+				System.Collections.Generic.List<int> colorList = new System.Collections.Generic.List<int>();
 				// Accepts both encodings of a repeated int: one Variant value per field header, or
 				// a single length-delimited packed block. Write always emits the unpacked form,
 				// but packed input must still be readable.
 				if (reader.WireType != global::ProtoBuf.WireType.String) {
-					int fieldNumber0 = reader.FieldNumber;
-					do { list1.Add(reader.ReadInt32()); } while (reader.TryReadFieldHeader(fieldNumber0));
+					int colorField = reader.FieldNumber;
+					do { colorList.Add(reader.ReadInt32()); } while (reader.TryReadFieldHeader(colorField));
 				} else {
 					subItemToken = global::ProtoBuf.ProtoReader.StartSubItem(reader);
 					// Reads varints until the packed block's length is used up; an empty block
 					// adds nothing.
 					while (global::ProtoBuf.ProtoReader.HasSubValue(global::ProtoBuf.WireType.Variant, reader)) {
-						list1.Add(reader.ReadInt32());
+						colorList.Add(reader.ReadInt32());
 					}
 					global::ProtoBuf.ProtoReader.EndSubItem(subItemToken, reader);
 				}
 				{
-					int[] tmp1 = arr1;
-					int offset1 = tmp1 == null ? 0 : tmp1.Length;
-					int[] arr01 = new int[offset1 + list1.Count];
-					if (offset1 != 0) System.Array.Copy(tmp1, 0, arr01, 0, offset1);
-					list1.CopyTo(arr01, offset1);
-					arr1 = arr01;
+					int[] oldColors = colors;
+					int colorOffset = oldColors == null ? 0 : oldColors.Length;
+					int[] newColors = new int[colorOffset + colorList.Count];
+					if (colorOffset != 0) System.Array.Copy(oldColors, 0, newColors, 0, colorOffset);
+					colorList.CopyTo(newColors, colorOffset);
+					colors = newColors;
 				}
-				if (arr1 != null) obj.simpleShiningCubeColorList = arr1;
+				if (colors != null) obj.simpleShiningCubeColorList = colors;
 				break;
 			case 17: 
 				if (obj == null) global::ProtoBuf.ProtoReader.NoteObject(obj = new Data.LevelData(), reader);
