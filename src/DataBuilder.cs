@@ -954,23 +954,23 @@ public sealed class DataBuilder : TypeModel {
 			case 2: 
 				if (obj == null) global::ProtoBuf.ProtoReader.NoteObject(obj = new Data.Root(), reader);
 				// Levels are appended to any existing levelData array, in the same way as goals.
-				Data.LevelData[] arr = obj.levelData;
-				Data.LevelData value00;
-				System.Collections.Generic.List<Data.LevelData> list00 = new System.Collections.Generic.List<Data.LevelData>();
-				int num00 = reader.FieldNumber;
+				Data.LevelData[] levels = obj.levelData;
+				Data.LevelData level;
+				System.Collections.Generic.List<Data.LevelData> list = new System.Collections.Generic.List<Data.LevelData>();
+				int levelField = reader.FieldNumber;
 				do {
 					subItemToken = global::ProtoBuf.ProtoReader.StartSubItem(reader);
-					value00 = Read((Data.LevelData)null, reader);
+					level = Read((Data.LevelData)null, reader);
 					global::ProtoBuf.ProtoReader.EndSubItem(subItemToken, reader);
-					list00.Add(value00);
-				} while (reader.TryReadFieldHeader(num00));
-				Data.LevelData[] tmp00 = arr;
-				int offset00 = tmp00 == null ? 0 : tmp00.Length;
-				Data.LevelData[] arr000 = new Data.LevelData[offset00 + list00.Count];
-				if (offset00 != 0) System.Array.Copy(tmp00, 0, arr000, 0, offset00);
-				list00.CopyTo(arr000, offset00);
-				arr = arr000;
-				if (arr != null) obj.levelData = arr;
+					list.Add(level);
+				} while (reader.TryReadFieldHeader(levelField));
+				Data.LevelData[] oldLevels = levels;
+				int offset = oldLevels == null ? 0 : oldLevels.Length;
+				Data.LevelData[] newLevels = new Data.LevelData[offset + list.Count];
+				if (offset != 0) System.Array.Copy(oldLevels, 0, newLevels, 0, offset);
+				list.CopyTo(newLevels, offset);
+				levels = newLevels;
+				if (levels != null) obj.levelData = levels;
 				break;
 			
 			default:
@@ -1012,7 +1012,7 @@ public sealed class DataBuilder : TypeModel {
 		int val;
 		bool[] arr;
 		int i;
-		bool val0;
+		bool columnVal;
 		bool boolVal;
 		val = obj.blockNum;
 		if (val != default(int)) {
@@ -1054,9 +1054,9 @@ public sealed class DataBuilder : TypeModel {
 			// Every element is written, including false, because a repeated value carries its
 			// position; skipping defaults here would shorten and shift the column array.
 			for (i = 0; i < arr.Length; i++) {
-				val0 = arr[i];
+				columnVal = arr[i];
 				global::ProtoBuf.ProtoWriter.WriteFieldHeader(8, global::ProtoBuf.WireType.Variant, writer);
-				global::ProtoBuf.ProtoWriter.WriteBoolean(val0, writer);
+				global::ProtoBuf.ProtoWriter.WriteBoolean(columnVal, writer);
 			}
 		}
 		boolVal = obj.allowMultiColor;
@@ -1122,29 +1122,29 @@ public sealed class DataBuilder : TypeModel {
 				break;
 			case 8: 
 				if (obj == null) global::ProtoBuf.ProtoReader.NoteObject(obj = new Data.SpawnData(), reader);
-				bool[] arr = obj.isSpawnColumn;
-				System.Collections.Generic.List<bool> list0 = new System.Collections.Generic.List<bool>();
+				bool[] columns = obj.isSpawnColumn;
+				System.Collections.Generic.List<bool> list = new System.Collections.Generic.List<bool>();
 				// Accepts both unpacked and packed encodings of the bool array, the same as
 				// simpleShiningCubeColorList.
 				if (reader.WireType != global::ProtoBuf.WireType.String) {
-					int fieldNumber0 = reader.FieldNumber;
-					do { list0.Add(reader.ReadBoolean()); } while (reader.TryReadFieldHeader(fieldNumber0));
+					int columnField = reader.FieldNumber;
+					do { list.Add(reader.ReadBoolean()); } while (reader.TryReadFieldHeader(columnField));
 				} else {
 					global::ProtoBuf.SubItemToken subItemToken = global::ProtoBuf.ProtoReader.StartSubItem(reader);
 					while (global::ProtoBuf.ProtoReader.HasSubValue(global::ProtoBuf.WireType.Variant, reader)) {
-						list0.Add(reader.ReadBoolean());
+						list.Add(reader.ReadBoolean());
 					}
 					global::ProtoBuf.ProtoReader.EndSubItem(subItemToken, reader);
 				}
 				{
-					bool[] tmp0 = arr;
-					int offset0 = tmp0 == null ? 0 : tmp0.Length;
-					bool[] arr00 = new bool[offset0 + list0.Count];
-					if (offset0 != 0) System.Array.Copy(tmp0, 0, arr00, 0, offset0);
-					list0.CopyTo(arr00, offset0);
-					arr = arr00;
+					bool[] oldColumns = columns;
+					int offset = oldColumns == null ? 0 : oldColumns.Length;
+					bool[] newColumns = new bool[offset + list.Count];
+					if (offset != 0) System.Array.Copy(oldColumns, 0, newColumns, 0, offset);
+					list.CopyTo(newColumns, offset);
+					columns = newColumns;
 				}
-				if (arr != null) obj.isSpawnColumn = arr;
+				if (columns != null) obj.isSpawnColumn = columns;
 				break;
 			case 9: 
 				if (obj == null) global::ProtoBuf.ProtoReader.NoteObject(obj = new Data.SpawnData(), reader);
