@@ -244,7 +244,7 @@ public class BlockControl : BMRecycler {
 
 	/// <summary>
 	/// Every block that becomes enabled, including one taken from the pool, counts as moving.
-	/// Stabalize, or the end of its movement, must clear this before the board can go idle.
+	/// Stabilize, or the end of its movement, must clear this before the board can go idle.
 	/// </summary>
 	private void OnEnable() {
 		this.IsMoving = true;
@@ -297,7 +297,7 @@ public class BlockControl : BMRecycler {
 		// Clears the moving and hot flags so the shared counters stay balanced. This happens only
 		// while the board is active.
 		if (BoardControl.Instance.gameObject.activeSelf) {
-			this.Stabalize();
+			this.Stabilize();
 		} else {
 		
 			
@@ -309,7 +309,7 @@ public class BlockControl : BMRecycler {
 	/// Releases this block's share of both counters. The flags' guards make it safe to call more
 	/// than once.
 	/// </summary>
-	public void Stabalize() {
+	public void Stabilize() {
 		this.IsMoving = false;
 		this.IsHot = false;
 	}
@@ -1329,7 +1329,7 @@ public class BlockControl : BMRecycler {
 	/// Same column spacing as GetPos, but lifted 0.1 of a cell with a far smaller z step. Upper
 	/// cake pieces use it.
 	/// </summary>
-	public static Vector3 GetposForUpperCake(float x, float y) {
+	public static Vector3 GetPosForUpperCake(float x, float y) {
 		float newX = (x + 0.25f) * (AccessOption.CELL_SCALE + 0.05f);
 		float newY = (y + 0.02f * y + 0.1f) * AccessOption.CELL_SCALE;
 		float newZ = -0.001f * y;
@@ -1860,24 +1860,24 @@ public class BlockControl : BMRecycler {
 	public void CheckMeAndMyNeighborColor(GameObject target, int neighborColorType) {
 		if (blockBlocker == BlockRef.BLOCK_BLOCKER.CANDYJAR) {
 			if (!candyJar.CollectColor(neighborColorType)) {
-				Stabalize();
+				Stabilize();
 				return;
 			}
 		} else if (blockBlocker == BlockRef.BLOCK_BLOCKER.MYSTERYHAT) {
 			if (PrivateColorType != neighborColorType) {
-				Stabalize();
+				Stabilize();
 				return;
 			}
 		} else if (blockBlocker == BlockRef.BLOCK_BLOCKER.ICEPOP_MAKER || blockBlocker == BlockRef.BLOCK_BLOCKER.BUBBLEFISH) {
 			// A maker at zero life ignores hits unless the board allows making, otherwise each hit
 			// counts it down one step. CountdownIcePopMakerAndBubbleFish resets the count.
 			if (!BoardControl.Instance.letsMakeIceCream && life == 0) {
-				Stabalize();
+				Stabilize();
 				return;
 			}
 			
 			life--;
-			Stabalize();
+			Stabilize();
 			return;
 		}
 		
@@ -1887,24 +1887,24 @@ public class BlockControl : BMRecycler {
 	public void CheckMyBlockerTypeAndItemType(GameObject target, BlockRef.BLOCK_ITEM itemType) {
 		// Candy jars and freezers are never damaged by items.
 		if (blockBlocker == BlockRef.BLOCK_BLOCKER.CANDYJAR || blockBlocker == BlockRef.BLOCK_BLOCKER.FREEZER) {
-			Stabalize();
+			Stabilize();
 			return;
 		} else if (blockBlocker == BlockRef.BLOCK_BLOCKER.CAKE || blockBlocker == BlockRef.BLOCK_BLOCKER.COLOR_CAKE) {
 			// A negative maxCountAtOnce from the cake's manager means no more pieces may break
 			// now.
 			if (cake.myManager.maxCountAtOnce < 0) {
-				Stabalize();
+				Stabilize();
 				return;
 			}
 			
 		} else if (blockBlocker == BlockRef.BLOCK_BLOCKER.ICEPOP_MAKER || blockBlocker == BlockRef.BLOCK_BLOCKER.BUBBLEFISH) {
 			if (!BoardControl.Instance.letsMakeIceCream && life == 0) {
-				Stabalize();
+				Stabilize();
 				return;
 			}
 			
 			life--;
-			Stabalize();
+			Stabilize();
 			return;
 		}
 		
@@ -2026,7 +2026,7 @@ public class BlockControl : BMRecycler {
 					BoardControl.Instance.BreakWholeCake(this.cake.myCakeNumber);
 				}
 			} else {
-				this.Stabalize();
+				this.Stabilize();
 				return;
 			}
 		} else if (blockBlocker == BlockRef.BLOCK_BLOCKER.WAFFLEMAKER) {
@@ -2073,7 +2073,7 @@ public class BlockControl : BMRecycler {
 				crash.Init(this.transform.localPosition);
 			}
 		}
-		this.Stabalize();
+		this.Stabilize();
 	}
 
 	/// <summary>
@@ -2174,7 +2174,7 @@ public class BlockControl : BMRecycler {
 		// The table holds 31 entries, so every band's result, including the colour-index offsets,
 		// must stay within 0 to 30.
 		myNewBlockControl.Init(tempX, tempY, (byte)BlockControl.randomBoxForMysteryHat[randomNum], randomLife, true);
-		myNewBlockControl.Stabalize();
+		myNewBlockControl.Stabilize();
 		
 		// Init has already written the replacement into the grid. This line sets the same cell
 		// again.
@@ -2744,7 +2744,7 @@ public class BlockControl : BMRecycler {
 			|| this.BlockDetail == BlockRef.DETAIL_TYPE.CAKE_GREEN_R_TOP
 			|| this.BlockDetail == BlockRef.DETAIL_TYPE.CAKE_ORANGE_L_TOP
 			|| this.BlockDetail == BlockRef.DETAIL_TYPE.CAKE_ORANGE_R_TOP) {
-			offset = BlockControl.GetposForUpperCake((float)this.X, (float)this.Y);
+			offset = BlockControl.GetPosForUpperCake((float)this.X, (float)this.Y);
 		} else {
 			offset = BlockControl.GetPos((float)this.X, (float)this.Y);
 		}
@@ -3239,7 +3239,7 @@ public class BlockControl : BMRecycler {
 			callback();
 		}
 		
-		this.Stabalize();
+		this.Stabilize();
 	}
 
 	/// <summary>
