@@ -679,7 +679,7 @@ public class BlockControl : BMRecycler {
 			case BlockRef.BLOCK_TYPE.BLOCKER: 
 				name = this.blockBlocker.ToString();
 				((tk2dSprite)this.stateSprite.GetComponent(typeof(tk2dSprite))).gameObject.SetActive(false);
-				string dubString = string.Empty;
+				string colorName = string.Empty;
 				switch (this.blockBlocker) {
 					case BlockRef.BLOCK_BLOCKER.ICECREAM: 
 						if (blockDetail == BlockRef.DETAIL_TYPE.ICECREAM1) {
@@ -692,11 +692,11 @@ public class BlockControl : BMRecycler {
 						break;
 						
 					case BlockRef.BLOCK_BLOCKER.MOVEBOMB: 
-						dubString = ((BlockRef.BLOCK_COLOR)this.ColorType).ToString().ToLower();
-						this.blockImage.spriteName = "block_" + dubString; 
+						colorName = ((BlockRef.BLOCK_COLOR)this.ColorType).ToString().ToLower();
+						this.blockImage.spriteName = "block_" + colorName; 
 						// Bomb sprites are keyed by the first letter of the lowercased colour
 						// name.
-						this.stateSprite.spriteName = "bomb_" + dubString[0];
+						this.stateSprite.spriteName = "bomb_" + colorName[0];
 						((tk2dSprite)this.stateSprite.GetComponent(typeof(tk2dSprite))).gameObject.SetActive(true);
 						break;
 					case BlockRef.BLOCK_BLOCKER.SHININGCUBE: 
@@ -712,8 +712,8 @@ public class BlockControl : BMRecycler {
 						
 						this.chocolateRoot.transform.parent.gameObject.SetActive(true);
 						
-						dubString = ((BlockRef.BLOCK_COLOR)this.ColorType).ToString().ToLower();
-						this.chocolateRoot.Init(dubString[0], this.blockDetail);
+						colorName = ((BlockRef.BLOCK_COLOR)this.ColorType).ToString().ToLower();
+						this.chocolateRoot.Init(colorName[0], this.blockDetail);
 						break;
 					case BlockRef.BLOCK_BLOCKER.AURORABOMB: 
 						this.blockImage.spriteName = "aurora_00";
@@ -738,8 +738,8 @@ public class BlockControl : BMRecycler {
 						this.candyJar.Init(this.life);
 						break;
 					case BlockRef.BLOCK_BLOCKER.MYSTERYHAT: 
-						dubString = ((BlockRef.BLOCK_COLOR)this.PrivateColorType).ToString().ToLower();
-						this.blockImage.spriteName = "block_hat_" + dubString[0]; 
+						colorName = ((BlockRef.BLOCK_COLOR)this.PrivateColorType).ToString().ToLower();
+						this.blockImage.spriteName = "block_hat_" + colorName[0]; 
 						break;
 					case BlockRef.BLOCK_BLOCKER.CAKE: 
 						if (this.cake == null) {
@@ -770,8 +770,8 @@ public class BlockControl : BMRecycler {
 						this.blockImage.spriteName = "ginger_choco";
 						break;
 					case BlockRef.BLOCK_BLOCKER.BEADS_ICECREAM:
-						dubString = ((BlockRef.BLOCK_COLOR)this.ColorType).ToString().ToLower();
-						this.blockImage.spriteName = "beads_icecream_" + dubString[0];
+						colorName = ((BlockRef.BLOCK_COLOR)this.ColorType).ToString().ToLower();
+						this.blockImage.spriteName = "beads_icecream_" + colorName[0];
 						
 						break;
 					case BlockRef.BLOCK_BLOCKER.ICEPOP_MAKER:
@@ -971,14 +971,14 @@ public class BlockControl : BMRecycler {
 		textureNames[0] = string.Empty;
 		textureNames[1] = string.Empty;
 
-		string eachInBlockSprite = string.Empty;
+		string colorName = string.Empty;
 		switch (blockType) {
 			case BlockRef.BLOCK_TYPE.BLOCK:
-				eachInBlockSprite = ((BlockRef.BLOCK_COLOR)blockNum).ToString().ToLower();
-				textureNames[0] = "block_" + eachInBlockSprite;
+				colorName = ((BlockRef.BLOCK_COLOR)blockNum).ToString().ToLower();
+				textureNames[0] = "block_" + colorName;
 				// The state overlay is keyed by the colour's first letter. For example,
 				// "block_state_" plus "r".
-				textureNames[1] = "block_state_" + eachInBlockSprite[0];
+				textureNames[1] = "block_state_" + colorName[0];
 				break;
 			case BlockRef.BLOCK_TYPE.SINKER:
 				textureNames[0] = ((BlockRef.DETAIL_TYPE)blockNum).ToString().ToLower() + "_target";
@@ -997,19 +997,19 @@ public class BlockControl : BMRecycler {
 					textureNames[0] = "icecream1";
 					textureNames[1] = string.Empty;
 				} else if (blockBlocker == BlockRef.BLOCK_BLOCKER.MOVEBOMB) {
-					eachInBlockSprite = ((BlockRef.BLOCK_COLOR)(blockNum - (int)BlockRef.DETAIL_TYPE.MOVEBOMB_R + 1)).ToString().ToLower();
-					textureNames[0] = "movebomb_" + eachInBlockSprite[0];
-					textureNames[1] = "movebomb_" + eachInBlockSprite[0];
+					colorName = ((BlockRef.BLOCK_COLOR)(blockNum - (int)BlockRef.DETAIL_TYPE.MOVEBOMB_R + 1)).ToString().ToLower();
+					textureNames[0] = "movebomb_" + colorName[0];
+					textureNames[1] = "movebomb_" + colorName[0];
 				} else if (blockBlocker == BlockRef.BLOCK_BLOCKER.SHININGCUBE) {
-					eachInBlockSprite = ((BlockRef.BLOCK_COLOR)(blockNum - (int)BlockRef.DETAIL_TYPE.SHININGCUBE_R + 1)).ToString().ToLower();
-					textureNames[0] = "block_" + eachInBlockSprite;
-					textureNames[1] = "shining_" + eachInBlockSprite[0];
+					colorName = ((BlockRef.BLOCK_COLOR)(blockNum - (int)BlockRef.DETAIL_TYPE.SHININGCUBE_R + 1)).ToString().ToLower();
+					textureNames[0] = "block_" + colorName;
+					textureNames[1] = "shining_" + colorName[0];
 				} else if ((int)BlockRef.DETAIL_TYPE.CHOCOLATE1 <= blockNum && blockNum <= (int)BlockRef.DETAIL_TYPE.CHOCOLATE5) {
 					textureNames[0] = "chocolate_w";
 					textureNames[1] = string.Empty;
 				} else if ((int)BlockRef.DETAIL_TYPE.MULTI_CHOCOLATE_RED <= blockNum && blockNum <= (int)BlockRef.DETAIL_TYPE.MULTI_CHOCOLATE_ORANGE) {
-					eachInBlockSprite = ((BlockRef.BLOCK_COLOR)(blockNum - (int)BlockRef.DETAIL_TYPE.MULTI_CHOCOLATE_RED + 1)).ToString().ToLower();
-					textureNames[0] = "chocolate_" + eachInBlockSprite[0];
+					colorName = ((BlockRef.BLOCK_COLOR)(blockNum - (int)BlockRef.DETAIL_TYPE.MULTI_CHOCOLATE_RED + 1)).ToString().ToLower();
+					textureNames[0] = "chocolate_" + colorName[0];
 					textureNames[1] = string.Empty;
 				} else if (blockBlocker == BlockRef.BLOCK_BLOCKER.AURORABOMB) {
 					textureNames[0] = "aurora_00";
@@ -1027,8 +1027,8 @@ public class BlockControl : BMRecycler {
 					textureNames[0] = blockNum == (int)BlockRef.DETAIL_TYPE.CANDYJAR6 ? "block_candyjar_icon" : "block_candyjar_icon5";
 					textureNames[1] = string.Empty;
 				} else if (blockBlocker == BlockRef.BLOCK_BLOCKER.MYSTERYHAT) {
-					eachInBlockSprite = ((BlockRef.BLOCK_COLOR)(blockNum - (int)BlockRef.DETAIL_TYPE.MULTI_MYSTERYHAT + 1)).ToString().ToLower();
-					textureNames[0] = "block_hat_" + eachInBlockSprite[0];
+					colorName = ((BlockRef.BLOCK_COLOR)(blockNum - (int)BlockRef.DETAIL_TYPE.MULTI_MYSTERYHAT + 1)).ToString().ToLower();
+					textureNames[0] = "block_hat_" + colorName[0];
 					textureNames[1] = string.Empty;
 				} else if (blockBlocker == BlockRef.BLOCK_BLOCKER.CAKE) {
 					textureNames[0] = "cake_piece";
@@ -1040,8 +1040,8 @@ public class BlockControl : BMRecycler {
 					textureNames[0] = "ginger_choco";
 					textureNames[1] = string.Empty;
 				} else if (blockBlocker == BlockRef.BLOCK_BLOCKER.BEADS_ICECREAM) {
-					eachInBlockSprite = ((BlockRef.BLOCK_COLOR)(blockNum - (int)BlockRef.DETAIL_TYPE.MULTI_BEADS_ICECREAM_RED + 1)).ToString().ToLower();
-					textureNames[0] = "beads_icecream_" + eachInBlockSprite[0];
+					colorName = ((BlockRef.BLOCK_COLOR)(blockNum - (int)BlockRef.DETAIL_TYPE.MULTI_BEADS_ICECREAM_RED + 1)).ToString().ToLower();
+					textureNames[0] = "beads_icecream_" + colorName[0];
 					textureNames[1] = string.Empty;
 				} else if (blockBlocker == BlockRef.BLOCK_BLOCKER.ICEPOP_MAKER) {
 					textureNames[0] = "icepopmaker_0";
@@ -1154,8 +1154,7 @@ public class BlockControl : BMRecycler {
 	
 	public void SetDefaultStateSprite() {
 		string color = ((BlockRef.BLOCK_COLOR)this.ColorType).ToString().ToLower();
-		string sSpriteName = "block_state_" + color[0];
-		this.stateSprite.spriteName = sSpriteName;
+		this.stateSprite.spriteName = "block_state_" + color[0];
 	}
 	
 	/// <summary>
@@ -1228,88 +1227,88 @@ public class BlockControl : BMRecycler {
 	}
 	
 	public static BlockRef.BLOCK_BLOCKER GetBlockBlocker(int _blockNum) {
-		BlockRef.BLOCK_BLOCKER temp = BlockRef.BLOCK_BLOCKER.NONE;
+		BlockRef.BLOCK_BLOCKER blocker = BlockRef.BLOCK_BLOCKER.NONE;
 		if ((int)BlockRef.DETAIL_TYPE.ICECREAM1 <= _blockNum && _blockNum <= (int)BlockRef.DETAIL_TYPE.ICECREAM3) {
-			temp = BlockRef.BLOCK_BLOCKER.ICECREAM;
+			blocker = BlockRef.BLOCK_BLOCKER.ICECREAM;
 		} else if ((int)BlockRef.DETAIL_TYPE.CHOCOLATE1 <= _blockNum && _blockNum <= (int)BlockRef.DETAIL_TYPE.CHOCOLATE5) {
-			temp = BlockRef.BLOCK_BLOCKER.CHOCOLATE;
+			blocker = BlockRef.BLOCK_BLOCKER.CHOCOLATE;
 		} else if ((int)BlockRef.DETAIL_TYPE.MOVEBOMB_R <= _blockNum && _blockNum <= (int)BlockRef.DETAIL_TYPE.MOVEBOMB_GR) {
-			temp = BlockRef.BLOCK_BLOCKER.MOVEBOMB;
+			blocker = BlockRef.BLOCK_BLOCKER.MOVEBOMB;
 		} else if ((int)BlockRef.DETAIL_TYPE.SHININGCUBE_R <= _blockNum && _blockNum <= (int)BlockRef.DETAIL_TYPE.SHININGCUBE_GR
 			|| _blockNum == (int)BlockRef.DETAIL_TYPE.SHININGCUBE_RANDOM) {
-			temp = BlockRef.BLOCK_BLOCKER.SHININGCUBE;
+			blocker = BlockRef.BLOCK_BLOCKER.SHININGCUBE;
 		} else if ((int)BlockRef.DETAIL_TYPE.MULTI_CHOCOLATE_RED <= _blockNum && _blockNum <= (int)BlockRef.DETAIL_TYPE.MULTI_CHOCOLATE_ORANGE) {
-			temp = BlockRef.BLOCK_BLOCKER.CHOCOLATE;
+			blocker = BlockRef.BLOCK_BLOCKER.CHOCOLATE;
 		} else if (_blockNum == (int)BlockRef.DETAIL_TYPE.AURORABOMB) {
-			temp = BlockRef.BLOCK_BLOCKER.AURORABOMB;
+			blocker = BlockRef.BLOCK_BLOCKER.AURORABOMB;
 		} else if (_blockNum == (int)BlockRef.DETAIL_TYPE.FROZENSTAR) {
-			temp = BlockRef.BLOCK_BLOCKER.FROZENSTAR;
+			blocker = BlockRef.BLOCK_BLOCKER.FROZENSTAR;
 		} else if (_blockNum == (int)BlockRef.DETAIL_TYPE.GINGERMAN) {
-			temp = BlockRef.BLOCK_BLOCKER.GINGERMAN;
+			blocker = BlockRef.BLOCK_BLOCKER.GINGERMAN;
 		} else if ((int)BlockRef.DETAIL_TYPE.CANDYJAR5 <= _blockNum && _blockNum <= (int)BlockRef.DETAIL_TYPE.CANDYJAR6) {
-			temp = BlockRef.BLOCK_BLOCKER.CANDYJAR;
+			blocker = BlockRef.BLOCK_BLOCKER.CANDYJAR;
 		} else if ((int)BlockRef.DETAIL_TYPE.MULTI_MYSTERYHAT <= _blockNum && _blockNum <= (int)BlockRef.DETAIL_TYPE.MULTI_MYSTERYHAT_ORANGE) {
-			temp = BlockRef.BLOCK_BLOCKER.MYSTERYHAT;
+			blocker = BlockRef.BLOCK_BLOCKER.MYSTERYHAT;
 		} else if ((int)BlockRef.DETAIL_TYPE.CAKE_L_TOP <= _blockNum && _blockNum <= (int)BlockRef.DETAIL_TYPE.CAKE_R_BOTTOM) {
-			temp = BlockRef.BLOCK_BLOCKER.CAKE;
+			blocker = BlockRef.BLOCK_BLOCKER.CAKE;
 		} else if (_blockNum == (int)BlockRef.DETAIL_TYPE.GINGERMAN_WHITE) {
-			temp = BlockRef.BLOCK_BLOCKER.GINGERMAN_WHITE;
+			blocker = BlockRef.BLOCK_BLOCKER.GINGERMAN_WHITE;
 		} else if (_blockNum == (int)BlockRef.DETAIL_TYPE.FREEZER) {
-			temp = BlockRef.BLOCK_BLOCKER.FREEZER;
+			blocker = BlockRef.BLOCK_BLOCKER.FREEZER;
 		} else if (_blockNum == (int)BlockRef.DETAIL_TYPE.WAFFLEMAKER) {
-			temp = BlockRef.BLOCK_BLOCKER.WAFFLEMAKER;
+			blocker = BlockRef.BLOCK_BLOCKER.WAFFLEMAKER;
 		} else if (_blockNum == (int)BlockRef.DETAIL_TYPE.GINGER_CHOCOLATE) {
-			temp = BlockRef.BLOCK_BLOCKER.GINGER_CHOCOLATE;
+			blocker = BlockRef.BLOCK_BLOCKER.GINGER_CHOCOLATE;
 		} else if ((int)BlockRef.DETAIL_TYPE.MULTI_BEADS_ICECREAM_RED <= _blockNum 
 				&& _blockNum <= (int)BlockRef.DETAIL_TYPE.MULTI_BEADS_ICECREAM_ORANGE) {
-			temp = BlockRef.BLOCK_BLOCKER.BEADS_ICECREAM;
+			blocker = BlockRef.BLOCK_BLOCKER.BEADS_ICECREAM;
 		} else if (_blockNum == (int)BlockRef.DETAIL_TYPE.ICEPOP_MAKER) {
-			temp = BlockRef.BLOCK_BLOCKER.ICEPOP_MAKER;
+			blocker = BlockRef.BLOCK_BLOCKER.ICEPOP_MAKER;
 		} else if (_blockNum == (int)BlockRef.DETAIL_TYPE.BUBBLE_FISH) {
-			temp = BlockRef.BLOCK_BLOCKER.BUBBLEFISH;
+			blocker = BlockRef.BLOCK_BLOCKER.BUBBLEFISH;
 		} else if ((int)BlockRef.DETAIL_TYPE.CAKE_BLUE_L_TOP <= _blockNum 
 				&& _blockNum <= (int)BlockRef.DETAIL_TYPE.CAKE_ORANGE_R_BOTTOM) {
-			temp = BlockRef.BLOCK_BLOCKER.COLOR_CAKE;
+			blocker = BlockRef.BLOCK_BLOCKER.COLOR_CAKE;
 		} else {
-			temp = BlockRef.BLOCK_BLOCKER.NONE;
+			blocker = BlockRef.BLOCK_BLOCKER.NONE;
 		}
-		return temp;
+		return blocker;
 	}
 	
 	/// <summary>
 	/// Numbers outside every range, such as 0, 8 to 10, 20, 30 and anything above 114, map to NONE.
 	/// </summary>
 	public static BlockRef.BLOCK_TYPE GetBlockType(int _blockDetailType) {
-		BlockRef.BLOCK_TYPE temp = BlockRef.BLOCK_TYPE.NONE;
+		BlockRef.BLOCK_TYPE type = BlockRef.BLOCK_TYPE.NONE;
 		
 		if (1 <= _blockDetailType && _blockDetailType <= 6) {
-			temp = BlockRef.BLOCK_TYPE.BLOCK;
+			type = BlockRef.BLOCK_TYPE.BLOCK;
 		} else if (_blockDetailType == 7) {
-			temp = BlockRef.BLOCK_TYPE.BLOCKER; 
+			type = BlockRef.BLOCK_TYPE.BLOCKER; 
 		} else if (11 <= _blockDetailType && _blockDetailType <= 19) {
-			temp = BlockRef.BLOCK_TYPE.SINKER;
+			type = BlockRef.BLOCK_TYPE.SINKER;
 		} else if (21 <= _blockDetailType && _blockDetailType <= 29) {
-			temp = BlockRef.BLOCK_TYPE.ITEM;
+			type = BlockRef.BLOCK_TYPE.ITEM;
 		} else if (31 <= _blockDetailType && _blockDetailType <= 57) {
-			temp = BlockRef.BLOCK_TYPE.BLOCKER;
+			type = BlockRef.BLOCK_TYPE.BLOCKER;
 		} else if (58 <= _blockDetailType && _blockDetailType <= 59) {
-			temp = BlockRef.BLOCK_TYPE.COMBINATION;
+			type = BlockRef.BLOCK_TYPE.COMBINATION;
 		} else if (60 <= _blockDetailType && _blockDetailType <= 114) {
-			temp = BlockRef.BLOCK_TYPE.BLOCKER;
+			type = BlockRef.BLOCK_TYPE.BLOCKER;
 		}
 		
-		return temp;
+		return type;
 	}
 	
 	public static BlockRef.BLOCK_COMBINATION GetBlockCombination(int _blockNum) {
-		BlockRef.BLOCK_COMBINATION temp = BlockRef.BLOCK_COMBINATION.NONE;
+		BlockRef.BLOCK_COMBINATION combination = BlockRef.BLOCK_COMBINATION.NONE;
 		
 		if (_blockNum == (int)BlockRef.DETAIL_TYPE.WHITE_CUPCAKE ||
 			_blockNum == (int)BlockRef.DETAIL_TYPE.DEFAULT_CUPCAKE) {
-			temp = BlockRef.BLOCK_COMBINATION.CUPCAKE;
+			combination = BlockRef.BLOCK_COMBINATION.CUPCAKE;
 		}
 		
-		return temp;
+		return combination;
 	}
 		
 	/// <summary>
@@ -2152,8 +2151,8 @@ public class BlockControl : BMRecycler {
 		
 		// The cell must be saved before this block clears itself out of the grid. The replacement
 		// is built at that same cell.
-		int tempX = this._x;
-		int tempY = this._y;
+		int cellX = this._x;
+		int cellY = this._y;
 		
 		int beforeDetail = (int)this.blockDetail;
 		
@@ -2167,18 +2166,18 @@ public class BlockControl : BMRecycler {
 		// Block sprite is off the visualize state.
 		this.blockImage.gameObject.SetActive(false);
 
-		GameObject dubTargetBlock = BMPool.GetItem("Block", this.transform.parent);
-		dubTargetBlock.name = this.gameObject.name;
-		BlockControl myNewBlockControl = dubTargetBlock.GetComponent<BlockControl>(); 
+		GameObject newBlockObject = BMPool.GetItem("Block", this.transform.parent);
+		newBlockObject.name = this.gameObject.name;
+		BlockControl myNewBlockControl = newBlockObject.GetComponent<BlockControl>(); 
 		
 		// The table holds 31 entries, so every band's result, including the colour-index offsets,
 		// must stay within 0 to 30.
-		myNewBlockControl.Init(tempX, tempY, (byte)BlockControl.randomBoxForMysteryHat[randomNum], randomLife, true);
+		myNewBlockControl.Init(cellX, cellY, (byte)BlockControl.randomBoxForMysteryHat[randomNum], randomLife, true);
 		myNewBlockControl.Stabilize();
 		
 		// Init has already written the replacement into the grid. This line sets the same cell
 		// again.
-		blocks[tempX, tempY] = myNewBlockControl;
+		blocks[cellX, cellY] = myNewBlockControl;
 		
 		if (target != null) {
 			GainedMission _gainedParticle = BMPool.GetItem("GainedMission", this.transform.parent).GetComponent<GainedMission>();
@@ -2675,7 +2674,7 @@ public class BlockControl : BMRecycler {
 			
 			// The landing bounce ends by snapping to the exact target and clearing IsMoving. Only
 			// then does the block leave movingBlockList.
-			var bouncPos = targetPos + (Vector3.up * BlockDropLib.BD.Size * BlockDropLib.BD.bounceRatio);
+			var bouncePos = targetPos + (Vector3.up * BlockDropLib.BD.Size * BlockDropLib.BD.bounceRatio);
 			var seq = new Sequence(new SequenceParms().
 				OnComplete(() => {
 					IsMoving = false;
@@ -2684,7 +2683,7 @@ public class BlockControl : BMRecycler {
 			}));
 
 			var bounceParams = new TweenParms().
-			           Prop("localPosition", bouncPos).
+			           Prop("localPosition", bouncePos).
 			           Ease(EaseType.EaseOutQuad).
 			           Loops(2, LoopType.Yoyo);
 			seq.Append(HOTween.To(transform, BlockDropLib.BD.bounceDuration, bounceParams));
@@ -2925,7 +2924,7 @@ public class BlockControl : BMRecycler {
 		//등가속도 운동
 		Vector3 vel = Vector3.zero;
 		Vector3 pos = this.transform.localPosition;
-		float elp = Time.deltaTime;
+		float elapsed = Time.deltaTime;
 
 		Vector3 offset = to - from;
 		float distance = offset.magnitude;
@@ -2935,7 +2934,7 @@ public class BlockControl : BMRecycler {
 		// 이동 목표 시간의 1/2지점에서의 가속도는 2 * 전체 거리 / (시간 ^ 2)
 		float ACC = 2.0f * distance / (dur * dur);
 
-		while (elp < dur)
+		while (elapsed < dur)
 		{
 			vel += offset * (ACC * Time.deltaTime);
 			pos += vel * Time.deltaTime;
@@ -2948,7 +2947,7 @@ public class BlockControl : BMRecycler {
 
 			yield return null;
 
-			elp += Time.deltaTime;
+			elapsed += Time.deltaTime;
 		}
 
 		BMSoundHelper.Play("block_down");
