@@ -1370,7 +1370,7 @@ public class BlockControl : BMRecycler {
 		this._y = -1;
 		this.GetComponent<Collider>().enabled = false;
 		
-		Sequence upAndDown = new Holoville.HOTween.Sequence(new SequenceParms().
+		Sequence fall = new Holoville.HOTween.Sequence(new SequenceParms().
 			OnComplete(delegate {
 				this.blockImage.gameObject.SetActive(false);
 				BlockCrash cloud = BMPool.GetItem("BlockCrash", this.transform.parent).GetComponent<BlockCrash>();
@@ -1384,13 +1384,13 @@ public class BlockControl : BMRecycler {
 				}
 			}));
 			
-		TweenParms upNDownPosParms = new TweenParms().
+		TweenParms fallPosParms = new TweenParms().
 			Prop("localPosition", BlockControl.GetPos((float)fromX, (float)toY)).
 			Ease(EaseType.EaseOutSine);
 			
-		upAndDown.Insert(0, HOTween.To(this.transform, 0.06f * amountOfFallingSinker, upNDownPosParms));
+		fall.Insert(0, HOTween.To(this.transform, 0.06f * amountOfFallingSinker, fallPosParms));
 
-		upAndDown.Play();
+		fall.Play();
 	}
 	
 	public void CreateDoubleItemEffect() {
@@ -2728,7 +2728,7 @@ public class BlockControl : BMRecycler {
 		
 		this.IsMoving = true;
 		this.transform.localPosition = from;
-		Vector3 offset;
+		Vector3 targetPos;
 		if (this.BlockDetail == BlockRef.DETAIL_TYPE.CAKE_L_TOP
 			|| this.BlockDetail == BlockRef.DETAIL_TYPE.CAKE_R_TOP
 			|| this.BlockDetail == BlockRef.DETAIL_TYPE.CAKE_BLUE_L_TOP
@@ -2743,15 +2743,15 @@ public class BlockControl : BMRecycler {
 			|| this.BlockDetail == BlockRef.DETAIL_TYPE.CAKE_GREEN_R_TOP
 			|| this.BlockDetail == BlockRef.DETAIL_TYPE.CAKE_ORANGE_L_TOP
 			|| this.BlockDetail == BlockRef.DETAIL_TYPE.CAKE_ORANGE_R_TOP) {
-			offset = BlockControl.GetPosForUpperCake((float)this.X, (float)this.Y);
+			targetPos = BlockControl.GetPosForUpperCake((float)this.X, (float)this.Y);
 		} else {
-			offset = BlockControl.GetPos((float)this.X, (float)this.Y);
+			targetPos = BlockControl.GetPos((float)this.X, (float)this.Y);
 		}
 
 		// Finishes any tween still on the transform so it cannot fight the coroutine.
 		HOTween.Complete(this.transform);
 		// Started by name so that OnDisable can stop it by name.
-		this.StartCoroutine("CoMoveBlocksByTime", new object[] { from, offset, dur });
+		this.StartCoroutine("CoMoveBlocksByTime", new object[] { from, targetPos, dur });
 	}
 	
 	/// <summary>
@@ -2834,7 +2834,7 @@ public class BlockControl : BMRecycler {
 	private void DoMoveDownForTeleportStage(Vector3 targetPos, bool isFromInTeleport = false) {
 		// Each one-step move takes a fixed 0.12 seconds. Blocks entering from a teleport start
 		// half a unit above their target.
-		float speed = 0.12f;
+		float duration = 0.12f;
 		Vector3 originalPos = targetPos;
 		
 		if (isFromInTeleport) {
@@ -2851,7 +2851,7 @@ public class BlockControl : BMRecycler {
 					this.MoveDownForTeleportStage(this);
 				});
 		
-		HOTween.To(this.transform, speed, parms);
+		HOTween.To(this.transform, duration, parms);
 		
 		BMSoundHelper.Play("block_down");
 	}
