@@ -322,8 +322,8 @@ public class BlockControl : BMRecycler {
 	/// Returns null both outside the board and for an empty cell.
 	/// </summary>
 	public static BlockControl Get(int x, int y) {
-		if (BlockControl.HasOutRange(x, y)) return (BlockControl)null;
-		if (BlockControl.blocks[x, y] == null) return (BlockControl)null;
+		if (BlockControl.HasOutRange(x, y)) return null;
+		if (BlockControl.blocks[x, y] == null) return null;
 		return BlockControl.blocks[x, y];
 	}
 
@@ -344,7 +344,7 @@ public class BlockControl : BMRecycler {
 		isLayered = false;
 		this.HasGameEnded = false;
 		
-		this.blockDetail = (BlockRef.DETAIL_TYPE)(int)_blockNum;
+		this.blockDetail = (BlockRef.DETAIL_TYPE)_blockNum;
 		this.SetColor((int)BlockRef.BLOCK_COLOR.NONE);
 		this.privateColorType = (int)BlockRef.BLOCK_COLOR.NONE;
 		this.coin = 0;
@@ -355,7 +355,7 @@ public class BlockControl : BMRecycler {
 		// Writes into the grid before the type is known, replacing whatever the cell held.
 		BlockControl.blocks[this._x, this._y] = this;
 		
-		Vector3 pos = BlockControl.GetPos((float)x, (float)y);
+		Vector3 pos = BlockControl.GetPos(x, y);
 		
 		this.transform.localPosition = pos;
 		// This is the resting scale that the shake, the bomb reset and other animations return to.
@@ -526,7 +526,7 @@ public class BlockControl : BMRecycler {
 			
 			// The cake object is reused when one is already attached.
 			if (this.cake == null) {
-				this.cake = SweetopiaPool.GetItem("CakeRoot", this.transform).transform.GetChild(0).GetComponent<CakeRoot>() as CakeRoot;
+				this.cake = SweetopiaPool.GetItem("CakeRoot", this.transform).transform.GetChild(0).GetComponent<CakeRoot>();
 				this.cake.transform.parent.localScale = Vector3.one;
 			} else {
 				
@@ -604,7 +604,7 @@ public class BlockControl : BMRecycler {
 			this.isFixed = true;
 			
 			if (this.cake == null) {
-				this.cake = SweetopiaPool.GetItem("CakeRoot", this.transform).transform.GetChild(0).GetComponent<CakeRoot>() as CakeRoot;
+				this.cake = SweetopiaPool.GetItem("CakeRoot", this.transform).transform.GetChild(0).GetComponent<CakeRoot>();
 				this.cake.transform.parent.localScale = Vector3.one;
 			} else {
 				
@@ -1385,7 +1385,7 @@ public class BlockControl : BMRecycler {
 			}));
 			
 		TweenParms fallPosParms = new TweenParms().
-			Prop("localPosition", BlockControl.GetPos((float)fromX, (float)toY)).
+			Prop("localPosition", BlockControl.GetPos(fromX, toY)).
 			Ease(EaseType.EaseOutSine);
 			
 		fall.Insert(0, HOTween.To(this.transform, 0.06f * amountOfFallingSinker, fallPosParms));
@@ -1944,7 +1944,7 @@ public class BlockControl : BMRecycler {
 				
 				// Init runs again with the lower detail so life and sprite both match the new
 				// stage.
-				Init(this.X, this.Y, (byte)(int)blockDetail, 0, true);
+				Init(this.X, this.Y, (byte)blockDetail, 0, true);
 				
 				BlockCrash crash = BMPool.GetItem("BlockCrash", this.transform.parent).GetComponent<BlockCrash>();
 				crash.Init(this.transform.localPosition);
@@ -2066,7 +2066,7 @@ public class BlockControl : BMRecycler {
 					// wrong call.
 				}
 				
-				Init(this.X, this.Y, (byte)(int)blockDetail, 0, true);
+				Init(this.X, this.Y, (byte)blockDetail, 0, true);
 				
 				BlockCrash crash = BMPool.GetItem("BlockCrash", this.transform.parent).GetComponent<BlockCrash>();
 				crash.Init(this.transform.localPosition);
@@ -2743,9 +2743,9 @@ public class BlockControl : BMRecycler {
 			|| this.BlockDetail == BlockRef.DETAIL_TYPE.CAKE_GREEN_R_TOP
 			|| this.BlockDetail == BlockRef.DETAIL_TYPE.CAKE_ORANGE_L_TOP
 			|| this.BlockDetail == BlockRef.DETAIL_TYPE.CAKE_ORANGE_R_TOP) {
-			targetPos = BlockControl.GetPosForUpperCake((float)this.X, (float)this.Y);
+			targetPos = BlockControl.GetPosForUpperCake(this.X, this.Y);
 		} else {
-			targetPos = BlockControl.GetPos((float)this.X, (float)this.Y);
+			targetPos = BlockControl.GetPos(this.X, this.Y);
 		}
 
 		// Finishes any tween still on the transform so it cannot fight the coroutine.
