@@ -406,7 +406,7 @@ public class BlockControl : BMRecycler {
 			this.SetColor((int)this.blockDetail - 23);
 			
 			BoardControl.Instance.onBoardItemList.Add(this);
-		} else if (32 <= (int)this.blockDetail && (int)this.blockDetail <= 34) {
+		} else if (BlockRef.DETAIL_TYPE.ICECREAM1 <= this.blockDetail && this.blockDetail <= BlockRef.DETAIL_TYPE.ICECREAM3) {
 			this.blockType = BlockRef.BLOCK_TYPE.BLOCKER;
 			this.blockBlocker = BlockRef.BLOCK_BLOCKER.ICECREAM;
 			
@@ -419,13 +419,13 @@ public class BlockControl : BMRecycler {
 			}
 			
 			this.isDamagedByNeighbor = true;
-		} else if (35 <= (int)this.blockDetail && (int)this.blockDetail <= 39) {
+		} else if (BlockRef.DETAIL_TYPE.CHOCOLATE1 <= this.blockDetail && this.blockDetail <= BlockRef.DETAIL_TYPE.CHOCOLATE5) {
 			this.blockType = BlockRef.BLOCK_TYPE.BLOCKER;
 			this.blockBlocker = BlockRef.BLOCK_BLOCKER.CHOCOLATE;
 			this.life = (int)this.blockDetail - (int)BlockRef.DETAIL_TYPE.CHOCOLATE1 + 1;
 			this.isFixed = true;
 			this.isDamagedByNeighbor = true;
-		} else if (40 <= (int)this.blockDetail && (int)this.blockDetail <= 45) {
+		} else if (BlockRef.DETAIL_TYPE.MOVEBOMB_R <= this.blockDetail && this.blockDetail <= BlockRef.DETAIL_TYPE.MOVEBOMB_GR) {
 			this.blockType = BlockRef.BLOCK_TYPE.BLOCKER;
 			this.blockBlocker = BlockRef.BLOCK_BLOCKER.MOVEBOMB;
 			
@@ -453,7 +453,7 @@ public class BlockControl : BMRecycler {
 			this.SetBombStatus(true, false);
 			
 			BlockControl.movebombs.Add(this);
-		} else if ((46 <= (int)this.blockDetail && (int)this.blockDetail <= 51) || this.blockDetail == BlockRef.DETAIL_TYPE.SHININGCUBE_RANDOM) {
+		} else if ((BlockRef.DETAIL_TYPE.SHININGCUBE_R <= this.blockDetail && this.blockDetail <= BlockRef.DETAIL_TYPE.SHININGCUBE_GR) || this.blockDetail == BlockRef.DETAIL_TYPE.SHININGCUBE_RANDOM) {
 			if (this.blockDetail != BlockRef.DETAIL_TYPE.SHININGCUBE_RANDOM)
 				this.SetColor((int)this.blockDetail - (int)BlockRef.DETAIL_TYPE.SHININGCUBE_R + 1);
 			else
@@ -470,7 +470,7 @@ public class BlockControl : BMRecycler {
 			this.blockBlocker = BlockRef.BLOCK_BLOCKER.SHININGCUBE;
 			this.life = 1;
 			BlockControl.shiningcubes.Add(this);
-		} else if (52 <= (int)this.blockDetail && (int)this.blockDetail <= 57) {
+		} else if (BlockRef.DETAIL_TYPE.MULTI_CHOCOLATE_RED <= this.blockDetail && this.blockDetail <= BlockRef.DETAIL_TYPE.MULTI_CHOCOLATE_ORANGE) {
 			this.blockType = BlockRef.BLOCK_TYPE.BLOCKER;
 			this.blockBlocker = BlockRef.BLOCK_BLOCKER.CHOCOLATE;
 			this.life = 1;
@@ -507,7 +507,7 @@ public class BlockControl : BMRecycler {
 			
 			this.isFixed = true;
 			this.isDamagedByNeighbor = true;
-		} else if (65 <= (int)this.blockDetail && (int)this.blockDetail <= 70) {
+		} else if (BlockRef.DETAIL_TYPE.MULTI_MYSTERYHAT <= this.blockDetail && this.blockDetail <= BlockRef.DETAIL_TYPE.MULTI_MYSTERYHAT_ORANGE) {
 			this.blockType = BlockRef.BLOCK_TYPE.BLOCKER;
 			this.blockBlocker = BlockRef.BLOCK_BLOCKER.MYSTERYHAT;
 			this.life = 1;
@@ -516,7 +516,7 @@ public class BlockControl : BMRecycler {
 			// compare against this value.
 			this.privateColorType = (int)this.blockDetail - (int)BlockRef.DETAIL_TYPE.MULTI_MYSTERYHAT + 1;
 			this.mysteryHatLight.SetActive(true);
-		} else if (71 <= (int)this.blockDetail && (int)this.blockDetail <= 74) {
+		} else if (BlockRef.DETAIL_TYPE.CAKE_L_TOP <= this.blockDetail && this.blockDetail <= BlockRef.DETAIL_TYPE.CAKE_R_BOTTOM) {
 			this.blockImage.gameObject.SetActive(false);
 			this.blockType = BlockRef.BLOCK_TYPE.BLOCKER;
 			this.blockBlocker = BlockRef.BLOCK_BLOCKER.CAKE;
@@ -576,7 +576,7 @@ public class BlockControl : BMRecycler {
 			this.blockBlocker = BlockRef.BLOCK_BLOCKER.GINGER_CHOCOLATE;
 			this.isFixed = true;
 			this.isDamagedByNeighbor = false;
-		} else if (80 <= (int)this.blockDetail && (int)this.blockDetail <= 85) {
+		} else if (BlockRef.DETAIL_TYPE.MULTI_BEADS_ICECREAM_RED <= this.blockDetail && this.blockDetail <= BlockRef.DETAIL_TYPE.MULTI_BEADS_ICECREAM_ORANGE) {
 			this.blockType = BlockRef.BLOCK_TYPE.BLOCKER;
 			this.blockBlocker = BlockRef.BLOCK_BLOCKER.BEADS_ICECREAM;
 			this.life = 1;
@@ -595,7 +595,7 @@ public class BlockControl : BMRecycler {
 			this.isFixed = true;
 			this.isDamagedByNeighbor = true;
 			BlockControl.makers.Add(this);
-		} else if (88 <= (int)this.blockDetail && (int)this.blockDetail <= 111) {
+		} else if (BlockRef.DETAIL_TYPE.CAKE_BLUE_L_TOP <= this.blockDetail && this.blockDetail <= BlockRef.DETAIL_TYPE.CAKE_ORANGE_R_BOTTOM) {
 			this.blockImage.gameObject.SetActive(false);
 			this.blockType = BlockRef.BLOCK_TYPE.BLOCKER;
 			this.blockBlocker = BlockRef.BLOCK_BLOCKER.COLOR_CAKE;
@@ -612,9 +612,9 @@ public class BlockControl : BMRecycler {
 			
 			this.cake.transform.parent.gameObject.SetActive(true);
 			
-			if (88 <= (int)this.blockDetail && (int)this.blockDetail <= 91) {
+			if (BlockRef.DETAIL_TYPE.CAKE_BLUE_L_TOP <= this.blockDetail && (int)this.blockDetail <= 91) {
 				this.SetColor((int)BlockRef.BLOCK_COLOR.BLUE);
-			} else if (92 <= (int)this.blockDetail && (int)this.blockDetail <= 95) {
+			} else if (BlockRef.DETAIL_TYPE.CAKE_RED_L_TOP <= this.blockDetail && (int)this.blockDetail <= 95) {
 				this.SetColor((int)BlockRef.BLOCK_COLOR.RED);
 			} else if (BlockRef.DETAIL_TYPE.CAKE_PINK_L_TOP <= this.blockDetail && (int)this.blockDetail <= 99) {
 				this.SetColor((int)BlockRef.BLOCK_COLOR.PURPLE);
@@ -828,19 +828,19 @@ public class BlockControl : BMRecycler {
 			return 10006;
 		} else if (24 <= _type && _type <= 29) {
 			return 10002;
-		} else if (40 <= _type && _type <= 45) {
+		} else if ((int)BlockRef.DETAIL_TYPE.MOVEBOMB_R <= _type && _type <= (int)BlockRef.DETAIL_TYPE.MOVEBOMB_GR) {
 			return 10003;
-		} else if ((46 <= _type && _type <= 51) || _type == 112) {
+		} else if (((int)BlockRef.DETAIL_TYPE.SHININGCUBE_R <= _type && _type <= (int)BlockRef.DETAIL_TYPE.SHININGCUBE_GR) || _type == (int)BlockRef.DETAIL_TYPE.SHININGCUBE_RANDOM) {
 			return 10004;
-		} else if (52 <= _type && _type <= 57) {
+		} else if ((int)BlockRef.DETAIL_TYPE.MULTI_CHOCOLATE_RED <= _type && _type <= (int)BlockRef.DETAIL_TYPE.MULTI_CHOCOLATE_ORANGE) {
 			return 10005;
-		} else if (65 <= _type && _type <= 70) {
+		} else if ((int)BlockRef.DETAIL_TYPE.MULTI_MYSTERYHAT <= _type && _type <= (int)BlockRef.DETAIL_TYPE.MULTI_MYSTERYHAT_ORANGE) {
 			return 10007;
-		} else if (71 <= _type && _type <= 74) {
+		} else if ((int)BlockRef.DETAIL_TYPE.CAKE_L_TOP <= _type && _type <= (int)BlockRef.DETAIL_TYPE.CAKE_R_BOTTOM) {
 			return 10008;
-		} else if (80 <= _type && _type <= 85) {
+		} else if ((int)BlockRef.DETAIL_TYPE.MULTI_BEADS_ICECREAM_RED <= _type && _type <= (int)BlockRef.DETAIL_TYPE.MULTI_BEADS_ICECREAM_ORANGE) {
 			return 10009;
-		} else if (88 <= _type && _type <= 111) {
+		} else if ((int)BlockRef.DETAIL_TYPE.CAKE_BLUE_L_TOP <= _type && _type <= (int)BlockRef.DETAIL_TYPE.CAKE_ORANGE_R_BOTTOM) {
 			return 10010;
 		}
 		
@@ -993,7 +993,7 @@ public class BlockControl : BMRecycler {
 				break;
 			case BlockRef.BLOCK_TYPE.BLOCKER:
 				BlockRef.BLOCK_BLOCKER blockBlocker = BlockControl.GetBlockBlocker(blockNum);
-				if (32 <= blockNum && blockNum <= 34) {
+				if ((int)BlockRef.DETAIL_TYPE.ICECREAM1 <= blockNum && blockNum <= (int)BlockRef.DETAIL_TYPE.ICECREAM3) {
 					textureNames[0] = "icecream1";
 					textureNames[1] = string.Empty;
 				} else if (blockBlocker == BlockRef.BLOCK_BLOCKER.MOVEBOMB) {
@@ -1050,15 +1050,15 @@ public class BlockControl : BMRecycler {
 					textureNames[0] = "bubblefish_0";
 					textureNames[1] = string.Empty;
 				} else if (blockBlocker == BlockRef.BLOCK_BLOCKER.COLOR_CAKE) {
-					if (88 <= blockNum && blockNum <= 91) {
+					if ((int)BlockRef.DETAIL_TYPE.CAKE_BLUE_L_TOP <= blockNum && blockNum <= 91) {
 						textureNames[0] = "cake_piece_b";
-					} else if (92 <= blockNum && blockNum <= 95){
+					} else if ((int)BlockRef.DETAIL_TYPE.CAKE_RED_L_TOP <= blockNum && blockNum <= 95){
 						textureNames[0] = "cake_piece_r";
-					} else if (96 <= blockNum && blockNum <= 99){
+					} else if ((int)BlockRef.DETAIL_TYPE.CAKE_PINK_L_TOP <= blockNum && blockNum <= 99){
 						textureNames[0] = "cake_piece_p";
-					} else if (100 <= blockNum && blockNum <= 103){
+					} else if ((int)BlockRef.DETAIL_TYPE.CAKE_YELLOW_L_TOP <= blockNum && blockNum <= 103){
 						textureNames[0] = "cake_piece_y";
-					} else if (104 <= blockNum && blockNum <= 107){
+					} else if ((int)BlockRef.DETAIL_TYPE.CAKE_GREEN_L_TOP <= blockNum && blockNum <= 107){
 						textureNames[0] = "cake_piece_g";
 					} else {
 						textureNames[0] = "cake_piece_o";
@@ -1291,7 +1291,7 @@ public class BlockControl : BMRecycler {
 			type = BlockRef.BLOCK_TYPE.ITEM;
 		} else if (31 <= _blockDetailType && _blockDetailType <= 57) {
 			type = BlockRef.BLOCK_TYPE.BLOCKER;
-		} else if (58 <= _blockDetailType && _blockDetailType <= 59) {
+		} else if ((int)BlockRef.DETAIL_TYPE.DEFAULT_CUPCAKE <= _blockDetailType && _blockDetailType <= (int)BlockRef.DETAIL_TYPE.WHITE_CUPCAKE) {
 			type = BlockRef.BLOCK_TYPE.COMBINATION;
 		} else if (60 <= _blockDetailType && _blockDetailType <= 114) {
 			type = BlockRef.BLOCK_TYPE.BLOCKER;
@@ -1642,7 +1642,7 @@ public class BlockControl : BMRecycler {
 		
 		// needSetSprite is false here because the final sprite is set only after the 0.65 second
 		// effect.
-		this.Init(this.X, this.Y, 61, 0, false);
+		this.Init(this.X, this.Y, (byte)BlockRef.DETAIL_TYPE.FROZENSTAR, 0, false);
 		BlockCrash blockCrash = BMPool.GetItem("BlockCrash", this.transform.parent).GetComponent<BlockCrash>();
 		blockCrash.Init(this.transform.localPosition);
 		
@@ -3480,7 +3480,7 @@ public class BlockControl : BMRecycler {
 			
 		Sequence make = new Sequence(new SequenceParms().
 			OnComplete(() => {
-				target.Init(target._x, target._y, 32, 0, true);
+				target.Init(target._x, target._y, (byte)BlockRef.DETAIL_TYPE.ICECREAM1, 0, true);
 				BMPool.Abandon(this.gameObject);
 		}));
 		
