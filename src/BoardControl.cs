@@ -112,7 +112,7 @@ public class BoardControl : MonoBehaviour {
     /// True while a touched group is still being crushed; ActionTouchedBlock uses prevCrushSet to
     /// refuse a block that is already being popped.
     /// </summary>
-    public bool IsCrusing {
+    public bool IsCrushing {
         get {
             return prevCrushSet != null && prevCrushSet.Count > 0;
         }
@@ -1091,8 +1091,8 @@ public class BoardControl : MonoBehaviour {
 	private void ReleaseBlock() {
         BlockControl bc = null;
 
-        Vector3 terget = Input.mousePosition;
-        Ray ray = cam.ScreenPointToRay(terget);
+        Vector3 target = Input.mousePosition;
+        Ray ray = cam.ScreenPointToRay(target);
         RaycastHit hit;
 
         if (Physics.Raycast(ray, out hit)) {
@@ -1193,8 +1193,8 @@ public class BoardControl : MonoBehaviour {
     private void ShowTouchedBlockSet() {
         BlockControl bc = null;
 
-        Vector3 terget = Input.mousePosition;
-        Ray ray = cam.ScreenPointToRay(terget);
+        Vector3 target = Input.mousePosition;
+        Ray ray = cam.ScreenPointToRay(target);
         RaycastHit hit;
 
         if (Physics.Raycast(ray, out hit)) {
@@ -1603,7 +1603,7 @@ public class BoardControl : MonoBehaviour {
             if (lbc != null) {
                 lbc.Crush(clearMission.GetBlockerIcon(-(int)lbc.BlockType));//clearTarget icon의 key : (int) BlockRef.DETAIL_TYPE
                 if (clearMission.IsContainClearLayer) {
-                    UpdateLayerdBlockTartgetBoard(lbc);
+                    UpdateLayeredBlockTargetBoard(lbc);
                 }
                 isLayeredBlock = true;
                 // A caged block breaks only its cage unless a forced item hit meets another item
@@ -1786,7 +1786,7 @@ public class BoardControl : MonoBehaviour {
             if (lbc != null) {
                 lbc.Crush(clearMission.GetBlockerIcon(-(int)lbc.BlockType));//clearTarget icon의 key : (int) BlockRef.DETAIL_TYPE
                 if (clearMission.IsContainClearLayer) {
-                    UpdateLayerdBlockTartgetBoard(lbc);
+                    UpdateLayeredBlockTargetBoard(lbc);
                 }
                 isLayeredBlock = true;
                 if (lbc.BlockType == BlockRef.LAYERTYPE.CAGE) {
@@ -1889,7 +1889,7 @@ public class BoardControl : MonoBehaviour {
             lollipopLocation.z = -5.0f;
             BMSoundHelper.Play("rainbow_single", false, 1.0f);
             foreach (BlockControl _bc in destroyBlocksByLollipop) {
-                bool _isLayerd = LayeredBlockControl.Get(_bc.X, _bc.Y) == null ? false : true;
+                bool _isLayered = LayeredBlockControl.Get(_bc.X, _bc.Y) == null ? false : true;
                 GameObject lollipopLine = BMPool.GetItem("LollipopLine", transform);
                 effectLineList.Add(lollipopLine);
                 lollipopLine.transform.localPosition = lollipopLocation;
@@ -1897,7 +1897,7 @@ public class BoardControl : MonoBehaviour {
                 targetBlockPos.y += 1;
                 targetBlockPos.z = -5.0f;
 
-                StartCoroutine(CoShowLollipopEffect(_bc, lollipopLine, _bc.ColorType, lollipopLocation, targetBlockPos, _isLayerd));
+                StartCoroutine(CoShowLollipopEffect(_bc, lollipopLine, _bc.ColorType, lollipopLocation, targetBlockPos, _isLayered));
             }
 
             yield return new WaitForSeconds(0.85f);
@@ -1908,7 +1908,7 @@ public class BoardControl : MonoBehaviour {
                     LayeredBlockControl lbc = LayeredBlockControl.Get(_bc.X, _bc.Y);
                     lbc.Crush(clearMission.GetBlockerIcon(-(int)lbc.BlockType));
                     if (clearMission.IsContainClearLayer) {
-                        UpdateLayerdBlockTartgetBoard(lbc);
+                        UpdateLayeredBlockTargetBoard(lbc);
                     }
                     isLayeredBlock = true;
                     if (lbc.BlockType == BlockRef.LAYERTYPE.CAGE) {
@@ -1953,7 +1953,7 @@ public class BoardControl : MonoBehaviour {
                     LayeredBlockControl lbc = LayeredBlockControl.Get(_bc.X, _bc.Y);
                     lbc.Crush(clearMission.GetBlockerIcon(-(int)lbc.BlockType));
                     if (clearMission.IsContainClearLayer) {
-                        UpdateLayerdBlockTartgetBoard(lbc);
+                        UpdateLayeredBlockTargetBoard(lbc);
                     }
                     isLayeredBlock = true;
                     if (lbc.BlockType == BlockRef.LAYERTYPE.CAGE) {
@@ -2022,8 +2022,8 @@ public class BoardControl : MonoBehaviour {
     /// Stretches the pooled line from the lollipop to the target over 0.25 s. The target is shaken
     /// first and shows its blend after the line lands.
     /// </summary>
-    private IEnumerator CoShowLollipopEffect(BlockControl destoryBlock, GameObject effectLine, int colorIndex, Vector3 fromPos, Vector3 toPos, bool isLayered) {
-        Bounce(destoryBlock.gameObject, 0.15f, 25, 1.0f);
+    private IEnumerator CoShowLollipopEffect(BlockControl destroyBlock, GameObject effectLine, int colorIndex, Vector3 fromPos, Vector3 toPos, bool isLayered) {
+        Bounce(destroyBlock.gameObject, 0.15f, 25, 1.0f);
         float size = effectLine.GetComponent<Renderer>().bounds.size.y;
         float distance = Vector2.Distance(fromPos, toPos);
         float angle = GetAngle(toPos, fromPos) - 90;
@@ -2033,11 +2033,11 @@ public class BoardControl : MonoBehaviour {
         HOTween.To(effectLine.transform, 0.25f, parms);
         yield return new WaitForSeconds(BLOCK_MOVE_SPEED);
         if(isLayered == false) {
-            destoryBlock.ShowBlending();
+            destroyBlock.ShowBlending();
         }
         
         yield return new WaitForSeconds(0.3f);
-        PlayLollipopChangeEffect(toPos, destoryBlock.ColorType);
+        PlayLollipopChangeEffect(toPos, destroyBlock.ColorType);
     }
 
     public static float GetAngle(Vector3 vStart, Vector3 vEnd) {
@@ -2094,8 +2094,8 @@ public class BoardControl : MonoBehaviour {
                     yield break;
                 }
 
-                object[] matchedOrLayerdBlocklist = GetMatchedBlocks(bc);
-                matchedBlockList = (CrushBlockSet<BlockControl>)matchedOrLayerdBlocklist[0];
+                object[] matchedOrLayeredBlocklist = GetMatchedBlocks(bc);
+                matchedBlockList = (CrushBlockSet<BlockControl>)matchedOrLayeredBlocklist[0];
                 BlockRef.BLOCK_ITEM blockItem = BlockRef.BLOCK_ITEM.NONE;
                 // Group size decides the item: 9 or more make a lollipop, 7–8 popcorn, 5–6 a
                 // shooting star.
@@ -2139,7 +2139,7 @@ public class BoardControl : MonoBehaviour {
                     }
                 }
 
-                CrushBlockSet<LayeredBlockControl> layeredBlockList = (CrushBlockSet<LayeredBlockControl>)matchedOrLayerdBlocklist[1];
+                CrushBlockSet<LayeredBlockControl> layeredBlockList = (CrushBlockSet<LayeredBlockControl>)matchedOrLayeredBlocklist[1];
                 int layeredBlockCount = layeredBlockList.Count;
 
                 // A group smaller than the minimum shakes and is removed from the in-flight set so
@@ -2179,7 +2179,7 @@ public class BoardControl : MonoBehaviour {
                     }
                     layeredBlockList[i].Crush(clearMission.GetBlockerIcon(-(int)layeredBlockList[i].BlockType));
                     if (clearMission.IsContainClearLayer) {
-                        UpdateLayerdBlockTartgetBoard(layeredBlockList[i]);
+                        UpdateLayeredBlockTargetBoard(layeredBlockList[i]);
                     }
                 }
 
@@ -2317,8 +2317,8 @@ public class BoardControl : MonoBehaviour {
             BMSoundHelper.Play("non_match");
 			return;
 		}
-        object[] matchedOrLayerdBlocklist = GetMatchedBlocks(bc);
-        CrushBlockSet<BlockControl> matchedBlockList = (CrushBlockSet<BlockControl>)matchedOrLayerdBlocklist[0];
+        object[] matchedOrLayeredBlocklist = GetMatchedBlocks(bc);
+        CrushBlockSet<BlockControl> matchedBlockList = (CrushBlockSet<BlockControl>)matchedOrLayeredBlocklist[0];
         List<BlockControl> resultBlocks = null;
         
         int animateBlockCountAtOnce = 1;
@@ -2404,10 +2404,10 @@ public class BoardControl : MonoBehaviour {
     public void ActionTouchedBlockCombination(BlockControl bc) {
         Debugger.Assert(bc != null);
 
-        object[] matchedOrLayerdBlocklist = GetMatchedBlocks(bc);
+        object[] matchedOrLayeredBlocklist = GetMatchedBlocks(bc);
 
-        CrushBlockSet<BlockControl> matchedBlockList = (CrushBlockSet<BlockControl>)matchedOrLayerdBlocklist[0];
-        CrushBlockSet<LayeredBlockControl> layeredBlockList = (CrushBlockSet<LayeredBlockControl>)matchedOrLayerdBlocklist[1];
+        CrushBlockSet<BlockControl> matchedBlockList = (CrushBlockSet<BlockControl>)matchedOrLayeredBlocklist[0];
+        CrushBlockSet<LayeredBlockControl> layeredBlockList = (CrushBlockSet<LayeredBlockControl>)matchedOrLayeredBlocklist[1];
 
         int crushBlockCount = matchedBlockList.Count;
         int layeredBlockCount = layeredBlockList.Count;
@@ -2449,7 +2449,7 @@ public class BoardControl : MonoBehaviour {
             if (lbc != null) {
                 lbc.Crush(clearMission.GetBlockerIcon(-(int)lbc.BlockType));
                 if (clearMission.IsContainClearLayer) {
-                    UpdateLayerdBlockTartgetBoard(lbc);
+                    UpdateLayeredBlockTargetBoard(lbc);
                 }
             }
         }
@@ -3075,7 +3075,7 @@ public class BoardControl : MonoBehaviour {
         }
     }
 
-    private void UpdateLayerdBlockTartgetBoard(LayeredBlockControl lbc, bool isForce = false) {
+    private void UpdateLayeredBlockTargetBoard(LayeredBlockControl lbc, bool isForce = false) {
         if (lbc.Life == 0 || isForce) {
             clearMission.UpdateLayer((int)lbc.BlockType, 1);
         }
@@ -3101,7 +3101,7 @@ public class BoardControl : MonoBehaviour {
             if (lbc != null) {
                 lbc.Crush(clearMission.GetBlockerIcon(-(int)lbc.BlockType));
                 if (clearMission.IsContainClearLayer) {
-                    UpdateLayerdBlockTartgetBoard(lbc);
+                    UpdateLayeredBlockTargetBoard(lbc);
                 }
             }
 
@@ -3192,7 +3192,7 @@ public class BoardControl : MonoBehaviour {
             if (lbc != null && _crushSet[i].BlockType != BlockRef.BLOCK_TYPE.BLOCKER) {
                 lbc.Crush(clearMission.GetBlockerIcon(-(int)lbc.BlockType));
                 if (clearMission.IsContainClearLayer) {
-                    UpdateLayerdBlockTartgetBoard(lbc);
+                    UpdateLayeredBlockTargetBoard(lbc);
                 }
             }
 
@@ -3385,7 +3385,7 @@ public class BoardControl : MonoBehaviour {
                     if (lbc != null) {
                         lbc.Crush(clearMission.GetBlockerIcon(-(int)lbc.BlockType));
                         if (clearMission.IsContainClearLayer) {
-                            UpdateLayerdBlockTartgetBoard(lbc);
+                            UpdateLayeredBlockTargetBoard(lbc);
                         }
                     }
 
@@ -3446,7 +3446,7 @@ public class BoardControl : MonoBehaviour {
             if (lbc != null) {
                 lbc.Crush(clearMission.GetBlockerIcon(-(int)lbc.BlockType));
                 if (clearMission.IsContainClearLayer) {
-                    UpdateLayerdBlockTartgetBoard(lbc);
+                    UpdateLayeredBlockTargetBoard(lbc);
                 }
             }
             else if (c.BlockType == BlockRef.BLOCK_TYPE.BLOCKER) {
@@ -3953,8 +3953,8 @@ public class BoardControl : MonoBehaviour {
                     continue;
                 }
 
-                object[] matchedOrLayerdBlocklist = GetMatchedBlocks(bc);
-                CrushBlockSet<BlockControl> resultSet = (CrushBlockSet<BlockControl>)matchedOrLayerdBlocklist[0];
+                object[] matchedOrLayeredBlocklist = GetMatchedBlocks(bc);
+                CrushBlockSet<BlockControl> resultSet = (CrushBlockSet<BlockControl>)matchedOrLayeredBlocklist[0];
                 if (resultSet.Count >= count) {
                     set = resultSet;
                     break;
@@ -3987,8 +3987,8 @@ public class BoardControl : MonoBehaviour {
 
                 totalCnt++;
 
-                object[] matchedOrLayerdBlocklist = GetMatchedBlocks(bc);
-                CrushBlockSet<BlockControl> resultSet = (CrushBlockSet<BlockControl>)matchedOrLayerdBlocklist[0];
+                object[] matchedOrLayeredBlocklist = GetMatchedBlocks(bc);
+                CrushBlockSet<BlockControl> resultSet = (CrushBlockSet<BlockControl>)matchedOrLayeredBlocklist[0];
                 if (resultSet.Count > set.Count) {
                     set = resultSet;
                 }
@@ -4031,8 +4031,8 @@ public class BoardControl : MonoBehaviour {
                     continue;
                 }
 
-                object[] matchedOrLayerdBlocklist = GetMatchedBlocks(bc);
-                CrushBlockSet<BlockControl> resultSet = (CrushBlockSet<BlockControl>)matchedOrLayerdBlocklist[0];
+                object[] matchedOrLayeredBlocklist = GetMatchedBlocks(bc);
+                CrushBlockSet<BlockControl> resultSet = (CrushBlockSet<BlockControl>)matchedOrLayeredBlocklist[0];
                 if (resultSet.Count > set.Count) {
                     set = resultSet;
                 }
@@ -4214,15 +4214,15 @@ public class BoardControl : MonoBehaviour {
     /// Turns one random plain neighbour (no layer, or a bubble layer) of the given blocks into a
     /// frozen star.
     /// </summary>
-    public void CreateFrozenStar( List<BlockControl> freezers_Or_frozenstarts ) {
+    public void CreateFrozenStar( List<BlockControl> freezersOrFrozenStars ) {
         List<BlockControl> newFrozenStarBlockList = new List<BlockControl>();
         CrushBlockSet<BlockControl> neighborBlockList = new CrushBlockSet<BlockControl>();
 
-        for (int i = 0, count = freezers_Or_frozenstarts.Count; i < count; ++i) {
-            neighborBlockList = this.GetUpDownLeftAndRight(freezers_Or_frozenstarts[i]);
+        for (int i = 0, count = freezersOrFrozenStars.Count; i < count; ++i) {
+            neighborBlockList = this.GetUpDownLeftAndRight(freezersOrFrozenStars[i]);
 
             for (int j = 0, count2 = neighborBlockList.Count; j < count2; ++j) {
-                if (neighborBlockList[j] == freezers_Or_frozenstarts[i]) {
+                if (neighborBlockList[j] == freezersOrFrozenStars[i]) {
                     continue;
                 }
 
