@@ -535,9 +535,9 @@ public class BoardControl : MonoBehaviour {
                 // otherwise spawnLimit is used and -1 means practically unlimited (9999).
                 if (sd.limitIsGoal) {
 
-                    GameClearCondition condition1 = clearMission.GetClearCondition(sd.BlockNum);
-                    if (condition1 != null) {
-                        remainSpawnCount[sd.BlockNum] = condition1.Count;
+                    GameClearCondition goalCondition = clearMission.GetClearCondition(sd.BlockNum);
+                    if (goalCondition != null) {
+                        remainSpawnCount[sd.BlockNum] = goalCondition.Count;
                     }
                     else {
                         remainSpawnCount[sd.BlockNum] = sd.spawnLimit;
@@ -1104,8 +1104,8 @@ public class BoardControl : MonoBehaviour {
 
         if(touchedSetForShowing.Count > 0) {
             foreach(BlockControl b in touchedSetForShowing) {
-                TweenParms parms2 = new TweenParms().Prop("localScale", Vector3.one).Ease(EaseType.EaseInOutBack);
-                HOTween.To(b.blockImage.transform, BLOCK_MOVE_SPEED, parms2);
+                TweenParms parms = new TweenParms().Prop("localScale", Vector3.one).Ease(EaseType.EaseInOutBack);
+                HOTween.To(b.blockImage.transform, BLOCK_MOVE_SPEED, parms);
             }
             
             touchedSetForShowing.Clear();
@@ -1213,8 +1213,8 @@ public class BoardControl : MonoBehaviour {
             if (touchedSetForShowing.Contains(bc) == false){
 
                 foreach (BlockControl b in touchedSetForShowing) {
-                    TweenParms parms2 = new TweenParms().Prop("localScale", Vector3.one).Ease(EaseType.EaseInOutBack);
-                    HOTween.To(b.blockImage.transform, BLOCK_MOVE_SPEED, parms2);
+                    TweenParms parms = new TweenParms().Prop("localScale", Vector3.one).Ease(EaseType.EaseInOutBack);
+                    HOTween.To(b.blockImage.transform, BLOCK_MOVE_SPEED, parms);
                 }
 
                 touchedSetForShowing.Clear();
@@ -2046,9 +2046,9 @@ public class BoardControl : MonoBehaviour {
     }
 
     private void PlayLollipopChangeEffect(Vector3 _pos, int _colorIndex) {
-        BlockCrash bc2 = BMPool.GetItem("BlockCrash", transform).GetComponent<BlockCrash>();
-        bc2.Init(_pos);
-        bc2.PlayLollipopEffect(_colorIndex);
+        BlockCrash lollipopEffect = BMPool.GetItem("BlockCrash", transform).GetComponent<BlockCrash>();
+        lollipopEffect.Init(_pos);
+        lollipopEffect.PlayLollipopEffect(_colorIndex);
     }
 
     /// <summary>
@@ -2285,11 +2285,11 @@ public class BoardControl : MonoBehaviour {
                 isAlreadyUseItem = true;
                 // The paint colour comes from the popup; 0 or the same colour cancels the item.
                 Scene.ShowPopup("PaintPopup", pos, (result) => {
-                    int rtn = (int)result;
+                    int paintColor = (int)result;
 
-                    if(rtn != 0 && rtn != bc.ColorType) {
+                    if(paintColor != 0 && paintColor != bc.ColorType) {
                         BMSoundHelper.Play("item_magic", false, 1.0f);
-                        bc.ChangeColor(rtn, ITEM_MODE.PAINT);
+                        bc.ChangeColor(paintColor, ITEM_MODE.PAINT);
                         Scene.SendMessage<PlaySceneHandler>("OnCompleteItemUse", itemMode, SendMessageOptions.RequireReceiver);
                         StartCoroutine(WaitAndSetBlockState(1.0f));
                     } else {
@@ -4485,8 +4485,8 @@ public class BoardControl : MonoBehaviour {
             spawnList = deActivatedBlocks.Where(b => b.Y == AccessOption.CELL_Y - 1 && spawnData.isSpawnColumn[b.X] && b.BlockType == BlockRef.BLOCK_TYPE.NONE).ToList();
         }
 
-        int cntForTemp = spawnList.Count;
-        cnt = Mathf.Min(cnt, cntForTemp);
+        int spawnCellCount = spawnList.Count;
+        cnt = Mathf.Min(cnt, spawnCellCount);
 
         // Types 33 and 34 count remaining spawns under their own number but alive blocks under
         // ROBOT_BLOCK.
@@ -4517,8 +4517,8 @@ public class BoardControl : MonoBehaviour {
 
         int newBlockNum = baseBlockNum;
 
-        if (cntForTemp > 0) {
-            BMTool.ExecuteForEachRandomIndex(0, cntForTemp - 1, (i) => {
+        if (spawnCellCount > 0) {
+            BMTool.ExecuteForEachRandomIndex(0, spawnCellCount - 1, (i) => {
                 if (spawnData.allowMultiColor) {
                     newBlockNum = baseBlockNum + GetRandomColorIndex();
                 }
@@ -4603,7 +4603,7 @@ public class BoardControl : MonoBehaviour {
     /// reach it from the top.
     /// </summary>
     private bool WillBeRegenerated(int _x, int _y) {
-        bool rlt = false;
+        bool isReachable = false;
 
         while(true) {
             LayeredBlockControl lbc = new LayeredBlockControl();
@@ -4637,7 +4637,7 @@ public class BoardControl : MonoBehaviour {
                     }
                 }
                 else {
-                    rlt = true;
+                    isReachable = true;
                     break;
                 }
             }
@@ -4648,12 +4648,12 @@ public class BoardControl : MonoBehaviour {
                 if(bc == null) {
                     if(lbc != null) {
                         if(lbc.BlockType == BlockRef.LAYERTYPE.CAGE) {
-                            rlt = false;
+                            isReachable = false;
                             break;
                         }
 
                         if(lbc.BlockType == BlockRef.LAYERTYPE.EMPTY) {
-                            rlt = false;
+                            isReachable = false;
                             break;
                         }
                         _y++;
@@ -4691,13 +4691,13 @@ public class BoardControl : MonoBehaviour {
                         break;
                     }
 
-                    rlt = true;
+                    isReachable = true;
                     break;
                 }
             }
         }
 
-        return rlt;
+        return isReachable;
     }
 
 	/// <summary>
@@ -4854,21 +4854,21 @@ public class BoardControl : MonoBehaviour {
         BlockControl bc = null;
         int bonusScore = 0;
 
-        int _remainBlockCount = 0;
+        int bonusCount = 0;
 
         while (remainCount > 0) {
-            _remainBlockCount++;
+            bonusCount++;
 
-            if(_remainBlockCount <= 2) {
+            if(bonusCount <= 2) {
                 bonusScore = SCORE_FINAL_BONUS_VALUE;
             }
-            else if(_remainBlockCount <= 4) {
+            else if(bonusCount <= 4) {
                 bonusScore = 400;
             }
-            else if(_remainBlockCount <= 6) {
+            else if(bonusCount <= 6) {
                 bonusScore = 600;
             }
-            else if(_remainBlockCount <= 8) {
+            else if(bonusCount <= 8) {
                 bonusScore = 800;
             }
             else {
@@ -5225,42 +5225,42 @@ public class BoardControl : MonoBehaviour {
         }
 
         for( int i = 0; i < teleportPathList.Count; i ++) {
-            TeleportPath temp = new TeleportPath(teleportPathList[i][0].x, teleportPathList[i][0].y);
+            TeleportPath current = new TeleportPath(teleportPathList[i][0].x, teleportPathList[i][0].y);
 
             while(true) {
                 BlockControl bc = new BlockControl();
                 LayeredBlockControl lbc = new LayeredBlockControl();
 
-                if(temp.y < 8) {
-                    bc = BlockControl.blocks[temp.x, temp.y+1];
-                    lbc = LayeredBlockControl.blocks[temp.x, temp.y + 1];
+                if(current.y < 8) {
+                    bc = BlockControl.blocks[current.x, current.y+1];
+                    lbc = LayeredBlockControl.blocks[current.x, current.y + 1];
                 }
                 else {
-                    bc = BlockControl.blocks[temp.x, temp.y];
-                    lbc = LayeredBlockControl.blocks[temp.x, temp.y];
+                    bc = BlockControl.blocks[current.x, current.y];
+                    lbc = LayeredBlockControl.blocks[current.x, current.y];
                 }
 
 
-                if(inTelePortMap[temp.x, temp.y] == 0) {
-                    if(temp.x != teleportPathList[i][0].x || temp.y != teleportPathList[i][0].y) {
-                        teleportPathList[i].Add(new TeleportPath(temp.x, temp.y));
+                if(inTelePortMap[current.x, current.y] == 0) {
+                    if(current.x != teleportPathList[i][0].x || current.y != teleportPathList[i][0].y) {
+                        teleportPathList[i].Add(new TeleportPath(current.x, current.y));
                     }
 
-                    if((temp.y + 1 == 9) || (lbc != null && lbc.BlockType == BlockRef.LAYERTYPE.EMPTY) || (bc != null && bc.IsFixed)) {
+                    if((current.y + 1 == 9) || (lbc != null && lbc.BlockType == BlockRef.LAYERTYPE.EMPTY) || (bc != null && bc.IsFixed)) {
                         break;
                     }
                     
-                    temp.y++;
+                    current.y++;
                 }
                 else { //순간 이동 블록일 경우
-                    if(temp.x != teleportPathList[i][0].x || temp.y != teleportPathList[i][0].y) {
-                        teleportPathList[i].Add(new TeleportPath(temp.x, temp.y));
+                    if(current.x != teleportPathList[i][0].x || current.y != teleportPathList[i][0].y) {
+                        teleportPathList[i].Add(new TeleportPath(current.x, current.y));
                     }
 
                     foreach(TeleportManager TM in teleportList) {
-                        if(TM.myOutTeleNumber == inTelePortMap[temp.x, temp.y]) {
-                            temp.x = TM.x;
-                            temp.y = TM.y;
+                        if(TM.myOutTeleNumber == inTelePortMap[current.x, current.y]) {
+                            current.x = TM.x;
+                            current.y = TM.y;
                             break;
                         }
                     }
