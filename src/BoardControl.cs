@@ -966,8 +966,8 @@ public class BoardControl : MonoBehaviour {
                     }
                 }
                 else {
-                    board [i] = (byte)0;
-                    lifes [i] = (byte)0;
+                    board [i] = 0;
+                    lifes [i] = 0;
                 }
                 i++;
             }
@@ -1005,7 +1005,7 @@ public class BoardControl : MonoBehaviour {
                     board[i] = (byte)bc.BlockType;
                 }
                 else {
-                    board[i] = (byte)0;
+                    board[i] = 0;
                 }
                 i++;
             }
@@ -1420,7 +1420,7 @@ public class BoardControl : MonoBehaviour {
                     switch (blockItem) {
                         case BlockRef.BLOCK_ITEM.POPCORN:
                             animateBlockCountAtOnce = 4;
-                            _bc.Init(x, y, (byte)(23), 0, true);
+                            _bc.Init(x, y, 23, 0, true);
                             _bc.PlayChangeEffect();
                             break;
 
@@ -3277,7 +3277,7 @@ public class BoardControl : MonoBehaviour {
         }
         else if (count >= 7) {
             BMSoundHelper.Play("create_5_8match", false, 1.0f);
-            bc.Init(x, y, (byte)(23), 0, true);
+            bc.Init(x, y, 23, 0, true);
             bc.PlayChangeEffect();
         }
         else if (count >= 5) {
@@ -3288,10 +3288,10 @@ public class BoardControl : MonoBehaviour {
                 blockNumber = (byte)(21);
             }
             else if (bc.ExpectedItem == BlockRef.BLOCK_ITEM.MARSHMALLOW_ROW) {
-                blockNumber = (byte)(22);
+                blockNumber = 22;
             }
             else {
-                blockNumber = (byte)(22);
+                blockNumber = 22;
             }
 
             bc.Init(x, y, blockNumber, 0, true);
@@ -5019,7 +5019,7 @@ public class BoardControl : MonoBehaviour {
             x = bc.X;
             y = bc.Y;
             bc.Reset();
-            bc.Init(x, y, (byte)(23), 0, true);
+            bc.Init(x, y, 23, 0, true);
             bc.PlayChangeEffect();
 			BMSoundHelper.Play("create_5_8match");
             targetList.Remove(bc);
