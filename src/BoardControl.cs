@@ -695,7 +695,7 @@ public class BoardControl : MonoBehaviour {
         }
 
         for(int i = 0, count = layeredBlocks.Length; i < count; i++) {
-            if(layeredBlocks[i] == 3) {
+            if(layeredBlocks[i] == (int)BlockRef.LAYERTYPE.EMPTY) {
                 blocks[i] = 0;
             }
             else {
@@ -774,7 +774,7 @@ public class BoardControl : MonoBehaviour {
                     // Types 33 and 34 are counted under type 32, matching the shared key set in
                     // InitGame.
                     if (blockTypeInAlive == 33 || blockTypeInAlive == 34) {//aurora, color
-                        blockTypeInAlive = 32;//robot block
+                        blockTypeInAlive = (int)BlockRef.DETAIL_TYPE.ROBOT_BLOCK;//robot block
                     }
 
                     if (aliveCount.ContainsKey(blockTypeInAlive)) {
@@ -833,14 +833,14 @@ public class BoardControl : MonoBehaviour {
                 byte c = board[idx++];
                 bc = LayeredBlockControl.Get(x, y);
 
-                if(bottomRowNumForSinker[x] == -1 && c != 3) {
+                if(bottomRowNumForSinker[x] == -1 && c != (int)BlockRef.LAYERTYPE.EMPTY) {
                     bottomRowNumForSinker[x] = y;
                 }
 
                 // On layer stages the border follows every cell that is not type 3; otherwise it
                 // follows every cell with no layer tile.
                 if(isLayerStage) {
-                    if(c != 3) {
+                    if(c != (int)BlockRef.LAYERTYPE.EMPTY) {
                         points.Add(new Point(x, y));
                     }
                 }
@@ -3285,7 +3285,7 @@ public class BoardControl : MonoBehaviour {
             byte blockNumber = 0;
 
             if (bc.ExpectedItem == BlockRef.BLOCK_ITEM.MARSHMALLOW_COL) {
-                blockNumber = (byte)(21);
+                blockNumber = (byte)BlockRef.DETAIL_TYPE.SHOOTINGCORN_ATOB;
             }
             else if (bc.ExpectedItem == BlockRef.BLOCK_ITEM.MARSHMALLOW_ROW) {
                 blockNumber = 22;
