@@ -137,7 +137,7 @@ public class BlockControl : BMRecycler {
 
 	public static BlockControl lastBlock;
 	public static bool isNowMerging = false;
-	public static Stack<BlockControl> icereamOrBubbleFishStack = new Stack<BlockControl>();
+	public static Stack<BlockControl> icecreamOrBubbleFishStack = new Stack<BlockControl>();
 
 	private static string[] blockItemSprites = new string[] {
 		"shootingcorn_col",
@@ -2779,7 +2779,7 @@ public class BlockControl : BMRecycler {
 				this._y = tm.y;
 			} else if (lastBlock == this) {
 				BoardControl.Instance.isTeleporting = false;
-				BoardControl.Instance.StartSinkerColleting(0.2f);
+				BoardControl.Instance.StartSinkerCollecting(0.2f);
 			}
 		} else if (this._y != 0) {
 			LayeredBlockControl layeredBlock;
@@ -2824,7 +2824,7 @@ public class BlockControl : BMRecycler {
 				
 			} else if (lastBlock == this) {
 				BoardControl.Instance.isTeleporting = false;
-				BoardControl.Instance.StartSinkerColleting(0.2f);
+				BoardControl.Instance.StartSinkerCollecting(0.2f);
 			}
 		}
 		

@@ -170,7 +170,7 @@ public class BoardControl : MonoBehaviour {
     private bool isFreezerStage = false;
     private bool isGameStarted = false;
     public bool isItemUsed = false;
-    public bool isClearFrozenStartStage = false;
+    public bool isClearFrozenStarStage = false;
 
     public bool isMakingIceCream = false;
     public bool letsMakeIceCream = true;
@@ -471,7 +471,7 @@ public class BoardControl : MonoBehaviour {
 
         onBoardItemList.Clear();
         isMakingIceCream = false;
-        isClearFrozenStartStage = false;
+        isClearFrozenStarStage = false;
         
         // The smallest poppable group starts at SCORE_BONUS_START_BLOCK_COUNT (2).
         MinCrushBlockCount = SCORE_BONUS_START_BLOCK_COUNT;
@@ -2922,7 +2922,7 @@ public class BoardControl : MonoBehaviour {
         }
     }
 
-    public void StartSinkerColleting(float startWaitTime) {
+    public void StartSinkerCollecting(float startWaitTime) {
         StartCoroutine(WaitAndGetCoinForSinker(startWaitTime));
     }
 
@@ -5069,17 +5069,17 @@ public class BoardControl : MonoBehaviour {
 		}
 
         if(BlockControl.makers.Count > 0) {
-            BlockControl.icereamOrBubbleFishStack.Clear();
+            BlockControl.icecreamOrBubbleFishStack.Clear();
             for(int i = 0; i < BlockControl.makers.Count; i++) {
                 if(BlockControl.makers[i].CountdownIcePopMakerAndBubbleFish()) {
-                    BlockControl.icereamOrBubbleFishStack.Push(BlockControl.makers[i]);
+                    BlockControl.icecreamOrBubbleFishStack.Push(BlockControl.makers[i]);
                 }
             }
 
-            if(BlockControl.icereamOrBubbleFishStack.Count != 0) {
+            if(BlockControl.icecreamOrBubbleFishStack.Count != 0) {
 				SetNormalBlockQueueMakers();
-				while(BlockControl.icereamOrBubbleFishStack.Count != 0) {
-                    BlockControl.icereamOrBubbleFishStack.Pop().MakeBubbleOrIceCream();
+				while(BlockControl.icecreamOrBubbleFishStack.Count != 0) {
+                    BlockControl.icecreamOrBubbleFishStack.Pop().MakeBubbleOrIceCream();
 				}
                 StartCoroutine(CheckMatchAbleAndShuffle(1.5f, 0));
             }

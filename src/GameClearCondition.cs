@@ -34,7 +34,7 @@ public abstract class GameClearCondition
 				// board's frozenstars list, and it flags the board for that mode.
 				if(type == (int)BlockRef.DETAIL_TYPE.FROZENSTAR)
 				{
-					BoardControl.Instance.isClearFrozenStartStage = true;
+					BoardControl.Instance.isClearFrozenStarStage = true;
 					return new AccumulationBlock(type, goal.targetValue, true);
                 }
 				return new CrushChainBlock(type, goal.targetValue);
