@@ -69,10 +69,10 @@ public class LayeredBlockControl : BMRecycler {
 	/// with life 0 never reaches the crush animation.
 	/// </summary>
 	public static readonly int[] lifes = new int[] {
-		0, // EMPTY
+		0, // no layer
 		1, // CAGE
 		1, // BUBBLE
-		0, // ROCK
+		0, // EMPTY
 	};
 
 	//_blockNum = 해당 물체의 라벨번호
@@ -88,7 +88,7 @@ public class LayeredBlockControl : BMRecycler {
 		Debugger.Assert(!HasOutRange(_x, _y), "LayeredBlock position out of range : " + _x + "," + _y);
 		// Registering overwrites whatever layer already sat in this cell.
 		blocks [_x, _y] = this;
-		//배경물체의 타입 EMPTY, CAGE, BUBBLE 0, 1, 2
+		//배경물체의 타입 CAGE, BUBBLE, EMPTY 1, 2, 3
 		blockType = (BlockRef.LAYERTYPE)blockNum;
 
 		if (blockType == BlockRef.LAYERTYPE.EMPTY) {
