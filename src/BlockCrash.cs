@@ -508,18 +508,18 @@ public class BlockCrash : BMRecycler
 
     public void PlayLollipopEffect(int index)
     {
-        GameObject LolliPopStar = SweetopiaPool.GetItem("LolliPopEffectStar", transform);
+        GameObject lollipopStar = SweetopiaPool.GetItem("LolliPopEffectStar", transform);
         GameObject lineCircle = SweetopiaPool.GetItem("LineCircle", transform);
         GameObject pastelColorCircle = SweetopiaPool.GetItem("PastelColorCircle", transform);
 
         // The index selects the star's start colour from the colors array, so it must be within
         // its length.
-        LolliPopStar.transform.GetChild(0).
+        lollipopStar.transform.GetChild(0).
                     GetComponent<ParticleSystem>().startColor = colors[index];
              
         lineCircle.SetActive(true);
         pastelColorCircle.SetActive(true);
-        LolliPopStar.SetActive(true);
+        lollipopStar.SetActive(true);
 
         Abandon(1f, 1f, true);
     }
